@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public abstract class Sound
+{
+	public AudioClip clip;
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Spine;
+
+public class SpiritBank : MonoBehaviour
+{
+    /// <summary>
+    /// <para>The static instance of the class</para>
+    /// </summary>
+    public static SpiritBank instance;
+
+    public SpiritBank() { }
+
+    /// <summary>
+    /// <para>Used to save the only instance of this component</para>
+    /// </summary>
+    public void Awake()
+    {
+        instance = this;
+    }
+
+    public UserSpirit GetUserSpirit(UserNetwork user)
+    {
+        return GameManager.instance.userSpirits.list.Find(s => s.spiritId == user.spiritId);
+    }
+
+    public Spirit GetSpirit(UserNetwork user)
+    {
+        UserSpirit userSpirit = GameManager.instance.userSpirits.list.Find(s => s.spiritId == user.spiritId);
+
+        // Stays -1 when the player owns no matching spirit, and that id is passed to the lookup.
+        int spirit = -1;
+
+        if (userSpirit != null)
+        {
+            spirit = userSpirit.spiritId;
+        }
+        Spirit spiritPrefab = GameManager.instance.spirits.GetFromId(spirit);
+
+        return spiritPrefab;
+    }
+
+    public UserJinRai[] GetUserJinRai(UserNetwork user)
+    {
+        UserJinRai[] userJinRai = null;
+        // Every user argument gets the same full list here; the user is not read.
+        userJinRai = GameManager.instance.JinraisCodex.list.ToArray();
+        return userJinRai;
+    }
+
+    void OnDestroy()
+    {
+        // Cleared only when this copy is the one registered, so a newer instance is kept.
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SpiritRune {
+	public int id;
+	public int count;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SpiritTypedSize : BaseC
+{
+    public float sizeFactor;
+}
