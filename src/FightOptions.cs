@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using WebServiceMana;
 using IALogic;
 
 /// <summary>
@@ -488,7 +487,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
     {
         if (Player2Mgr.instance != null)
         {
-            GameManager.instance.friends.RequestFriend(Player2Mgr.instance.player2.user.userId);
+            GameManager.instance.friends.RequestFriend(Player2Mgr.instance.player2.user.userId, null);
         }
     }
 

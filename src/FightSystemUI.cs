@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine.Unity;
-using IxnoMex.Mobile;
 
 /// <summary>
 /// Fight screen UI: intro sequence, bars, symbol and reaction panels, reaction feedback, and the
@@ -221,7 +220,7 @@ public class FightSystemUI : MonoBehaviour
     {
         if(success)
         {
-            GameManager.instance.bossEvents.SetEntry(SetEntryCallback);
+            GameManager.instance.bossEvents.SetEntry(SetEntryCallback, null);
         }
         else
         {
@@ -255,7 +254,7 @@ public class FightSystemUI : MonoBehaviour
     {
         if (isYes)
         {
-            GameManager.instance.bossEvents.SetEntry(SetEntryCallback);
+            GameManager.instance.bossEvents.SetEntry(SetEntryCallback, null);
         }
         else
         {

@@ -180,7 +180,7 @@ public class FighterManager : MonoBehaviour
         FighterInfo opponent = GameMode.GetOpponentInfo(-1);
 		_loosedRank = PhotonGameNetwork.instance.playerProfil.user.RankCalculator(opponent.user.stats.Rank, false);
 		PhotonGameNetwork.instance.playerProfil.user.stats.Rank -= _loosedRank;
-		GameManager.instance.playerProfil.Commit(new UpdateTag[] {UpdateTag.Rank, UpdateTag.totalBattles});
+		GameManager.instance.playerProfil.Commit(new object[] { new UpdateTag[] {UpdateTag.Rank, UpdateTag.totalBattles} });
     }
 
 	private void SetPlayer1Winner(SpiritAnimation anim)

@@ -1,4 +1,3 @@
-using Assets.scripts.Root.BDD.Schema;
 using System;
 using UnityEngine;
 

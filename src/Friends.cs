@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Stores;
 
 /// <summary>
 /// Client-side model of the player's friends list, refreshed from the "Friends" service and kept in
@@ -123,7 +122,7 @@ public class Friends : MultiItemSO
                 {
                     destinationId = (int)userState,
                     senderId = GameManager.instance.playerProfil.user.userId,
-                    type = (int)EmailsS.EmailType.FriendAccept,
+                    type = (int)EmailsS.MessageType.InvitationAccepted,
                     subject = GameManager.instance.playerProfil.user.userName + ",##Friends:FriendAcceptTitle##",
                     message = GameManager.instance.playerProfil.user.userName + ",##Friends:FriendAcceptTitle##"
                 },

@@ -450,7 +450,7 @@ public class GameLauncher : MonoBehaviour
         {
             GameManager.instance.dailyRewards.GetDailyStep(null, UpdateSOCallback, "dailistep", false);
         }
-        GameManager.instance.tutorialTriggers.Reset();
+        GameManager.instance.tutorialTriggers.Reset(false);
 
         IABossEventUpdater.CheckPlayerPrefs();
 

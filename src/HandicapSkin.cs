@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LitJson;
 
 [Serializable]
 public class HandicapSkin : BaseC

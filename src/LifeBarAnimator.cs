@@ -190,13 +190,13 @@ public class LifeBarAnimator : MonoBehaviour
         {
             string handicapType = handicaps.GetLast().GetType().ToString();
 
-            if (launchedPlayer.GetAdversary() == Player.PlayerType.Player1 && tag == "LeftLB")
+            if (launchedPlayer.GetAdversary() == Player.Player1 && tag == "LeftLB")
             {
                 // Reads the description from index 1, so the list must hold at least two
                 // handicaps.
                 HandicapRaises(handicapType, active, handicaps[1].GetDescription(), duration);
             }
-            else if (launchedPlayer.GetAdversary() != Player.PlayerType.Player1 && tag == "RightLB")
+            else if (launchedPlayer.GetAdversary() != Player.Player1 && tag == "RightLB")
             {
                 HandicapRaises(handicapType, active, handicaps[1].GetDescription(), duration);
             }

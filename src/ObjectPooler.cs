@@ -377,7 +377,7 @@ public class ObjectPooler : MonoBehaviour
     private List<PolledParticle> GetJinraiPolled(Player player)
     {
         Symbol.SymbolType lastChoosenJinrai;
-        lastChoosenJinrai = player == Player.P1 ? FightSystem.instance.LastChoosenJinraiP1 : FightSystem.instance.LastChoosenJinraiP2;
+        lastChoosenJinrai = player == Player.Player1 ? FightSystem.instance.LastChoosenJinraiP1 : FightSystem.instance.LastChoosenJinraiP2;
 
         switch (lastChoosenJinrai)
         {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ExtensionMethods;
 
 /// <summary>
 /// Passive bonus definitions; what the player owns is kept in UserPassiveBonuses.

@@ -199,7 +199,7 @@ public class Phase0Manager : MonoBehaviour {
                     {
                         bossRule.Setup(rule.GetBossEventRule());
 
-                        GameManager.instance.bossEvents.SetEntry(SetEntryCallback);
+                        GameManager.instance.bossEvents.SetEntry(SetEntryCallback, null);
                     }
                 }
             }

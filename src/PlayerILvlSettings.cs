@@ -1,5 +1,4 @@
 using System;
-using LitJson;
 
 /// <summary>
 /// Item-level scoring values; each setting is stored under its enum name, so renaming a member

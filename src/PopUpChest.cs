@@ -1,4 +1,3 @@
-using Parameters;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

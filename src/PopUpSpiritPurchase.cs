@@ -175,7 +175,7 @@ public class PopUpSpiritPurchase : PopUpSell
         }
         else
         {
-            MenusNavigator.ChangeStateAsyncStatic(MenuHolder.Menus.Shop, ShopManager.RequestGemsTab);
+            MenusNavigator.ChangeStateAsyncStatic(MenuHolder.Menus.Shop, ShopManager.RequestGemsTab, null);
         }
 
     }

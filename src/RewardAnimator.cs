@@ -800,7 +800,7 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
                 break;
             case EmailsS.AttachmentType.PassiveBonus:
                 PassiveBonus newBonus = GameManager.instance.passiveBonuses.GetFromId(attachment.attachmentId);
-                GameManager.instance.userPassiveBonuses.ProvisionBonus(new UserPassiveBonus { count = attachment.count, name = newBonus.Name, passiveBonusId = newBonus.id });
+                GameManager.instance.userPassiveBonuses.ProvisionBonus(new UserPassiveBonus { count = attachment.count, name = newBonus.Name, passiveBonusId = newBonus.id }, null);
                 rewardAura.color = GameManager.instance.rarityColors.list[0];
                 rewardSkin.sprite = newBonus.icon;
                 rewardCount.text = "x" + attachment.count.ToString();
@@ -843,8 +843,8 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
                     destinationId = GameManager.instance.playerProfil.user.userId,
                     message = "##DailyRewards:DailyRewardMessage##",
                     attachment = attachment,
-                    type = (int)EmailsS.MessageType.Attachment,
-                }, SendCallback);
+                    type = (int)EmailsS.MessageType.Gift,
+                }, SendCallback, null, true);
                 rewardAura.color = GameManager.instance.rarityColors.list[0];
                 Chest chestTemp = GameManager.instance.chestRange.GetChestByLevel();
                 if (chestTemp != null)
@@ -949,7 +949,7 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
     {
         if (error == null)
         {
-            GameManager.instance.inGameMessages.UpdateSO();
+            GameManager.instance.inGameMessages.UpdateSO(null, null, null, true);
         }
         else
         {

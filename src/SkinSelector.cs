@@ -76,7 +76,7 @@ public class SkinSelector : MonoBehaviour {
 
 	public void OnGetCurrentSkin()
 	{
-		MenusNavigator.ChangeStateAsyncStatic(MenuHolder.Menus.Shop, ShopManager.RequestSkinsTab);
+		MenusNavigator.ChangeStateAsyncStatic(MenuHolder.Menus.Shop, ShopManager.RequestSkinsTab, null);
 	}
 
 	private void UpdateArrows()

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Motion.LibrariesIntegration;
 
 public class SpiritSelectorItemList : MonoBehaviour
 {
@@ -142,7 +141,7 @@ public class SpiritSelectorItemList : MonoBehaviour
   public void UnlockSpirit()
   {
     UserSpirit newSpirit = new UserSpirit();
-    SpiritStat newClassStat = GameManager.instance.classStats.GetFromSpiritId(spiritSkin.id);
+    SpiritStat newClassStat = GameManager.instance.spiritStats.GetFromSpiritId(spiritSkin.id);
     // New spirits start with the default weapon and shield from the user's lists.
     newSpirit.Init(60, spiritSkin.jinraiAffinity, spiritSkin.id, -1, -1, -1);
     newSpirit.Name = spiritSkin.Name;
@@ -164,7 +163,7 @@ public class SpiritSelectorItemList : MonoBehaviour
       userSpirit = (UserSpirit)userState;
       userSpirit.newSpirit = true;
       GameManager.instance.playerProfil.user.spiritId = userSpirit.spiritId;
-      GameManager.instance.playerProfil.Commit(parameters: null, callback: CommitProfilCallback, userstate: null, synchrone: true);
+      GameManager.instance.playerProfil.Commit(null, CommitProfilCallback, null, true);
       // Forces a re-sort on the next refresh so the newly owned spirit moves into the unlocked
       // group.
       spiritManager.sortList = true;
@@ -203,7 +202,7 @@ public class SpiritSelectorItemList : MonoBehaviour
   void OnClickProfilPopupYesNo(bool isYes, System.Object userState = null)
   {
     // Retries regardless of the answer, so the profile commit repeats until it succeeds.
-    GameManager.instance.playerProfil.Commit(parameters: null, callback: CommitProfilCallback, userstate: null, synchrone: true);
+    GameManager.instance.playerProfil.Commit(null, CommitProfilCallback, null, true);
   }
 
   void OnClickSpiritPopupYesNo(bool isYes, System.Object userState = null)

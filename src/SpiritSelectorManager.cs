@@ -1,4 +1,3 @@
-using Motion.LibrariesIntegration;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: builds the first scene, runs the frame loop and takes a player's input from the
+/// console: "type PATH TEXT" fills an input field, "press PATH" clicks a button,
+/// "show PATH" prints a text, a field or a button's state, "quit" ends.
+/// What the screen shows (scenes, pop-ups, animations started) is printed.
+/// </summary>
+public static class Program
+{
+    private static PopUp _shownPopUp;
+    private static Dictionary<Animator, int> _shownTriggers = new Dictionary<Animator, int>();
+
+    public static int Main(string[] args)
+    {
+        var server = "http://127.0.0.1:5080";
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--server") server = args[i + 1];
+        }
+        SceneManager.sceneLoaded += (scene, mode) => Debug.Log("[screen] scene " + scene.name);
+        FirstScene.Build(server);
+
+        var lines = new BlockingCollection<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Add(line); lines.Add("quit"); }) { IsBackground = true }.Start();
+
+        while (!EngineLoop.quitRequested)
+        {
+            string line;
+            while (lines.TryTake(out line))
+            {
+                Command(line);
+            }
+            EngineLoop.Step();
+            PrintScreen();
+            Thread.Sleep(10);
+        }
+        return 0;
+    }
+
+    private static void PrintScreen()
+    {
+        var popUp = PopUpManager.Instance != null ? PopUpManager.Instance.currentPopUp : null;
+        if (popUp != null && popUp != _shownPopUp)
+        {
+            Debug.Log("[screen] pop-up " + popUp.transform.parent.name + "/" + popUp.name + ": " + (popUp is PopUpInfo ? ((PopUpInfo)popUp).title.text + " - " : "") + popUp.message.text);
+        }
+        _shownPopUp = popUp;
+        foreach (var animator in UnityEngine.Object.FindObjectsOfType<Animator>())
+        {
+            int shown;
+            _shownTriggers.TryGetValue(animator, out shown);
+            for (int i = shown; i < animator.triggersSet.Count; i++)
+            {
+                Debug.Log("[screen] " + animator.name + " " + animator.triggersSet[i]);
+            }
+            _shownTriggers[animator] = animator.triggersSet.Count;
+        }
+    }
+
+    public static void Command(string line)
+    {
+        var parts = line.Trim().Split(' ', 3);
+        var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+        switch (parts[0])
+        {
+            case "type":
+                target.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : string.Empty;
+                break;
+            case "press":
+                var button = target.GetComponent<Button>();
+                if (button.interactable) button.onClick.Invoke();
+                else Debug.Log(parts[1] + " is not interactable");
+                break;
+            case "show":
+                var text = target.GetComponent<Text>();
+                var field = target.GetComponent<InputField>();
+                var shown = target.GetComponent<Button>();
+                Debug.Log("[screen] " + parts[1] + ": " + (text != null ? text.text : field != null ? field.text : shown != null ? (shown.interactable ? "enabled" : "disabled") : target.activeSelf.ToString()));
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Debug.Log("Commands: type PATH TEXT, press PATH, show PATH, quit");
+                break;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Challenge : BaseC
+{
+    public ChallengeType challengeType;
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// A player's device as sent to "Devices/CreateDevice".
+/// </summary>
+[Serializable]
+public class DeviceS
+{
+    public int userId;
+    public string gcmId;
+}

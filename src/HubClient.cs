@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using SignalR.Client._20;
+using SignalR.Client._20.Hubs;
+using UnityEngine;
+
+/// <summary>
+/// The player's line to the other connected players through the server's hub. A message is
+/// "TYPE|senderUserId[|text]", sent to a friend's signalId; the hub also tells everyone when a player
+/// connects or leaves. Messages are handled on the frame loop.
+/// </summary>
+public class HubClient : MonoBehaviour
+{
+    public enum MessageType
+    {
+        REQUEST,
+        ACCEPT,
+        EMAIL,
+        DUEL,
+        DUELOK,
+        DUELREQUEST,
+        DUELCANCEL,
+        BUSY,
+        CHAT,
+        CHATREQUEST,
+        CHATQUIT,
+        CONNECTED,
+        DISCONNECTED
+    }
+
+    private static HubClient _instance;
+
+    public bool opponentBusy;
+
+    private HubConnection _connection;
+    private IHubProxy _proxy;
+    private readonly Queue<string> _received = new Queue<string>();
+
+    /// <summary>
+    /// Made on first use when no scene holds one.
+    /// </summary>
+    public static HubClient instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GameObject("HubClient").AddComponent<HubClient>();
+            }
+            return _instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (_instance != null && _instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        _instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Connects once, as the current player, to {serverUrl}/signalr.
+    /// </summary>
+    public void StartSignalR()
+    {
+        if (_connection != null)
+        {
+            return;
+        }
+        _connection = new HubConnection(RestIO.instance.serverUrl + "/signalr", "userId=" + GameManager.instance.playerProfil.user.userId);
+        _proxy = _connection.CreateProxy("GameHub");
+        _proxy.On<string>("receive", message =>
+        {
+            lock (_received)
+            {
+                _received.Enqueue(message);
+            }
+        });
+        _connection.Start().Finished += (sender, e) => Debug.Log("HubClient::StartSignalR : " + e.Result);
+    }
+
+    public void SendToClient(string signalId, string message)
+    {
+        if (_proxy == null || string.IsNullOrEmpty(signalId))
+        {
+            Debug.LogWarning("HubClient::SendToClient : not sent (not connected or no signalId) " + message);
+            return;
+        }
+        _proxy.Invoke("SendToClient", signalId, message);
+    }
+
+    public void NotifyFriendDuelCanceled(int friendId)
+    {
+        FriendsS friend = GameManager.instance.friends.GetFromId(friendId);
+        if (friend != null)
+        {
+            SendToClient(friend.signalId, MessageType.DUELCANCEL + "|" + GameManager.instance.playerProfil.user.userId);
+        }
+    }
+
+    void Update()
+    {
+        while (true)
+        {
+            string message;
+            lock (_received)
+            {
+                if (_received.Count == 0)
+                {
+                    return;
+                }
+                message = _received.Dequeue();
+            }
+            Dispatch(message);
+        }
+    }
+
+    /// <summary>
+    /// Friend requests and acceptances refresh the friends, a mail refreshes the mailbox, a busy
+    /// answer marks the invited friend busy, and connections change the friends' states.
+    /// </summary>
+    private void Dispatch(string message)
+    {
+        Debug.Log("HubClient::Dispatch : " + message);
+        string[] parts = message.Split('|');
+        MessageType type;
+        int senderId;
+        if (parts.Length < 2 || !Enum.TryParse(parts[0], out type) || !int.TryParse(parts[1], out senderId))
+        {
+            return;
+        }
+        switch (type)
+        {
+            case MessageType.REQUEST:
+            case MessageType.ACCEPT:
+                GameManager.instance.friends.UpdateSO(new object[] { false }, null, null, false);
+                break;
+            case MessageType.EMAIL:
+                GameManager.instance.inGameMessages.UpdateSO(null, null, null, false);
+                break;
+            case MessageType.BUSY:
+                opponentBusy = true;
+                break;
+            case MessageType.CONNECTED:
+            case MessageType.DISCONNECTED:
+                GameManager.instance.friends.SetState(senderId, type == MessageType.CONNECTED);
+                break;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (_connection != null)
+        {
+            _connection.Stop();
+            _connection = null;
+        }
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+}

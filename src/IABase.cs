@@ -1,0 +1,12 @@
+/// <summary>
+/// Shared definitions of the bots.
+/// </summary>
+public class IABase
+{
+    public enum IADifficulty
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

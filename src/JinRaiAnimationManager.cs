@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holder of the jinrai animations of the fight scene.
+/// </summary>
+public class JinRaiAnimationManager : MonoBehaviour
+{
+}

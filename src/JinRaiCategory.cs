@@ -1,0 +1,7 @@
+public enum JinRaiCategory
+{
+    None,
+    Attack,
+    Defense,
+    Magic
+}

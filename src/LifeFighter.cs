@@ -1,0 +1,81 @@
+using UnityEngine;
+
+/// <summary>
+/// Tracks one fighter's life, from its spirit's health, and shows every change on the fighter's
+/// life bar when it has one.
+/// </summary>
+public class LifeFighter
+{
+    protected Fighter _player;
+
+    public event AnimationEventHandler fighterKilled;
+
+    private int _lifeMax;
+    private float _currentLifePoints;
+
+    /// <summary>
+    /// finalHurtPercent (the life percent under which the spirit looks hurt) is for the spirit's
+    /// animations, which are not played here.
+    /// </summary>
+    public LifeFighter(Fighter playerM, float finalHurtPercent)
+    {
+        _player = playerM;
+        _lifeMax = GameManager.instance.spiritStats.GetFromSpiritId(_player.Spirit.id).GetHealth();
+        _currentLifePoints = _lifeMax;
+    }
+
+    public float pCurrentLifePoints
+    {
+        get { return _currentLifePoints; }
+    }
+
+    /// <summary>
+    /// 0 to 100.
+    /// </summary>
+    public float CurrentPercentLifePoints
+    {
+        get { return _lifeMax > 0 ? _currentLifePoints * 100f / _lifeMax : 0f; }
+    }
+
+    public void SubscribeFighterKilled(AnimationEventHandler method)
+    {
+        fighterKilled += method;
+    }
+
+    public void SetLifebarPoints()
+    {
+        if (_player.barAnimator)
+        {
+            _player.barAnimator.InitMaxLife(_lifeMax, _currentLifePoints);
+        }
+    }
+
+    /// <summary>
+    /// A new round redraws the bar with the life kept from the last one.
+    /// </summary>
+    public void InitLifeRound()
+    {
+        SetLifebarPoints();
+    }
+
+    /// <summary>
+    /// Adds value life points, or value percent of the max life when isPercent, up to the max.
+    /// </summary>
+    public void AddCurrentLife(float value, bool isPercent, bool animated)
+    {
+        float life = isPercent ? value * _lifeMax / 100f : value;
+        life = Mathf.Min(life, _lifeMax - _currentLifePoints);
+        _currentLifePoints += life;
+        if (_player.barAnimator)
+        {
+            if (animated)
+            {
+                _player.barAnimator.SetHealPoint(life);
+            }
+            else
+            {
+                _player.barAnimator.InitMaxLife(_lifeMax, _currentLifePoints);
+            }
+        }
+    }
+}

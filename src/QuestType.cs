@@ -1,0 +1,6 @@
+public enum QuestType
+{
+    None,
+    Quest,
+    Daily
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads scenes and calls back once the new scene has started. It runs on its own object, kept
+/// across loads and made on first use.
+/// </summary>
+public class SceneLoader : MonoBehaviour
+{
+    private static SceneLoader _instance;
+    private static string _previousScene = string.Empty;
+
+    public static void LoadSceneStatic(string scene, Action<object> callback, float callBackDelay, object userState)
+    {
+        Load(scene, callback, callBackDelay, userState, null, null);
+    }
+
+    /// <summary>
+    /// The scene that was active before the last load.
+    /// </summary>
+    public static string GetPreviousSceneName()
+    {
+        return _previousScene;
+    }
+
+    /// <summary>
+    /// Runs dataAction, loads the scene, then one frame later (the scene's objects have woken and
+    /// started) and callBackDelay seconds after, calls callback(userState) and then loaded.
+    /// </summary>
+    internal static void Load(string scene, Action<object> callback, float callBackDelay, object userState, Action dataAction, Action loaded)
+    {
+        if (_instance == null)
+        {
+            GameObject go = new GameObject("SceneLoader");
+            DontDestroyOnLoad(go);
+            _instance = go.AddComponent<SceneLoader>();
+        }
+
+        if (dataAction != null)
+        {
+            dataAction();
+        }
+        _previousScene = SceneManager.GetActiveScene().name;
+        SceneManager.LoadScene(scene);
+        _instance.StartCoroutine(CallBack(callback, callBackDelay, userState, loaded));
+    }
+
+    private static IEnumerator CallBack(Action<object> callback, float callBackDelay, object userState, Action loaded)
+    {
+        yield return null;
+        if (callBackDelay > 0f)
+        {
+            yield return new WaitForSeconds(callBackDelay);
+        }
+        if (callback != null)
+        {
+            callback(userState);
+        }
+        if (loaded != null)
+        {
+            loaded();
+        }
+    }
+}

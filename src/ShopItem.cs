@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// An article of the shop: what it gives (itemType, itemId, count) and what it costs (moneyType,
+/// cost). Its icon is ShopItem/<name>/icon.
+/// </summary>
+[Serializable]
+public class ShopItem : BaseC
+{
+    public enum ShopItemType
+    {
+        None,
+        Gems,
+        PassiveBonus,
+        Skin,
+        SpiritRunes
+    }
+
+    public enum ShopMoneyType
+    {
+        None,
+        RealMoney,
+        Gems,
+        BattlePoint,
+        Ad
+    }
+
+    public ShopItemType itemType;
+    public int itemId;
+    public int count;
+    public ShopMoneyType moneyType;
+    public int cost;
+    public int requireLevel;
+    public string description;
+    /// <summary>
+    /// How the store sells a RealMoney article.
+    /// </summary>
+    public ProductType consumptionType;
+
+    public Sprite ShopIcon
+    {
+        get { return GetObject<Sprite>("icon"); }
+    }
+}

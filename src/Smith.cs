@@ -1,0 +1,92 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The player's forge: its three slots and bonus points, kept in step with the server ("Smith").
+/// </summary>
+[Serializable]
+public class Smith : BaseSO
+{
+    public int xp;
+    public int buyedBonusPoints;
+    public int bonusXpSpendPoints;
+    public int bonusForgeSpendPoints;
+    public int bonusTimeSpendPoints;
+    public ForgeSlot forgeSlot1 = new ForgeSlot();
+    public ForgeSlot forgeSlot2 = new ForgeSlot();
+    public ForgeSlot forgeSlot3 = new ForgeSlot();
+
+    public override void UpdateSO(object[] param, Action<object, Exception, object> callback, object userState, bool displayLoader = true)
+    {
+        RestIO.instance.Request<SmithS>("Smith", "GetSmith", GameManager.instance.playerProfil.user.userId,
+            new Action<object, Exception, object>[] { UpdateSOCallback, callback }, userState, displayLoader, true, RestIO.RESTMethod.GET);
+    }
+
+    public override void Commit(object[] param, Action<object, Exception, object> callback = null, object userState = null, bool displayLoader = true)
+    {
+        SmithS smith = new SmithS
+        {
+            userId = GameManager.instance.playerProfil.user.userId,
+            xp = xp,
+            buyedBonusPoints = buyedBonusPoints,
+            bonusXpSpendPoints = bonusXpSpendPoints,
+            bonusForgeSpendPoints = bonusForgeSpendPoints,
+            bonusTimeSpendPoints = bonusTimeSpendPoints,
+            forgeSlot1 = forgeSlot1,
+            forgeSlot2 = forgeSlot2,
+            forgeSlot3 = forgeSlot3
+        };
+        RestIO.instance.Request<SmithS>("Smith", "UpdateSmith", smith,
+            new Action<object, Exception, object>[] { UpdateSOCallback, callback }, userState, displayLoader, true, RestIO.RESTMethod.POST);
+    }
+
+    /// <summary>
+    /// A player with no forge on the server yet keeps the local one.
+    /// </summary>
+    private void UpdateSOCallback(object obj, Exception error, object userState)
+    {
+        SmithS smith = obj as SmithS;
+        if (error != null || smith == null)
+        {
+            Debug.LogWarning("Smith not updated : " + (error != null ? error.Message : "no answer"));
+            return;
+        }
+        xp = smith.xp;
+        buyedBonusPoints = smith.buyedBonusPoints;
+        bonusXpSpendPoints = smith.bonusXpSpendPoints;
+        bonusForgeSpendPoints = smith.bonusForgeSpendPoints;
+        bonusTimeSpendPoints = smith.bonusTimeSpendPoints;
+        forgeSlot1 = smith.forgeSlot1 ?? forgeSlot1;
+        forgeSlot2 = smith.forgeSlot2 ?? forgeSlot2;
+        forgeSlot3 = smith.forgeSlot3 ?? forgeSlot3;
+    }
+
+    /// <summary>
+    /// A new forge: slot 1 open, slots 2 and 3 locked, no points spent.
+    /// </summary>
+    public void Reset()
+    {
+        xp = 0;
+        buyedBonusPoints = 0;
+        bonusXpSpendPoints = 0;
+        bonusForgeSpendPoints = 0;
+        bonusTimeSpendPoints = 0;
+        forgeSlot1.Reset(1);
+        forgeSlot2.Reset(2);
+        forgeSlot3.Reset(3);
+    }
+
+    /// <summary>
+    /// A timer, named after its slot, for each slot that is forging.
+    /// </summary>
+    public void CreateTimers()
+    {
+        foreach (ForgeSlot slot in new ForgeSlot[] { forgeSlot1, forgeSlot2, forgeSlot3 })
+        {
+            if (slot.slotState == ForgeSlot.State.Busy)
+            {
+                BKTimerManager.CreateTimer(slot.name, slot.endForging);
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine (UnityEngine): Animator keeps its parameters and the triggers set; no clip runs.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        internal string _state;
+        /// <summary>True for the state last given to Animator.Play.</summary>
+        public bool IsName(string name) { return _state != null && (_state == name || _state.EndsWith("." + name)); }
+        public float normalizedTime { get { return 1f; } }
+        public float length { get { return 0f; } }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public class Animator : Behaviour
+    {
+        private Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private string _state;
+
+        /// <summary>Every trigger set, in order (tests read it).</summary>
+        public List<string> triggersSet = new List<string>();
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        internal override void OnCloned()
+        {
+            _parameters = new Dictionary<string, object>();
+            triggersSet = new List<string>();
+        }
+
+        private T Get<T>(string name) { return _parameters.TryGetValue(name, out object v) && v is T t ? t : default(T); }
+
+        public void SetTrigger(string name)
+        {
+            _parameters[name] = true;
+            triggersSet.Add(name);
+        }
+
+        public void ResetTrigger(string name) { _parameters[name] = false; }
+        public void SetBool(string name, bool value) { _parameters[name] = value; }
+        public bool GetBool(string name) { return Get<bool>(name); }
+        public void SetInteger(string name, int value) { _parameters[name] = value; }
+        public int GetInteger(string name) { return Get<int>(name); }
+        public void SetFloat(string name, float value) { _parameters[name] = value; }
+        public float GetFloat(string name) { return Get<float>(name); }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { _state = stateName; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { _state = _state }; }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+}

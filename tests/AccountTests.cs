@@ -1,0 +1,96 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AccountTests
+{
+    private const string Create = "Canvas/NewUser/Form/";
+    private const string Restore = "Canvas/Restore/Form/";
+
+    private static void CreateAccount(GameRun run, string email, string password)
+    {
+        run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
+        run.Do("press Canvas/NewOrRestore/New", "type " + Create + "UserName " + email, "type " + Create + "Password " + password,
+               "type " + Create + "RePassword " + password, "press " + Create + "OK");
+    }
+
+    private static void ReachMainMenu(GameRun run)
+    {
+        run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
+        Assert.Equal("100%", run.launcher.progressBar.value.text);
+    }
+
+    [Fact]
+    public void CreatedAccountReachesMainMenuWithItsDataAndRestoresInAFreshRun()
+    {
+        using (var run = new GameRun().Start())
+        {
+            CreateAccount(run, "alice@example.com", "secret1");
+            ReachMainMenu(run);
+            var user = GameManager.instance.playerProfil.user;
+            Assert.Equal("alice@example.com", PlayerPrefs.GetString("email"));
+            Assert.Equal(user.userId, RestIO.instance.userId);
+            var spirits = run.server.Store.Set(user.userId, "userspirits");
+            Assert.NotEmpty(spirits);
+            Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
+            Assert.Equal(run.server.Store.Set(user.userId, "userweapons").Count, GameManager.instance.userWeapons.list.Count);
+
+            run.Start();
+            run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
+            run.Do("press Canvas/NewOrRestore/Restore", "type " + Restore + "Email alice@example.com", "type " + Restore + "Password secret1",
+                   "press " + Restore + "OK");
+            ReachMainMenu(run);
+            Assert.Equal(user.userId, GameManager.instance.playerProfil.user.userId);
+            Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
+        }
+    }
+
+    [Fact]
+    public void TakenNameIsShownInTheForm()
+    {
+        using (var run = new GameRun().Start())
+        {
+            CreateAccount(run, "bob@example.com", "secret1");
+            ReachMainMenu(run);
+            run.Start();
+            CreateAccount(run, "bob@example.com", "other12");
+            run.Until(() => run.Shown(Create + "Error") != string.Empty, "the error text");
+            Assert.Equal("This name is already taken", run.Shown(Create + "Error"));
+            Assert.True(run.launcher.createProfil.okBtn.interactable);
+            Assert.Single(run.server.Store.Accounts);
+        }
+    }
+
+    [Fact]
+    public void WrongPasswordIsRefused()
+    {
+        using (var run = new GameRun().Start())
+        {
+            CreateAccount(run, "carol@example.com", "secret1");
+            ReachMainMenu(run);
+            run.Start();
+            run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
+            run.Do("press Canvas/NewOrRestore/Restore", "type " + Restore + "Email carol@example.com", "type " + Restore + "Password wrong12", "press " + Restore + "OK");
+            run.Until(() => run.Shown(Restore + "Error") != string.Empty, "the error text");
+            Assert.Equal("Wrong email or password", run.Shown(Restore + "Error"));
+            Assert.True(run.launcher.restoreProfil.okBtn.interactable);
+            Assert.NotEqual("Main Menu", SceneManager.GetActiveScene().name);
+        }
+    }
+
+    [Fact]
+    public void ShortOrEmptyPasswordKeepsOkDisabled()
+    {
+        using (var run = new GameRun().Start())
+        {
+            run.Do("type " + Restore + "Email dan@example.com", "type " + Restore + "Password abc");
+            Assert.False(run.launcher.restoreProfil.okBtn.interactable);
+            run.Do("type " + Restore + "Password abcd");
+            Assert.True(run.launcher.restoreProfil.okBtn.interactable);
+            run.Do("type " + Restore + "Password");
+            Assert.False(run.launcher.restoreProfil.okBtn.interactable);
+            Assert.Equal("Please enter a password", run.Shown(Restore + "Error"));
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the game as a player starts it: the server stand-in in-process, then the first
+/// scene; input goes through the host's console commands.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly Server server;
+    public GameLauncher launcher;
+
+    public GameRun(string serverVersion = "1.0.0")
+    {
+        server = new Server(Server.FreePort()) { Version = serverVersion };
+        server.Start();
+    }
+
+    /// <summary>
+    /// A fresh start of the game on a new device.
+    /// </summary>
+    public GameRun Start(string serverUrl = null)
+    {
+        Fresh();
+        launcher = FirstScene.Build(serverUrl ?? server.Url);
+        return this;
+    }
+
+    /// <summary>
+    /// An empty engine on a new device, before a scene is built.
+    /// </summary>
+    public void Fresh()
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+    }
+
+    public void Until(Func<bool> condition, string what)
+    {
+        Assert.True(EngineLoop.RunUntil(condition), "never reached: " + what);
+    }
+
+    public void Do(params string[] commands)
+    {
+        foreach (var command in commands)
+        {
+            Program.Command(command);
+        }
+    }
+
+    public string Shown(string path)
+    {
+        return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        server.Dispose();
+    }
+}
