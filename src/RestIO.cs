@@ -25,7 +25,10 @@ public class RestIO : MonoBehaviour
     public int userId;
     public GameLauncher.Platform platform;
     public string gcmID;
-    public HubClient hubClient;
+    public HubClient hubClient
+    {
+        get { return HubClient.instance; }
+    }
     /// <summary>
     /// Shown while a request that displays the loader is running.
     /// </summary>

@@ -36,6 +36,7 @@ public class AccountTests
             Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
             Assert.Equal(run.server.Store.Set(user.userId, "userweapons").Count, GameManager.instance.userWeapons.list.Count);
 
+            run.server.Store.Profile(user.userId)["spiritRune"] = 11;
             run.Start();
             run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
             run.Do("press Canvas/NewOrRestore/Restore", "type " + Restore + "Email alice@example.com", "type " + Restore + "Password secret1",
@@ -43,6 +44,10 @@ public class AccountTests
             ReachMainMenu(run);
             Assert.Equal(user.userId, GameManager.instance.playerProfil.user.userId);
             Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
+            // Eleven spirit runes became two runes of random spirits.
+            var profile = run.server.Store.Profile(user.userId);
+            Assert.Equal(0, (int)profile["spiritRune"]);
+            Assert.Equal(2, profile["runes"].Sum(r => (int)r["count"]));
         }
     }
 

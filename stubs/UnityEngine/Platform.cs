@@ -33,8 +33,8 @@ namespace UnityEngine
     {
         private static string _persistentDataPath;
 
-        /// <summary>Settable; default "1.0.0".</summary>
-        public static string version { get; set; } = "1.0.0";
+        /// <summary>Env var GAME_VERSION, else "1.0.0"; settable.</summary>
+        public static string version { get; set; } = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0.0";
 
         /// <summary>Env var GAME_DATA_PATH, else a folder under the temp dir; settable.</summary>
         public static string persistentDataPath
