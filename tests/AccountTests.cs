@@ -22,7 +22,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void CreatedAccountReachesMainMenuWithItsDataAndRestoresInAFreshRun()
+    public void CreatedAccountReachesMainMenuWithItsDataAndIsRemembered()
     {
         using (var run = new GameRun().Start())
         {
@@ -36,16 +36,33 @@ public class AccountTests
             Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
             Assert.Equal(run.server.Store.Set(user.userId, "userweapons").Count, GameManager.instance.userWeapons.list.Count);
 
-            run.server.Store.Profile(user.userId)["spiritRune"] = 11;
+            run.Start(newDevice: false);
+            ReachMainMenu(run);
+            Assert.Empty(run.launcher.newOrRestorePopUp.triggersSet);
+            Assert.Equal(user.userId, GameManager.instance.playerProfil.user.userId);
+        }
+    }
+
+    [Fact]
+    public void RestoredAccountOnAnotherDeviceReachesMainMenu()
+    {
+        using (var run = new GameRun().Start())
+        {
+            CreateAccount(run, "erin@example.com", "secret1");
+            ReachMainMenu(run);
+            int userId = GameManager.instance.playerProfil.user.userId;
+            var spirits = run.server.Store.Set(userId, "userspirits").Select(s => (int)s["spiritId"]).ToList();
+            run.server.Store.Profile(userId)["spiritRune"] = 11;
+
             run.Start();
             run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
-            run.Do("press Canvas/NewOrRestore/Restore", "type " + Restore + "Email alice@example.com", "type " + Restore + "Password secret1",
+            run.Do("press Canvas/NewOrRestore/Restore", "type " + Restore + "Email erin@example.com", "type " + Restore + "Password secret1",
                    "press " + Restore + "OK");
             ReachMainMenu(run);
-            Assert.Equal(user.userId, GameManager.instance.playerProfil.user.userId);
-            Assert.Equal(spirits.Select(s => (int)s["spiritId"]), GameManager.instance.userSpirits.list.Select(s => s.spiritId));
+            Assert.Equal(userId, GameManager.instance.playerProfil.user.userId);
+            Assert.Equal(spirits, GameManager.instance.userSpirits.list.Select(s => s.spiritId));
             // Eleven spirit runes became two runes of random spirits.
-            var profile = run.server.Store.Profile(user.userId);
+            var profile = run.server.Store.Profile(userId);
             Assert.Equal(0, (int)profile["spiritRune"]);
             Assert.Equal(2, profile["runes"].Sum(r => (int)r["count"]));
         }

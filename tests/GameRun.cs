@@ -22,22 +22,25 @@ public sealed class GameRun : IDisposable
     }
 
     /// <summary>
-    /// A fresh start of the game on a new device.
+    /// A fresh start of the game, on a new device unless told otherwise.
     /// </summary>
-    public GameRun Start(string serverUrl = null)
+    public GameRun Start(string serverUrl = null, bool newDevice = true)
     {
-        Fresh();
+        Fresh(newDevice);
         launcher = FirstScene.Build(serverUrl ?? server.Url);
         return this;
     }
 
     /// <summary>
-    /// An empty engine on a new device, before a scene is built.
+    /// An empty engine, before a scene is built.
     /// </summary>
-    public void Fresh()
+    public void Fresh(bool newDevice = true)
     {
         EngineLoop.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        if (newDevice)
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        }
     }
 
     public void Until(Func<bool> condition, string what)
