@@ -68,6 +68,11 @@ public static class Program
     {
         var parts = line.Trim().Split(' ', 3);
         var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+        if (parts.Length > 1 && target == null)
+        {
+            Debug.Log("[screen] nothing at " + parts[1]);
+            return;
+        }
         switch (parts[0])
         {
             case "type":
