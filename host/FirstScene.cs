@@ -23,6 +23,7 @@ public static class FirstScene
 
     public static GameLauncher Build(string serverUrl)
     {
+        Scenes.Hook();
         var canvas = Managers(serverUrl);
 
         var root = new GameObject("GameLauncher");

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Animator keeps its parameters and the triggers set; no clip runs.
+// Stand-in for the Unity engine (UnityEngine): Animator keeps its parameters and the triggers set; no clip runs,
+// but a clip's end that the scene's builder names is called on the frame loop.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,6 +20,7 @@ namespace UnityEngine
     {
         private Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private string _state;
+        private Dictionary<string, List<KeyValuePair<float, Action>>> _clipEnds = new Dictionary<string, List<KeyValuePair<float, Action>>>();
 
         /// <summary>Every trigger set, in order (tests read it).</summary>
         public List<string> triggersSet = new List<string>();
@@ -28,6 +31,28 @@ namespace UnityEngine
         {
             _parameters = new Dictionary<string, object>();
             triggersSet = new List<string>();
+            _clipEnds = new Dictionary<string, List<KeyValuePair<float, Action>>>();
+        }
+
+        /// <summary>
+        /// The scene's builder tells what the clip that a trigger (or a state given to Play) starts
+        /// calls at its end (an animation event, a StateMachineBehaviour), and after how long; each
+        /// time that trigger is set, the call runs on the frame loop while this Animator lives.
+        /// </summary>
+        public void OnClipEnd(string triggerOrState, float seconds, Action call)
+        {
+            if (!_clipEnds.ContainsKey(triggerOrState)) _clipEnds[triggerOrState] = new List<KeyValuePair<float, Action>>();
+            _clipEnds[triggerOrState].Add(new KeyValuePair<float, Action>(seconds, call));
+        }
+
+        private void PlayClip(string name)
+        {
+            List<KeyValuePair<float, Action>> ends;
+            if (!_clipEnds.TryGetValue(name, out ends)) return;
+            foreach (var end in ends)
+            {
+                EngineLoop.After(this, end.Key, end.Value);
+            }
         }
 
         private T Get<T>(string name) { return _parameters.TryGetValue(name, out object v) && v is T t ? t : default(T); }
@@ -36,6 +61,7 @@ namespace UnityEngine
         {
             _parameters[name] = true;
             triggersSet.Add(name);
+            PlayClip(name);
         }
 
         public void ResetTrigger(string name) { _parameters[name] = false; }
@@ -45,7 +71,7 @@ namespace UnityEngine
         public int GetInteger(string name) { return Get<int>(name); }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { _state = stateName; }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { _state = stateName; PlayClip(stateName); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { _state = _state }; }
     }
 

@@ -30,6 +30,13 @@ namespace UnityEngine
     {
         private enum Phase { Fixed, Update, EndOfFrame }
 
+        private class DelayedCall
+        {
+            public Object owner;
+            public double time;
+            public Action call;
+        }
+
         private class InvokeCall
         {
             public MonoBehaviour owner;
@@ -42,6 +49,7 @@ namespace UnityEngine
         internal static List<AsyncOperation> _operations = new List<AsyncOperation>();
         private static List<Coroutine> _coroutines = new List<Coroutine>();
         private static List<InvokeCall> _invokes = new List<InvokeCall>();
+        private static List<DelayedCall> _delayed = new List<DelayedCall>();
         private static List<KeyValuePair<Object, double>> _destroyQueue = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<(Type, string, bool), MethodInfo> _methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
@@ -111,6 +119,7 @@ namespace UnityEngine
             _operations.Clear();
             _coroutines.Clear();
             _invokes.Clear();
+            _delayed.Clear();
             _destroyQueue.Clear();
             Time._time = Time._unscaled = 0;
             Time.frameCount = 0;
@@ -299,6 +308,12 @@ namespace UnityEngine
             CancelInvoke(mb, null);
         }
 
+        /// <summary>Calls call after seconds of game time, on the frame loop, unless owner is destroyed by then.</summary>
+        internal static void After(Object owner, float seconds, Action call)
+        {
+            _delayed.Add(new DelayedCall { owner = owner, time = Time._time + seconds, call = call });
+        }
+
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {
             _invokes.Add(new InvokeCall { owner = owner, method = method, time = Time._time + time, repeat = repeat });
@@ -316,6 +331,19 @@ namespace UnityEngine
 
         private static void RunInvokes()
         {
+            foreach (DelayedCall due in _delayed.FindAll(d => Time._time + 1e-4 >= d.time))
+            {
+                _delayed.Remove(due);
+                if (Object.IsNull(due.owner)) continue;
+                try
+                {
+                    due.call();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             foreach (InvokeCall call in _invokes.ToArray())
             {
                 if (call.owner._destroyed)

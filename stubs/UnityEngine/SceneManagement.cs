@@ -93,6 +93,14 @@ namespace UnityEngine.SceneManagement
             }
             Scene loaded = new Scene { name = name, buildIndex = _names.IndexOf(name), isLoaded = true };
             sceneLoaded?.Invoke(loaded, mode);
+            // Then the engine tells every live script of the new level.
+            foreach (GameObject go in EngineLoop._objects.ToArray())
+            {
+                foreach (Component c in go._components.ToArray())
+                {
+                    if (c is MonoBehaviour mb && !mb._destroyed && mb._awoken) EngineLoop.Call(mb, "OnLevelWasLoaded", loaded.buildIndex);
+                }
+            }
         }
     }
 }

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The engine's part of each scene that the code loads: when a scene loads, its builder makes the
+/// objects that the scene holds, wired as the scene wires them (one small builder per scene).
+/// </summary>
+public static class Scenes
+{
+    public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
+    {
+    };
+
+    /// <summary>
+    /// Called by FirstScene.Build: each load of a named scene runs its builder.
+    /// </summary>
+    public static void Hook()
+    {
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            Action build;
+            if (builders.TryGetValue(scene.name, out build))
+            {
+                build();
+            }
+        };
+    }
+}
