@@ -10,6 +10,7 @@ public static class Scenes
 {
     public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
+        ["Main Menu"] = MainMenuScene.Build,
     };
 
     /// <summary>
