@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's energy, spent to start fights: the recovery settings and timer of its
-/// EnergyTracker, run every frame.
+/// EnergyTracker, run every frame. One is kept across scenes.
 /// </summary>
 public class EnergyMgr : MonoBehaviour
 {
@@ -26,6 +26,7 @@ public class EnergyMgr : MonoBehaviour
     void Awake()
     {
         instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     void Update()

@@ -140,8 +140,8 @@ public class EnergyTracker : BaseC
 		GameManager.instance.playerProfil.UpdateSO(null, (obj, ex, userstate)=>{
 			if(ex == null)
 			{
-				// When energy is too low nothing is deducted, but the commit still runs and the
-				// callback can report success.
+				// When energy is too low nothing is deducted or committed, and the callback
+				// reports failure.
 				if(_Energy >= energy)
 				{
 					// Spending from full energy starts the recovery timer at a full period.
@@ -150,6 +150,11 @@ public class EnergyTracker : BaseC
 						_recoverPassedTime = _recoverEnergyTime;
 					}
 					_Energy -= energy;
+				}
+				else
+				{
+					callBack(false);
+					return;
 				}
 				GameManager.instance.playerProfil.Commit(
 					new object[]{new UpdateTag[]{UpdateTag.Energy}},

@@ -1,10 +1,12 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The jinrai selector of the arena screen: the three jinrai slots of the current spirit (one per
-/// symbol), their locks, and the link mark of the slot being filled. Cancelling restores the
-/// jinrais the screen was opened with.
+/// symbol), their locks, the link mark of the slot being filled, and a button per owned jinrai the
+/// spirit may use, which fills the linked slot. Cancelling restores the jinrais the screen was
+/// opened with.
 /// </summary>
 public class PhasePre0JinraisSelection : MonoBehaviour
 {
@@ -35,6 +37,12 @@ public class PhasePre0JinraisSelection : MonoBehaviour
     private UserJinRai[] _opened = new UserJinRai[3];
 
     /// <summary>
+    /// Copied once per usable jinrai under jinraisParent.
+    /// </summary>
+    public Button jinraiTemplate;
+    public Transform jinraisParent;
+
+    /// <summary>
     /// Fills the slots with the spirit's jinrais (from the player's JinraisCodex).
     /// </summary>
     public void CreateJinraisSelectionScreen(int spiritId)
@@ -46,6 +54,36 @@ public class PhasePre0JinraisSelection : MonoBehaviour
             int id = ids[i];
             jinRaiChosen[i].infos = id > 0 ? GameManager.instance.JinraisCodex.list.Find(j => j.id == id) : null;
             _opened[i] = jinRaiChosen[i].infos;
+        }
+
+        foreach (Button old in jinraisParent.GetComponentsInChildren<Button>())
+        {
+            Destroy(old.gameObject);
+        }
+        foreach (UserJinRai owned in GameManager.instance.JinraisCodex.list)
+        {
+            JinRai jinrai = GameManager.instance.JinraisItems.GetFromId(owned.jinRaiId);
+            if (jinrai != null && (jinrai.spiritId == spirit.spiritId || jinrai.spiritId == -1))
+            {
+                Button button = Instantiate(jinraiTemplate, jinraisParent);
+                button.name = jinrai.name;
+                button.gameObject.SetActive(true);
+                button.onClick.AddListener(() => FillLinked(owned));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Puts the jinrai in the linked slot.
+    /// </summary>
+    public void FillLinked(UserJinRai jinrai)
+    {
+        for (int i = 0; i < jinRaiChosen.Length; i++)
+        {
+            if (jinRaiChosen[i].link.activeSelf)
+            {
+                jinRaiChosen[i].infos = jinrai;
+            }
         }
     }
 

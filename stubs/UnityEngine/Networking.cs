@@ -54,6 +54,7 @@ namespace UnityEngine.Networking
         private static readonly HttpClient _client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
         private Task<HttpResponseMessage> _task;
+        private static Task _last = Task.CompletedTask;
         private CancellationTokenSource _cancel;
 
         public string url { get; set; }
@@ -115,8 +116,11 @@ namespace UnityEngine.Networking
             }
             _cancel = new CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 100));
             CancellationToken token = _cancel.Token;
-            _task = Task.Run(async () =>
+            // Requests reach the server in the order they were sent, as over one connection.
+            Task previous = _last;
+            _last = _task = Task.Run(async () =>
             {
+                await previous.ContinueWith(t => { }).ConfigureAwait(false);
                 HttpResponseMessage response = await _client.SendAsync(message, token).ConfigureAwait(false);
                 await response.Content.LoadIntoBufferAsync().ConfigureAwait(false);
                 return response;
