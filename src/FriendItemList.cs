@@ -283,7 +283,7 @@ public class FriendItemList : MonoBehaviour, IGoogleEvent
 		if (!CheckFriendLimit(true))
 			return;
 
-		GameManager.instance.friends.RefreshOne(friend, RefreshAcceptCallback);
+		GameManager.instance.friends.RefreshOne(friend, RefreshAcceptCallback, friend, true);
 	}
 
 	void RefreshAcceptCallback(object obj, Exception error, object userState)

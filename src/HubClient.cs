@@ -121,7 +121,8 @@ public class HubClient : MonoBehaviour
 
     /// <summary>
     /// Friend requests and acceptances refresh the friends, a mail refreshes the mailbox, a busy
-    /// answer marks the invited friend busy, and connections change the friends' states.
+    /// answer marks the invited friend busy, and connections change the friends' states. A duel
+    /// invitation is shown as a notice; chat lines, requests and leaving go to the friends screen.
     /// </summary>
     private void Dispatch(string message)
     {
@@ -144,6 +145,30 @@ public class HubClient : MonoBehaviour
                 break;
             case MessageType.BUSY:
                 opponentBusy = true;
+                break;
+            case MessageType.DUEL:
+                if (NotificationManager.instance != null && GameManager.instance.friends.GetFromId(senderId) != null)
+                {
+                    NotificationManager.instance.Show(type, GameManager.instance.friends.GetFromId(senderId));
+                }
+                break;
+            case MessageType.CHAT:
+                if (FindObjectOfType<ChatManager>() != null)
+                {
+                    FindObjectOfType<ChatManager>().DisplayMessage(parts[1], message.Substring(parts[0].Length + parts[1].Length + 2));
+                }
+                break;
+            case MessageType.CHATREQUEST:
+                foreach (FriendItemList item in FindObjectsOfType<FriendItemList>())
+                {
+                    item.recieveChatRequest |= item.friend.id == senderId;
+                }
+                break;
+            case MessageType.CHATQUIT:
+                if (FindObjectOfType<ChatManager>() != null && GameManager.instance.friends.GetFromId(senderId) != null)
+                {
+                    FindObjectOfType<ChatManager>().Quit(GameManager.instance.friends.GetFromId(senderId));
+                }
                 break;
             case MessageType.CONNECTED:
             case MessageType.DISCONNECTED:

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows how much of a resource the player has. Spending shows at once (Use) and a refund or a
-/// gain is added back (Provision), before the profile itself changes.
+/// Shows how much of a resource the player has. Spending (Use) and a refund or a gain (Provision)
+/// change the player's count at once, before it is committed.
 /// </summary>
 public class RessourcesDisplay : MonoBehaviour
 {
@@ -23,27 +23,33 @@ public class RessourcesDisplay : MonoBehaviour
 
     private void OnEnable()
     {
-        UserNetwork user = GameManager.instance.playerProfil.user;
-        switch (type)
-        {
-            case RessourceType.BattlePoint: _value = user.battlePoint; break;
-            case RessourceType.Gems: _value = user.gems; break;
-            case RessourceType.Energy: _value = user.energy; break;
-            case RessourceType.SpiritRune: _value = user.spiritRune; break;
-            case RessourceType.JinraiParchment: _value = user.jinraiParchment; break;
-        }
-        Refresh();
+        Add(0);
     }
 
     public void Provision(int amount)
     {
-        _value += amount;
-        Refresh();
+        Add(amount);
     }
 
     public void Use(int amount)
     {
-        _value -= amount;
+        Add(-amount);
+    }
+
+    /// <summary>
+    /// Changes the player's own count of the resource, and shows it.
+    /// </summary>
+    private void Add(int amount)
+    {
+        UserNetwork user = GameManager.instance.playerProfil.user;
+        switch (type)
+        {
+            case RessourceType.BattlePoint: _value = user.battlePoint += amount; break;
+            case RessourceType.Gems: _value = user.gems += amount; break;
+            case RessourceType.Energy: _value = user.energy += amount; break;
+            case RessourceType.SpiritRune: _value = user.spiritRune += amount; break;
+            case RessourceType.JinraiParchment: _value = user.jinraiParchment += amount; break;
+        }
         Refresh();
     }
 

@@ -10,6 +10,12 @@ public class RessourcesMgr : MonoBehaviour
 
     public RessourcesDisplay.RessourceType selected;
 
+    /// <summary>
+    /// The header's gems and battle points (medals).
+    /// </summary>
+    public RessourcesDisplay gems;
+    public RessourcesDisplay medals;
+
     void Awake()
     {
         instance = this;

@@ -36,14 +36,14 @@ namespace GameServer
                 ["UserPassiveBonus/GetPassiveBonus"] = r => r.Store.Set(r.InputId, "passivebonus"),
                 ["UserPassiveBonus/AddOrUpdate"] = r => SaveBonus(r, (JObject)r.Input),
                 ["UserPassiveBonus/AddOrUpdateSeveral"] = r => r.Input.Select(b => SaveBonus(r, (JObject)b)).ToArray(),
-                ["Friends/Get"] = r => r.Store.Set(r.InputId, "friends"),
-                ["Emails/GetEmails"] = r => r.Store.Set(r.InputId, "emails"),
+                ["Emails/GetEmails"] = GetEmails,
                 ["Emails/SendEmail"] = r => SendEmail(r, (JObject)r.Input),
                 ["Emails/SendEmails"] = r => r.Input.Select(m => SendEmail(r, (JObject)m)).ToArray(),
                 ["Emails/DeleteEmail"] = DeleteEmail,
             };
             DataRoutes.Register(routes);
             HubRoutes.Register(routes);
+            FriendRoutes.Register(routes);
             return routes;
         }
 
@@ -148,7 +148,7 @@ namespace GameServer
 
         /// <summary>
         /// The mail goes into its destination player's "emails" set, with a new id and the server's
-        /// date.
+        /// date; one sent without a later expiration expires in MailDays days.
         /// </summary>
         private static JObject SendEmail(Request r, JObject mail)
         {
@@ -156,7 +156,24 @@ namespace GameServer
             r.Store.Profile(destination);
             mail["id"] = -1;
             mail["currentDate"] = DateTime.UtcNow;
+            if (mail["expiration"] == null || (DateTime)mail["expiration"] <= DateTime.UtcNow)
+            {
+                mail["expiration"] = DateTime.UtcNow.AddDays(MailDays);
+            }
+            FriendRoutes.GiftSent(r, mail);
             return r.Store.Save(destination, "emails", mail);
+        }
+
+        public const int MailDays = 7;
+
+        /// <summary>
+        /// The player's mail, each with the server's date now (currentDate).
+        /// </summary>
+        private static object GetEmails(Request r)
+        {
+            List<JObject> mails = r.Store.Set(r.InputId, "emails");
+            mails.ForEach(m => m["currentDate"] = DateTime.UtcNow);
+            return mails;
         }
 
         /// <summary>

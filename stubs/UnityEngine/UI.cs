@@ -271,6 +271,9 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour { }
 
+    /// <summary>A text's colour gradient effect; nothing is drawn.</summary>
+    public class Gradient : UIBehaviour { }
+
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
