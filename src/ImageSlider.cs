@@ -80,8 +80,8 @@ public class ImageSlider : MonoBehaviour
         childList[1].SetAsFirstSibling();
 
         RectTransform temp = childList[0];
-        childList[0] = childList[1];
-        childList[childList.Count - 1] = temp;
+        childList.RemoveAt(0);
+        childList.Add(temp);
     }
 
     public void Next()

@@ -66,7 +66,7 @@ public static class VectorExtension
     /// <summary>
     /// Midpoint: (0,0) and (4,2) give (2,1).
     /// </summary>
-    public static Vector2 Middle(Vector2 v1,Vector2 v2)
+    public static Vector2 Middle(this Vector2 v1,Vector2 v2)
     {
         return new Vector2((v1.x + v2.x) / 2, (v1.y + v2.y) / 2);
     }

@@ -13,6 +13,16 @@ public class SynchronizerData
         UpBeat = 4,
         DownBeat = 8
     }
+
+    public enum BeatValue
+    {
+        None,
+        WholeBeat,
+        HalfBeat,
+        QuarterBeat,
+        EighthBeat,
+        SixteenthBeat
+    }
 }
 
 public class BeatObserver : MonoBehaviour

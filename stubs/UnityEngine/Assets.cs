@@ -56,6 +56,8 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
         public void SetFloat(string name, float value) { _floats[name] = value; }
         public float GetFloat(string name) { return _floats.TryGetValue(name, out float v) ? v : 0f; }
+        public void SetTextureScale(string name, Vector2 scale) { }
+        public void SetMatrix(string name, Matrix4x4 value) { }
     }
 
     public class Mesh : Object

@@ -80,6 +80,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
+        public Image image { get { return GetComponent<Image>(); } }
     }
 
     public class Button : Selectable

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// One entry of an AnimationSender's list of custom events.
+/// </summary>
+[Serializable]
+public class CustomEventRaiser
+{
+}
