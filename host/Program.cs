@@ -20,12 +20,15 @@ public static class Program
     public static int Main(string[] args)
     {
         var server = "http://127.0.0.1:5080";
+        string first = null;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--server") server = args[i + 1];
+            if (args[i] == "--scene") first = args[i + 1];
         }
         SceneManager.sceneLoaded += (scene, mode) => Debug.Log("[screen] scene " + scene.name);
-        FirstScene.Build(server);
+        if (first == null) FirstScene.Build(server);
+        else Scenes.Play(first);
 
         var lines = new BlockingCollection<string>();
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Add(line); lines.Add("quit"); }) { IsBackground = true }.Start();
@@ -67,6 +70,8 @@ public static class Program
     public static void Command(string line)
     {
         var parts = line.Trim().Split(' ', 3);
+        // Only "type" has a third part: the others take the rest of the line as the path.
+        if (parts.Length > 2 && parts[0] != "type") parts = new[] { parts[0], parts[1] + " " + parts[2] };
         var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
         if (parts.Length > 1 && target == null)
         {
@@ -76,7 +81,9 @@ public static class Program
         switch (parts[0])
         {
             case "type":
-                target.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : string.Empty;
+                var input = target.GetComponent<InputField>();
+                input.text = parts.Length > 2 ? parts[2] : string.Empty;
+                input.onEndEdit.Invoke(input.text);
                 break;
             case "press":
                 var button = target.GetComponent<Button>();

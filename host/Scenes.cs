@@ -11,7 +11,17 @@ public static class Scenes
     public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
         ["Main Menu"] = MainMenuScene.Build,
+        ["Designer"] = DesignerScene.Build,
     };
+
+    /// <summary>
+    /// Plays a scene by name in the first scene's place, as the engine does (host: --scene NAME).
+    /// </summary>
+    public static void Play(string name)
+    {
+        Hook();
+        SceneManager.LoadScene(name);
+    }
 
     /// <summary>
     /// Called by FirstScene.Build: each load of a named scene runs its builder.

@@ -7,6 +7,11 @@ using System.Collections.Generic;
 [Serializable]
 public abstract class MultiItemSO : BaseSO
 {
+    /// <summary>
+    /// The name the designer shows for the set; empty, it shows the asset's name.
+    /// </summary>
+    public string FILE_NAME = string.Empty;
+
     public abstract void Add(BaseC item);
 
     public abstract void Remove(BaseC item);
