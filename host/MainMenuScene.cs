@@ -11,6 +11,7 @@ public static partial class MainMenuScene
 {
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
+        PVE,
     };
 
     public static void Build()
