@@ -80,6 +80,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
+        public Image image { get { return GetComponent<Image>(); } }
     }
 
     public class Button : Selectable
@@ -270,6 +271,9 @@ namespace UnityEngine.UI
     }
 
     public class ContentSizeFitter : UIBehaviour { }
+
+    /// <summary>A text's colour gradient effect; nothing is drawn.</summary>
+    public class Gradient : UIBehaviour { }
 
     public static class LayoutRebuilder
     {
