@@ -13,6 +13,7 @@ public static partial class MainMenuScene
     {
         Arena,
         PVE,
+        Shop,
     };
 
     public static void Build()

@@ -1,0 +1,100 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Job 15: the shop's articles, bought with gems, battle points, real money or an ad.
+/// </summary>
+public class ShopTests
+{
+    private const string Products = "Canvas/Shop/Products/";
+    private const string Confirm = "Canvas/ShopConfirmPurchase(Clone)/";
+
+    /// <summary>
+    /// A new player in the shop, with these gems and battle points on the server and the device.
+    /// </summary>
+    private static int OpenShop(GameRun run, string email, int gems, int points)
+    {
+        int userId = ArenaTests.NewPlayer(run, email);
+        run.server.Store.Profile(userId)["gems"] = gems;
+        run.server.Store.Profile(userId)["battlePoint"] = points;
+        GameManager.instance.playerProfil.user.gems = gems;
+        GameManager.instance.playerProfil.user.battlePoint = points;
+        run.Until(() => GameObject.Find("Canvas/ShopButton") != null, "the shop button");
+        run.Do("press Canvas/ShopButton");
+        run.Until(() => GameObject.Find(Products + "gems") != null, "the gems tab");
+        return userId;
+    }
+
+    private static int Stored(GameRun run, int userId, string field)
+    {
+        return (int)run.server.Store.Profile(userId)[field];
+    }
+
+    [Fact]
+    public void NewPlayerBuysWithEachMoney()
+    {
+        using (var run = new GameRun().Start())
+        {
+            int userId = OpenShop(run, "shopper@example.com", 20, 50);
+            Assert.Equal("0.99", run.Shown(Products + "gems/Price"));
+            Assert.Equal("EUR", run.Shown(Products + "gems/Currency"));
+            Assert.Equal("Free", run.Shown(Products + "gem/Price"));
+
+            // The store answers unpaid: nothing is given; a paid purchase gives 100 gems.
+            run.Do("press " + Products + "gems", "press " + Confirm + "Confirm");
+            for (int i = 0; i < 10; i++) EngineLoop.Step();
+            Assert.Equal(20, Stored(run, userId, "gems"));
+            StandInStore.nextPurchaseSucceeds = true;
+            run.Do("press " + Confirm + "Confirm");
+            run.Until(() => Stored(run, userId, "gems") == 120 && GameObject.Find(Confirm) == null, "the paid gems");
+
+            // An ad gives one gem.
+            run.Do("press " + Products + "gem");
+            run.Until(() => Stored(run, userId, "gems") == 121, "the ad's gem");
+
+            // Runes for 10 gems.
+            run.Do("press Canvas/Shop/Tabs/Runes", "press " + Products + "spiritrunes_bearu", "press " + Confirm + "Confirm");
+            run.Until(() => GameObject.Find(Confirm) == null, "the runes");
+            Assert.Equal(111, Stored(run, userId, "gems"));
+            Assert.Equal(5, (int)run.server.Store.Profile(userId)["runes"].Single(r => (int)r["id"] == 1)["count"]);
+            Assert.Equal(111, GameManager.instance.playerProfil.user.gems);
+
+            // A passive bonus for 50 battle points.
+            run.Do("press Canvas/Shop/Tabs/Bonus", "press " + Products + "Antidote", "press " + Confirm + "Confirm");
+            run.Until(() => run.server.Store.Set(userId, "passivebonus").Count == 1 && GameObject.Find(Confirm) == null, "the bonus");
+            Assert.Equal(1, (int)run.server.Store.Set(userId, "passivebonus").Single()["count"]);
+            Assert.Equal(0, Stored(run, userId, "battlePoint"));
+        }
+    }
+
+    [Fact]
+    public void LockedShortCancelledAndRefusedPurchasesTakeNothing()
+    {
+        using (var run = new GameRun().Start())
+        {
+            int userId = OpenShop(run, "locked@example.com", 0, 50);
+            run.Do("press Canvas/Shop/Tabs/Bonus");
+            Assert.Equal("Level 5 required.", run.Shown(Products + "Cleanse/Description"));
+            Assert.False(GameObject.Find(Products + "Cleanse").GetComponent<Button>().interactable);
+
+            run.Do("press " + Products + "Antidote", "press " + Confirm + "Cancel");
+            EngineLoop.Step();
+            Assert.Null(GameObject.Find(Confirm));
+            Assert.Equal(50, GameManager.instance.playerProfil.user.battlePoint);
+            run.Do("press Canvas/Shop/Tabs/Runes", "press " + Products + "spiritrunes_bearu");
+            Assert.False(GameObject.Find(Confirm + "Confirm").GetComponent<Button>().interactable);
+            run.Do("press " + Confirm + "Cancel", "press Canvas/Shop/Tabs/Bonus");
+            EngineLoop.Step();
+
+            // The server refuses the bonus: the price comes back.
+            run.server.Routes["UserPassiveBonus/AddOrUpdate"] = r => { throw new GameServer.ServerError("SQL", 500, "down"); };
+            run.Do("press " + Products + "Antidote", "press " + Confirm + "Confirm");
+            run.Until(() => Stored(run, userId, "battlePoint") == 0, "the price taken");
+            run.Until(() => Stored(run, userId, "battlePoint") == 50, "the price given back");
+            Assert.Empty(run.server.Store.Set(userId, "passivebonus"));
+        }
+    }
+}
