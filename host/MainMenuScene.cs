@@ -12,6 +12,7 @@ public static partial class MainMenuScene
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
         PVE,
+        Tower,
     };
 
     public static void Build()

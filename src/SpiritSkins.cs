@@ -23,4 +23,13 @@ public class SpiritSkins : MultiItemSO
     {
         return GetFromId(list, id);
     }
+
+    /// <summary>
+    /// The skins of a spirit, in the set's order; with all false, only those a draw can give
+    /// (canRandom).
+    /// </summary>
+    public List<SpiritSkin> GetSpiritSkins(int spiritId, bool all)
+    {
+        return list.FindAll(s => s.spiritId == spiritId && (all || s.canRandom));
+    }
 }

@@ -42,11 +42,13 @@ public class UserSpirits : MultiItemSO
             Debug.LogWarning("User spirits not updated : " + (error != null ? error.Message : "no answer"));
             return;
         }
+        // A spirit already held is updated in place, so those who hold it see the server's values.
+        List<UserSpirit> held = list;
         list = new List<UserSpirit>();
         foreach (UserSpiritsS s in spirits)
         {
             Spirit spirit = GameManager.instance.spirits.GetFromId(s.spiritId);
-            UserSpirit userSpirit = new UserSpirit();
+            UserSpirit userSpirit = held.Find(u => u.id == s.id) ?? new UserSpirit();
             userSpirit.Init(1, spirit != null ? spirit.jinraiAffinity : 0, s.spiritId, s.weaponId, s.shieldId, s.spiritSkinId);
             userSpirit.id = s.id;
             userSpirit.name = s.name;
