@@ -18,7 +18,48 @@ public static class FirstScene
         new GameObject("RestIO").AddComponent<RestIO>().serverUrl = serverUrl;
         new GameObject("PopUpManager").AddComponent<PopUpManager>();
         new GameObject("GplayManager").AddComponent<GplayManager>();
+        Sound();
         return canvas;
+    }
+
+    /// <summary>
+    /// The sound manager, kept across loads: an audio source per group, the mixer and volume curve,
+    /// a clip for each music and sound, and the music transition whose clip end switches the music.
+    /// </summary>
+    public static SoundManager Sound()
+    {
+        var root = new GameObject("SoundManager");
+        root.SetActive(false);
+        var sound = root.AddComponent<SoundManager>();
+        sound.audioGroups = new AudioSource[5];
+        for (int i = 0; i < sound.audioGroups.Length; i++)
+        {
+            sound.audioGroups[i] = Child(root, ((SoundManager.AudioGroup)i).ToString()).AddComponent<AudioSource>();
+        }
+        sound.anim = root.AddComponent<Animator>();
+        sound.anim.OnClipEnd("TransitionMusic", 1f, sound.SwitchMusicAtTransition);
+        sound.mixer = new UnityEngine.Audio.AudioMixer { name = "Mixer" };
+        sound.dbCurve = ScriptableObject.CreateInstance<FloatCurve>();
+        sound.dbCurve.curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        sound.musics = Clips<SoundManager.MusicSound, SoundMusic>("Music", (s, t) => s.track = t);
+        sound.uiFX = Clips<SoundManager.UISounds, SoundUI>("UI", (s, t) => s.track = t);
+        sound.fX = Clips<SoundManager.FXSound, SoundFX>("FX", (s, t) => s.track = t);
+        sound.jinrai = Clips<SoundManager.JinraiSound, SoundJinrai>("Jinrai", (s, t) => s.track = t);
+        root.SetActive(true);
+        return sound;
+    }
+
+    private static System.Collections.Generic.List<TSound> Clips<TTrack, TSound>(string folder, Action<TSound, TTrack> setTrack) where TTrack : struct, Enum where TSound : Sound, new()
+    {
+        var list = new System.Collections.Generic.List<TSound>();
+        foreach (TTrack track in Enum.GetValues(typeof(TTrack)))
+        {
+            if (track.ToString() == "None") continue;
+            var sound = new TSound { clip = Resources.Load<AudioClip>("Sounds/" + folder + "/" + track) };
+            setTrack(sound, track);
+            list.Add(sound);
+        }
+        return list;
     }
 
     public static GameLauncher Build(string serverUrl)

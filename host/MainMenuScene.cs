@@ -11,6 +11,8 @@ public static partial class MainMenuScene
 {
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
+        MainMenu,
+        UserProfile,
     };
 
     public static void Build()
@@ -35,6 +37,7 @@ public static partial class MainMenuScene
             menus.Add(build(canvas));
         }
         navigator.menus = menus.ToArray();
+        MainMenuObjects(canvas, navigator);
         root.SetActive(true);
     }
 }

@@ -8,8 +8,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: builds the first scene, runs the frame loop and takes a player's input from the
-/// console: "type PATH TEXT" fills an input field, "press PATH" clicks a button,
-/// "show PATH" prints a text, a field or a button's state, "quit" ends.
+/// console: "type PATH TEXT" fills an input field, "press PATH" clicks a button (or flips a toggle),
+/// "key NAME" presses a key (Escape: the device's back key), "show PATH" prints a text, a field, a
+/// toggle, a button's state or an image, "quit" ends. "NAME[n]" in a PATH is the n-th child of that name.
 /// What the screen shows (scenes, pop-ups, animations started) is printed.
 /// </summary>
 public static class Program
@@ -67,8 +68,8 @@ public static class Program
     public static void Command(string line)
     {
         var parts = line.Trim().Split(' ', 3);
-        var target = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
-        if (parts.Length > 1 && target == null)
+        var target = parts.Length > 1 && parts[0] != "key" ? Find(parts[1]) : null;
+        if (parts.Length > 1 && parts[0] != "key" && target == null)
         {
             Debug.Log("[screen] nothing at " + parts[1]);
             return;
@@ -79,6 +80,12 @@ public static class Program
                 target.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : string.Empty;
                 break;
             case "press":
+                var toggle = target.GetComponent<Toggle>();
+                if (toggle != null)
+                {
+                    toggle.isOn = !toggle.isOn;
+                    break;
+                }
                 var button = target.GetComponent<Button>();
                 if (button.interactable) button.onClick.Invoke();
                 else Debug.Log(parts[1] + " is not interactable");
@@ -87,14 +94,38 @@ public static class Program
                 var text = target.GetComponent<Text>();
                 var field = target.GetComponent<InputField>();
                 var shown = target.GetComponent<Button>();
-                Debug.Log("[screen] " + parts[1] + ": " + (text != null ? text.text : field != null ? field.text : shown != null ? (shown.interactable ? "enabled" : "disabled") : target.activeSelf.ToString()));
+                var check = target.GetComponent<Toggle>();
+                var image = target.GetComponent<Image>();
+                Debug.Log("[screen] " + parts[1] + ": " + (text != null ? text.text : field != null ? field.text : check != null ? (check.isOn ? "on" : "off")
+                    : shown != null ? (shown.interactable ? "enabled" : "disabled") : image != null ? (image.enabled ? (image.sprite != null ? image.sprite.name : "shown") : "hidden") : target.activeSelf.ToString()));
+                break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts.Length > 1 ? parts[1] : "Escape", true));
                 break;
             case "quit":
                 Application.Quit();
                 break;
             default:
-                Debug.Log("Commands: type PATH TEXT, press PATH, show PATH, quit");
+                Debug.Log("Commands: type PATH TEXT, press PATH, key NAME, show PATH, quit");
                 break;
         }
+    }
+
+    /// <summary>
+    /// GameObject.Find, where a last part "NAME[n]" is the n-th (from 0) active child of that name.
+    /// </summary>
+    private static GameObject Find(string path)
+    {
+        var match = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)/([^/]+)\[(\d+)\]$");
+        if (!match.Success) return GameObject.Find(path);
+        var parent = GameObject.Find(match.Groups[1].Value);
+        if (parent == null) return null;
+        var found = new List<GameObject>();
+        foreach (Transform child in parent.transform)
+        {
+            if (child.name == match.Groups[2].Value && child.gameObject.activeInHierarchy) found.Add(child.gameObject);
+        }
+        int index = int.Parse(match.Groups[3].Value);
+        return index < found.Count ? found[index] : null;
     }
 }

@@ -3,12 +3,25 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the offset between the server's clock and this device's, and the named timers.
+/// Keeps the offset between the server's clock and this device's, and the named timers, which an
+/// object kept across loads ticks each frame.
 /// </summary>
 public static class BKTimerManager
 {
     private static TimeSpan _serverOffset = TimeSpan.Zero;
     private static Dictionary<string, BKTimer> _timers = new Dictionary<string, BKTimer>();
+    private static Ticker _ticker;
+
+    private class Ticker : MonoBehaviour
+    {
+        void Update()
+        {
+            foreach (BKTimer timer in new List<BKTimer>(_timers.Values))
+            {
+                timer.Tick();
+            }
+        }
+    }
 
     public static DateTime GetDate()
     {
@@ -36,6 +49,12 @@ public static class BKTimerManager
     {
         var timer = new BKTimer { name = name, endDate = endDate };
         _timers[name] = timer;
+        if (_ticker == null)
+        {
+            GameObject go = new GameObject("BKTimerManager");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            _ticker = go.AddComponent<Ticker>();
+        }
         return timer;
     }
 

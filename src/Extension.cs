@@ -61,6 +61,18 @@ public static class Extension
     }
 
     /// <summary>
+    /// A time left as days, hours and minutes ("02d 05h 09m"); a time past shows zeros.
+    /// </summary>
+    public static string FormatDDHHMM(TimeSpan time)
+    {
+        if (time < TimeSpan.Zero)
+        {
+            time = TimeSpan.Zero;
+        }
+        return string.Format("{0:00}d {1:00}h {2:00}m", time.Days, time.Hours, time.Minutes);
+    }
+
+    /// <summary>
     /// Whole numbers with their thousands separated by spaces (1234567 gives "1 234 567"); any
     /// other value as its ToString.
     /// </summary>

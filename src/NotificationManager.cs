@@ -37,7 +37,6 @@ public class NotificationManager : MonoBehaviour {
     }
 
     public void ShowEnqueue(NotifStruct notifStruct) {
-        currentNotif = notifStruct;
         switch(notifStruct.type) {
             case HubClient.MessageType.DUEL:
                 subNotif.text = TranslationManager.GetTranslationStatic("From", "Common") + " : <color=#2E80E1FF>" + notifStruct.sender.name + "</color>";
@@ -56,6 +55,7 @@ public class NotificationManager : MonoBehaviour {
                 subNotif.text = string.Empty;
                 break;
         }
+        currentNotif = notifStruct;
 
         anim.SetTrigger("Show");
         if (SceneManager.GetActiveScene().name != "SystemFight")

@@ -12,7 +12,7 @@ public class SceneLoader : MonoBehaviour
     private static SceneLoader _instance;
     private static string _previousScene = string.Empty;
 
-    public static void LoadSceneStatic(string scene, Action<object> callback, float callBackDelay, object userState)
+    public static void LoadSceneStatic(string scene, Action<object> callback = null, float callBackDelay = 0f, object userState = null)
     {
         Load(scene, callback, callBackDelay, userState, null, null);
     }

@@ -9,10 +9,23 @@ public static class TranslationManager
 {
     private const string NotFound = "InnerText not found";
     private static XmlParsor _parsor;
+    private static SystemLanguage _parsorLanguage;
 
-    public static string GetLanguage()
+    /// <summary>
+    /// The language the player picked (int preference "Language"), English until then.
+    /// </summary>
+    public static SystemLanguage GetLanguage()
     {
-        return PlayerPrefs.GetString("Language", "English");
+        return (SystemLanguage)PlayerPrefs.GetInt("Language", (int)SystemLanguage.English);
+    }
+
+    /// <summary>
+    /// The texts come from that language's table from now on.
+    /// </summary>
+    public static void SetLanguage(SystemLanguage language)
+    {
+        PlayerPrefs.SetInt("Language", (int)language);
+        _parsor = null;
     }
 
     /// <summary>
@@ -26,8 +39,9 @@ public static class TranslationManager
 
     public static string GetTranslationStatic(this string key, string tableName)
     {
-        if (_parsor == null)
+        if (_parsor == null || _parsorLanguage != GetLanguage())
         {
+            _parsorLanguage = GetLanguage();
             _parsor = new XmlParsor();
             if (!_parsor.LoadFile("Translations/" + GetLanguage()))
             {

@@ -256,7 +256,7 @@ public class UserProfileManager : MenuHolder
 
 	public void OnLanguagesClick()
 	{
-		AbstractPopUp abstractPopUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Languages, string.Empty, string.Empty, string.Empty, null, null, true);
+		PopUp abstractPopUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Languages, string.Empty, string.Empty, string.Empty, null, null, true);
 		PopUpLanguage popUpLanguage = abstractPopUp as PopUpLanguage;
 		popUpLanguage.Show(TranslationManager.GetLanguage());
 
@@ -279,12 +279,12 @@ public class UserProfileManager : MenuHolder
 
 	public void OnSettingsClick()
 	{
-		AbstractPopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Settings, string.Empty, string.Empty, string.Empty, null, null, true);
+		PopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Settings, string.Empty, string.Empty, string.Empty, null, null, true);
 	}
 
 	public void OnSocialNetworkClick()
 	{
-		AbstractPopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.SocialNetworks, string.Empty, string.Empty, string.Empty, null, null, true);
+		PopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.SocialNetworks, string.Empty, string.Empty, string.Empty, null, null, true);
 	}
 
 	public void OnLogoutClick()

@@ -31,6 +31,15 @@ public class WhatsNews : MultiItemSO
         canShow = PlayerPrefs.GetString(HiddenDayKey) != DateTime.Today.ToString("yyyy-MM-dd");
     }
 
+    /// <summary>
+    /// The player closed the news asking not to see them again today.
+    /// </summary>
+    public void DontShowAgainToday()
+    {
+        PlayerPrefs.SetString(HiddenDayKey, DateTime.Today.ToString("yyyy-MM-dd"));
+        canShow = false;
+    }
+
     public override void UpdateSO(object[] param, Action<object, Exception, object> callback, object userState, bool displayLoader = true)
     {
         RestIO.instance.Request<WhatsNew[]>("WhatsNews", "GetWhatsNews", GameManager.instance.playerProfil.user.userId,

@@ -63,6 +63,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time._time += Time.deltaTime;
             Time._unscaled += Time.unscaledDeltaTime;
+            Input.NextFrame();
 
             foreach (AsyncOperation op in _operations.ToArray())
             {

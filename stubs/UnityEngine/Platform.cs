@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Debug to the console, Application, Input (nothing pressed), Screen, SystemInfo.
+// Stand-in for the Unity engine (UnityEngine): Debug to the console, Application, Input (keys the host presses), Screen, SystemInfo.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,15 +90,23 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    // Nothing is ever pressed.
+    // Nothing is touched; a key pressed by the host (PressKey) is down for the next frame.
     public static class Input
     {
+        private static readonly HashSet<KeyCode> _pressed = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>();
+
+        /// <summary>The player presses a key (e.g. Escape, the device's back key): down during the next frame.</summary>
+        public static void PressKey(KeyCode key) { _pressed.Add(key); }
+
+        // EngineLoop.Step: keys pressed since the last frame are down during this one.
+        internal static void NextFrame() { _down.Clear(); _down.UnionWith(_pressed); _pressed.Clear(); }
+
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static Touch GetTouch(int index) { return new Touch(); }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return _down.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
