@@ -36,7 +36,6 @@ public class StartTests
             Assert.EndsWith("Error code : 101", first.message.text);
 
             run.Do("press Canvas/YesNo(Clone)/Buttons/Yes");
-            first.CanDestroy();
             run.Until(() => PopUpManager.Instance.currentPopUp != first, "a second try");
             Assert.False(EngineLoop.quitRequested);
 

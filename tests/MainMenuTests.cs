@@ -1,0 +1,72 @@
+using System;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Job 3: the main menu's screens, back and history, badges, the header and the avatar.
+/// </summary>
+public class MainMenuTests
+{
+    public static void NewPlayer(GameRun run, string email)
+    {
+        const string form = "Canvas/NewUser/Form/";
+        run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
+        run.Do("press Canvas/NewOrRestore/New", "type " + form + "UserName " + email, "type " + form + "Password secret1",
+               "type " + form + "RePassword secret1", "press " + form + "OK");
+        InMainMenu(run);
+    }
+
+    /// <summary>
+    /// The "Main Menu" scene is loaded and its first menu change has finished.
+    /// </summary>
+    public static void InMainMenu(GameRun run)
+    {
+        run.Until(() => SceneManager.GetActiveScene().name == "Main Menu" && MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.MainMenu
+                        && !GameObject.Find("Canvas").transform.Find("MenuLoader").gameObject.activeSelf, "the main menu");
+    }
+
+    public static void Menu(GameRun run, MenuHolder.Menus menu)
+    {
+        run.Until(() => MenusNavigator.GetCurrentStateStatic() == menu && GameObject.Find("Canvas/" + menu) != null, "the menu " + menu);
+    }
+
+    private static bool Shows(string path)
+    {
+        return GameObject.Find(path).GetComponent<Image>().enabled;
+    }
+
+    [Fact]
+    public void PlayerMovesBetweenScreensPicksAnAvatarAndSeesMailBadge()
+    {
+        using (var run = new GameRun().Start())
+        {
+            NewPlayer(run, "alice@example.com");
+            Assert.Equal("1", run.Shown("Canvas/Header/Level"));
+            Assert.Equal("alice@example.com", run.Shown("Canvas/Header/Name"));
+            Assert.Equal("00%", run.Shown("Canvas/Header/XpPercent"));
+            Assert.False(Shows("Canvas/MainMenu/Mail/Badge"));
+
+            run.Do("press Canvas/Header/Profile");
+            Menu(run, MenuHolder.Menus.UserProfile);
+            Assert.Null(GameObject.Find("Canvas/MainMenu"));
+            run.Do("press Canvas/Header/Back");
+            Menu(run, MenuHolder.Menus.MainMenu);
+
+            run.Do("press Canvas/Header/Avatar");
+            run.Until(() => GameObject.Find("Canvas/Scrollable(Clone)") != null, "the avatars");
+            run.Do("press Canvas/Scrollable(Clone)/Grid/ScrollableItem(Clone)[1]", "press Canvas/Scrollable(Clone)/Valid");
+            int userId = GameManager.instance.playerProfil.user.userId;
+            run.Until(() => (int)run.server.Store.Profile(userId)["avatarId"] == 2, "the avatar on the server");
+            run.Until(() => GameObject.Find("Canvas/Scrollable(Clone)") == null, "the avatars closed");
+            Assert.Equal("Kitsy", GameObject.Find("Canvas/Header/Avatar/Picture").GetComponent<Image>().sprite.name);
+
+            run.server.Store.Set(userId, "emails").Add(new JObject { ["id"] = 7, ["destinationId"] = userId, ["subject"] = "Hello", ["expiration"] = DateTime.UtcNow.AddDays(3) });
+            run.Start(newDevice: false);
+            InMainMenu(run);
+            run.Until(() => Shows("Canvas/MainMenu/Mail/Badge"), "the mail badge");
+        }
+    }
+}
