@@ -52,15 +52,10 @@ public static partial class MainMenuScene
         back.gameObject.AddComponent<PhysicBackMenu>();
         header.SetActive(true);
 
-        navigator.ressources.gameObject.AddComponent<RessourcesMgr>();
-        foreach (RessourcesDisplay.RessourceType type in new[] { RessourcesDisplay.RessourceType.BattlePoint, RessourcesDisplay.RessourceType.Gems, RessourcesDisplay.RessourceType.Energy })
-        {
-            var display = FirstScene.Child(navigator.ressources.gameObject, type.ToString());
-            display.SetActive(false);
-            display.AddComponent<RessourcesDisplay>().type = type;
-            display.GetComponent<RessourcesDisplay>().valueText = display.AddComponent<Text>();
-            display.SetActive(true);
-        }
+        var ressources = navigator.ressources.gameObject.AddComponent<RessourcesMgr>();
+        ressources.medals = Display(navigator.ressources.gameObject, RessourcesDisplay.RessourceType.BattlePoint);
+        ressources.gems = Display(navigator.ressources.gameObject, RessourcesDisplay.RessourceType.Gems);
+        Display(navigator.ressources.gameObject, RessourcesDisplay.RessourceType.Energy);
 
         var bar = FirstScene.Child(canvas, "PortalBar");
         var portals = bar.AddComponent<PortalBarManager>();
@@ -125,6 +120,17 @@ public static partial class MainMenuScene
         news.dontShowToggle = FirstScene.Child(panel, "DontShow").AddComponent<Toggle>();
         FirstScene.Button(panel, "Close", news.Close);
         return news;
+    }
+
+    private static RessourcesDisplay Display(GameObject header, RessourcesDisplay.RessourceType type)
+    {
+        var obj = FirstScene.Child(header, type.ToString());
+        obj.SetActive(false);
+        var display = obj.AddComponent<RessourcesDisplay>();
+        display.type = type;
+        display.valueText = obj.AddComponent<Text>();
+        obj.SetActive(true);
+        return display;
     }
 
     /// <summary>

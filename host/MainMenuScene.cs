@@ -13,6 +13,8 @@ public static partial class MainMenuScene
     {
         MainMenu,
         UserProfile,
+        Arena,
+        PVE,
     };
 
     public static void Build()
