@@ -11,6 +11,9 @@ public static partial class MainMenuScene
 {
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
+        MainMenu,
+        UserProfile,
+        Arena,
         PVE,
         Tower,
     };
@@ -37,6 +40,7 @@ public static partial class MainMenuScene
             menus.Add(build(canvas));
         }
         navigator.menus = menus.ToArray();
+        MainMenuObjects(canvas, navigator);
         root.SetActive(true);
     }
 }
