@@ -43,6 +43,14 @@ public static partial class MainMenuScene
         return shop;
     }
 
+    /// <summary>
+    /// "Shop" (the portal bar's): the main menu's scene, entering the shop.
+    /// </summary>
+    public static void ShopScene()
+    {
+        BuildAt(MenuHolder.Menus.Shop);
+    }
+
     private static AnimTextValueChange Counter(GameObject parent, string name, int value)
     {
         var obj = FirstScene.Child(parent, name);

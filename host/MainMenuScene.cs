@@ -11,9 +11,12 @@ public static partial class MainMenuScene
 {
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
+        MainMenu,
+        UserProfile,
         Arena,
         PVE,
         Shop,
+        Tower,
     };
 
     public static void Build()
@@ -38,6 +41,7 @@ public static partial class MainMenuScene
             menus.Add(build(canvas));
         }
         navigator.menus = menus.ToArray();
+        MainMenuObjects(canvas, navigator);
         root.SetActive(true);
     }
 }
