@@ -13,6 +13,7 @@ public static class Scenes
         ["Main Menu"] = MainMenuScene.Build,
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
+        ["Phase0"] = Phase0Scene.Build,
     };
 
     /// <summary>

@@ -26,8 +26,9 @@ public class SceneLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs dataAction, loads the scene, then one frame later (the scene's objects have woken and
-    /// started) and callBackDelay seconds after, calls callback(userState) and then loaded.
+    /// Loads the scene and runs dataAction once its objects are awake (before they start), then one
+    /// frame later (they have started) and callBackDelay seconds after, calls callback(userState)
+    /// and then loaded.
     /// </summary>
     internal static void Load(string scene, Action<object> callback, float callBackDelay, object userState, Action dataAction, Action loaded)
     {
@@ -40,7 +41,14 @@ public class SceneLoader : MonoBehaviour
 
         if (dataAction != null)
         {
-            dataAction();
+            // Once the new scene's objects are awake, before they start.
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> awake = null;
+            awake = (loadedScene, mode) =>
+            {
+                SceneManager.sceneLoaded -= awake;
+                dataAction();
+            };
+            SceneManager.sceneLoaded += awake;
         }
         _previousScene = SceneManager.GetActiveScene().name;
         SceneManager.LoadScene(scene);

@@ -43,6 +43,7 @@ namespace GameServer
             };
             DataRoutes.Register(routes);
             HubRoutes.Register(routes);
+            PhotonRoutes.Register(routes);
             FriendRoutes.Register(routes);
             return routes;
         }

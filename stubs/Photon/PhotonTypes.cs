@@ -1,7 +1,9 @@
-// Stand-in for Photon PUN 1.x: views, RPCs, players, rooms, options and enums; an RPC reaches only this client's scripts.
+// Stand-in for Photon PUN 1.x: views, RPCs, players, rooms, options and enums; an RPC reaches this client's scripts, the other players' through the relay.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 
 namespace Photon
 {
@@ -19,21 +21,46 @@ namespace ExitGames.Client.Photon
 public class PhotonView : Photon.MonoBehaviour
 {
     /// <summary>
-    /// The room holds no other player: targets that include this client call its [PunRPC] methods
-    /// on this object at once, the others go nowhere.
+    /// The same view in every player's game has the same id.
+    /// </summary>
+    public int viewID = 1;
+
+    /// <summary>
+    /// Targets that include this client call its [PunRPC] methods on this object at once; the
+    /// others of the room get the call through the relay, in the order sent.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered)
+        if (target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
         {
-            return;
+            Call(methodName, method => parameters);
         }
+        PhotonNetwork.SendRPC(viewID, methodName, parameters);
+    }
+
+    /// <summary>
+    /// An RPC from another player: its arguments take the types of the method's parameters.
+    /// </summary>
+    internal void Receive(string methodName, JArray args)
+    {
+        Call(methodName, method => method.GetParameters().Select((p, i) => args[i].ToObject(p.ParameterType)).ToArray());
+    }
+
+    private void Call(string methodName, Func<MethodInfo, object[]> arguments)
+    {
         foreach (UnityEngine.MonoBehaviour script in GetComponents<UnityEngine.MonoBehaviour>())
         {
             MethodInfo method = script.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (method != null && method.IsDefined(typeof(PunRPC), true))
             {
-                method.Invoke(script, parameters);
+                try
+                {
+                    method.Invoke(script, arguments(method));
+                }
+                catch (TargetInvocationException e)
+                {
+                    UnityEngine.Debug.LogException(e.InnerException);
+                }
             }
         }
     }
@@ -54,7 +81,10 @@ public class RoomInfo
     public int playerCount;
 }
 
-public class Room : RoomInfo { }
+public class Room : RoomInfo
+{
+    public List<PhotonPlayer> players = new List<PhotonPlayer>();
+}
 
 public class RoomOptions
 {

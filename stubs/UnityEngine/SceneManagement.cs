@@ -92,7 +92,9 @@ namespace UnityEngine.SceneManagement
                 _active = new Scene { name = name, buildIndex = _names.IndexOf(name), isLoaded = true };
             }
             Scene loaded = new Scene { name = name, buildIndex = _names.IndexOf(name), isLoaded = true };
-            sceneLoaded?.Invoke(loaded, mode);
+            // A handler's exception is logged, as the engine does.
+            try { sceneLoaded?.Invoke(loaded, mode); }
+            catch (Exception e) { Debug.LogException(e); }
             // Then the engine tells every live script of the new level.
             foreach (GameObject go in EngineLoop._objects.ToArray())
             {
