@@ -14,6 +14,7 @@ public static class Scenes
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
         ["Phase0"] = Phase0Scene.Build,
+        ["SpiritSelector"] = MainMenuScene.SpiritSelector,
     };
 
     /// <summary>
