@@ -131,7 +131,7 @@ public class ArenaTests
             run.Until(() => failed == 1 && GameManager.instance.playerProfil.user.gems == 7, "the gems given back");
             Assert.Equal(0, GameManager.instance.playerProfil.user.energy);
             run.Do("press " + Energy + "Close");
-            EngineLoop.Step();
+            run.Until(() => GameObject.Find(Energy + "Gems") == null, "the pop-up closed");
 
             // Enough gems: the energy is full (5 for 5 gems), one is spent on the search.
             run.server.Routes["Profil/UpdateProfil"] = update;
