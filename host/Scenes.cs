@@ -11,6 +11,7 @@ public static class Scenes
     public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
         ["Main Menu"] = MainMenuScene.Build,
+        ["SystemFight"] = SystemFightScene.Build,
     };
 
     /// <summary>

@@ -18,5 +18,10 @@ namespace BKComparison
             }
             return false;
         }
+
+        public static bool CheckIntComparativeKey(ComparativeKey key, int a, int b)
+        {
+            return CheckFloatComparativeKey(key, a, b);
+        }
     }
 }

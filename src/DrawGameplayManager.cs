@@ -10,7 +10,36 @@ public class DrawGameplayManager : MonoBehaviour
     [Serializable]
     public class GestureResult
     {
-        public float score;
+        public Player playerID;
+        /// <summary>
+        /// How much of the gesture was traced, 0 to 100, in time seconds.
+        /// </summary>
+        public int completion;
+        public float time;
+
+        /// <summary>
+        /// Completion per second: the more traced and the faster, the better.
+        /// </summary>
+        public float score
+        {
+            get { return time > 0f ? completion / time : completion; }
+        }
+    }
+
+    /// <summary>
+    /// What a bot of each difficulty (Easy, Medium, Hard) completes of a gesture, and in how long.
+    /// </summary>
+    private static readonly RangeAttribute[] _iaCompletion = { new RangeAttribute(40f, 70f), new RangeAttribute(60f, 90f), new RangeAttribute(80f, 100f) };
+    private static readonly RangeAttribute[] _iaTime = { new RangeAttribute(3f, 5f), new RangeAttribute(2f, 4f), new RangeAttribute(1f, 3f) };
+
+    public static RangeAttribute GetIACompletionRange(IABase.IADifficulty difficulty)
+    {
+        return _iaCompletion[(int)difficulty];
+    }
+
+    public static RangeAttribute GetIATimeRange(IABase.IADifficulty difficulty)
+    {
+        return _iaTime[(int)difficulty];
     }
 
     private static GestureResult _localResult;

@@ -72,4 +72,21 @@ public static class Extension
         }
         return value.ToString();
     }
+
+    /// <summary>
+    /// The same colour with alpha a.
+    /// </summary>
+    public static Color SetAlpha(this Color color, float a)
+    {
+        color.a = a;
+        return color;
+    }
+
+    /// <summary>
+    /// The components of type T on the transform and all its children, inactive ones included.
+    /// </summary>
+    public static T[] GetComponentsInAllChildren<T>(this Transform transform)
+    {
+        return transform.GetComponentsInChildren<T>(true);
+    }
 }

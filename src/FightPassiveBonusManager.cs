@@ -32,6 +32,15 @@ public static class FightPassiveBonusManager
         return i < _bonuses.Length && _bonuses[i] != null && !_used[i] && _bonuses[i].type == type;
     }
 
+    /// <summary>
+    /// True while the player's bonus, whatever its type, has not been executed.
+    /// </summary>
+    public static bool BonusIsActive(Player player)
+    {
+        int i = (int)player;
+        return i < _bonuses.Length && _bonuses[i] != null && !_used[i];
+    }
+
     public static void ExecuteBonus(Player player)
     {
         int i = (int)player;

@@ -36,8 +36,8 @@ public class FightSymbolSequence : BaseC
 
     /// <summary>
     /// Orders sequences by their symbols in turn. Null and empty sequences are equal to each other
-    /// and sort before any non-empty one. Two sequences that match over the length of this one
-    /// compare equal.
+    /// and sort before any non-empty one. Of two sequences that match over the shorter one, the
+    /// shorter sorts first.
     /// </summary>
     public int CompareTo(FightSymbolSequence x)
     {
@@ -56,8 +56,7 @@ public class FightSymbolSequence : BaseC
             return 1;
         }
 
-        // The loop runs over this sequence's length and reads x.sequence at the same index.
-        for (int i = 0; i < sequence.Length; ++i)
+        for (int i = 0; i < sequence.Length && i < x.sequence.Length; ++i)
         {
             if (sequence[i] != x.sequence[i])
             {
@@ -68,7 +67,7 @@ public class FightSymbolSequence : BaseC
             }
         }
 
-        return 0;
+        return sequence.Length.CompareTo(x.sequence.Length);
     }
 
     private bool IsSequenceNullOrEmpty()

@@ -19,6 +19,39 @@ public class FightSymbolSequences : MultiItemSO
         list.Remove((FightSymbolSequence)item);
     }
 
+    /// <summary>
+    /// The symbol most often seen after this pattern, or None when it was never seen.
+    /// </summary>
+    public Symbol.SymbolType NextPredictedSymbol(Symbol.SymbolType[] pattern)
+    {
+        FightSymbolSequence seen = new FightSymbolSequence(pattern, Symbol.SymbolType.None, 0);
+        foreach (FightSymbolSequence sequence in list)
+        {
+            if (sequence.CompareTo(seen) == 0 && sequence.occurence > seen.occurence)
+            {
+                seen = sequence;
+            }
+        }
+        return seen.nextSymbol;
+    }
+
+    /// <summary>
+    /// Records that next followed the pattern once more.
+    /// </summary>
+    public void AddSequence(Symbol.SymbolType[] pattern, Symbol.SymbolType next)
+    {
+        FightSymbolSequence sequence = new FightSymbolSequence(pattern, next);
+        FightSymbolSequence seen = list.Find(s => s.CompareTo(sequence) == 0 && s.nextSymbol == next);
+        if (seen != null)
+        {
+            seen.occurence++;
+        }
+        else
+        {
+            list.Add(sequence);
+        }
+    }
+
     public override byte[] SerializeSet()
     {
         return ObjectSerializer.ObjectToByteArray(list);

@@ -242,7 +242,7 @@ public class FightSystem : MonoBehaviour
             {
                 float valueRock = PhotonGameNetwork.instance.playerProfil.user.stats.Rock;
                 float valuePaper = PhotonGameNetwork.instance.playerProfil.user.stats.Paper;
-                float valueScissors = PhotonGameNetwork.instance.playerProfil.user.stats.Paper;
+                float valueScissors = PhotonGameNetwork.instance.playerProfil.user.stats.Scissors;
                 if (valueRock > valuePaper)
                 {
                     if (valueRock > valueScissors)
@@ -444,6 +444,8 @@ public class FightSystem : MonoBehaviour
     private void Fight(SymbolFight.ActionType action, MultiFillingColorBar.FillingValues reactValues)
     {
         _lastReactValue = reactValues;
+        // A jinrai is traced on the glyph before its fight is played out.
+        _jinraiPhase = _lastSymbolFight.jinrai != null;
         FightSystemUI.instance.DisplayReact(_lastSymbolFight.React(action, _lastReactValue), _lastReactValue.category, action == SymbolFight.ActionType.Inaction);
 
         if (_lastSymbolFight.jinrai == null)
@@ -475,6 +477,21 @@ public class FightSystem : MonoBehaviour
                 {
                     PhotonGameNetwork.instance.SendSymbolFightAndStats(fight.fightIndex);
                 }
+            }
+        }
+        else
+        {
+            // The reaction won the jinrai: the glyph's trace decides it and ends the fight again;
+            // a lost one ends it at once.
+            _jinraiPhase = false;
+            if (fight.jinRaiSuccess)
+            {
+                Glyph.instance.SetGlyphFight(fight);
+                Glyph.instance.Launch();
+            }
+            else
+            {
+                FightEnded(fight);
             }
         }
     }

@@ -120,7 +120,7 @@ public class Glyph : MonoBehaviour {
             _fixedhalfDisplayTime = false;
         // The canvas reference resolution is used to turn star cell positions into anchored and
         // trail coordinates.
-        _parentCanvas = Tools.FindInParents<CanvasScaler>(gameObject);
+        _parentCanvas = GetComponentInParent<CanvasScaler>();
 
         CreateGrid();
     }

@@ -84,7 +84,7 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
     /// <param name="currentSlot"></param>
     private void RoundSetter_slotEnded(int currentSlot)
     {
-        for (int i = 0; i < _handicapRaised.Count; i++)
+        for (int i = _handicapRaised.Count - 1; i >= 0; i--)
         {
             _handicapRaised[i].duration -= 1;
             Debug.Log("HandicapMgr:RoundSetter_slotEnded: Handicap duration : " + _handicapRaised[i].duration);

@@ -2,26 +2,31 @@ using UnityEngine;
 
 /// <summary>
 /// Tracks one fighter's life, from its spirit's health, and shows every change on the fighter's
-/// life bar when it has one.
+/// life bar when it has one. A Handicapable: damageComeback is swapped while a DamageComeback
+/// handicap is raised.
 /// </summary>
-public class LifeFighter
+public class LifeFighter : Handicapable
 {
     protected Fighter _player;
 
     public event AnimationEventHandler fighterKilled;
+
+    public IHandicap damageComeback = new DamageComebackNormal();
 
     private int _lifeMax;
     private float _currentLifePoints;
 
     /// <summary>
     /// finalHurtPercent (the life percent under which the spirit looks hurt) is for the spirit's
-    /// animations, which are not played here.
+    /// animations, which are not played here. A fighter's life is no scene object, so it starts
+    /// listening to the handicaps here.
     /// </summary>
     public LifeFighter(Fighter playerM, float finalHurtPercent)
     {
         _player = playerM;
         _lifeMax = GameManager.instance.spiritStats.GetFromSpiritId(_player.Spirit.id).GetHealth();
         _currentLifePoints = _lifeMax;
+        Awake();
     }
 
     public float pCurrentLifePoints
@@ -76,6 +81,25 @@ public class LifeFighter
             {
                 _player.barAnimator.InitMaxLife(_lifeMax, _currentLifePoints);
             }
+        }
+    }
+
+    /// <summary>
+    /// Takes value life points (its absolute value, as the bar shows it), down to 0; the damage
+    /// comeback sees it first. Reaching 0 kills the fighter, once, while the fight is on.
+    /// </summary>
+    public void MakeDamages(float value, ComboManager.PointState type, bool isHurt)
+    {
+        value = (float)damageComeback.Execute(new object[] { (int)_player.Player, value, (int)type, isHurt }, this)[1];
+        bool wasAlive = _currentLifePoints > 0;
+        _currentLifePoints = Mathf.Max(0f, _currentLifePoints - Mathf.Abs(value));
+        if (_player.barAnimator)
+        {
+            _player.barAnimator.SetDamagePoint(value);
+        }
+        if (wasAlive && _currentLifePoints <= 0 && fighterKilled != null && !FightSystem.instance.IsFightEnded)
+        {
+            fighterKilled(null);
         }
     }
 }

@@ -2,23 +2,26 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A player's scroll on the fight scene: it shows the symbol played in the slot, marked when a
-/// jinrai goes with it, then how that symbol fared.
+/// A player's scroll on the fight scene: it shows the symbol played in the slot (rock, paper,
+/// scissors, or unknow while a DisplaySymbol handicap hides it), marked when a jinrai goes with
+/// it, then how that symbol fared. A Handicapable: _displaySymbol is swapped by that handicap.
 /// </summary>
-public class PercheminManager : MonoBehaviour
+public class PercheminManager : Handicapable
 {
     public Player percheminPlayer;
     public Animator percheminAnimator;
-    public Image symbolImage;
-    /// <summary>
-    /// Indexed by Symbol.SymbolType.
-    /// </summary>
-    public Sprite[] symbolSprites;
+    public Image rock, paper, scissors, unknow;
     public GameObject jinraiMark;
+
+    public IHandicap _displaySymbol = new DisplaySymbolNormal();
+    /// <summary>
+    /// The shown symbol's animation (set by the display).
+    /// </summary>
+    public SymbolAnimation _lastSymbolAnimator;
 
     public void PlaceSymbol(Symbol.SymbolType symbol, JinRaiCategory category)
     {
-        symbolImage.sprite = symbolSprites[(int)symbol];
+        _displaySymbol.Execute(new object[] { (int)symbol }, this);
         jinraiMark.SetActive(category != JinRaiCategory.None);
     }
 
@@ -44,6 +47,9 @@ public class PercheminManager : MonoBehaviour
             bool firstPlayerWins = fight.fightType == SymbolFight.FightType.Benefit;
             result = firstPlayerWins == (opponent == Player.Player2) ? "Win" : "Lose";
         }
-        percheminAnimator.SetTrigger(result);
+        if (_lastSymbolAnimator != null)
+        {
+            _lastSymbolAnimator.Play(result);
+        }
     }
 }

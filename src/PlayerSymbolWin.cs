@@ -17,7 +17,7 @@ public class PlayerSymbolWin : Conditional
         {
             return TaskStatus.Failure;
         }
-        // Only Victory succeeds; every other fight type fails.
-        return playerFight.Value.fight.symbolsFights.fightType == PlayerFight.FightType.Victory ? TaskStatus.Success : TaskStatus.Failure;
+        // Only Benefit (the player's symbol won) succeeds; every other fight type fails.
+        return playerFight.Value.fight.symbolsFights.fightType == SymbolFightNetwork.FightType.Benefit ? TaskStatus.Success : TaskStatus.Failure;
     }
 }

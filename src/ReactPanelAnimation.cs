@@ -3,14 +3,16 @@ using UnityEngine;
 
 /// <summary>
 /// The reaction panel of a symbol fight: once shown, its timer bar empties over actionTime
-/// seconds; the player's attack or defence, or the timer running out (inaction), locks the
-/// reaction with the bar's values at that moment.
+/// seconds (the fight setting); the player's attack or defence, or the timer running out
+/// (inaction), locks the reaction with the bar's values at that moment. A Handicapable:
+/// timerReact, which runs the timer, is swapped by a ReactTimer handicap.
 /// </summary>
 public class ReactPanelAnimation : Handicapable
 {
     public Animator reactPanelAnimator;
     public MultiFillingColorBar reactTimer;
     public float actionTime = 2f;
+    public IHandicap timerReact = new ReactTimerNormal();
 
     public event Action<SymbolFight.ActionType, MultiFillingColorBar.FillingValues> ReactLocked;
 
@@ -19,6 +21,11 @@ public class ReactPanelAnimation : Handicapable
     /// </summary>
     public float _currentActionTime;
     private bool _reacting;
+
+    private void Start()
+    {
+        actionTime = (float)GameManager.instance.gameSettings.GetSettingFromType("FightSystemGameSetting").GetSettingValue(FightSystemGameSetting.SettingsRef.actionTime.ToString());
+    }
 
     public void Show()
     {
@@ -38,7 +45,7 @@ public class ReactPanelAnimation : Handicapable
     {
         if (_reacting)
         {
-            _currentActionTime += Time.deltaTime / actionTime;
+            timerReact.Execute(new object[] { actionTime }, this);
             reactTimer.FillAmount = 1f - _currentActionTime;
             if (_currentActionTime >= 1f)
             {

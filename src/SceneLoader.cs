@@ -26,8 +26,9 @@ public class SceneLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs dataAction, loads the scene, then one frame later (the scene's objects have woken and
-    /// started) and callBackDelay seconds after, calls callback(userState) and then loaded.
+    /// Loads the scene, runs dataAction once its objects have woken (before they start), then one
+    /// frame later (they have started) and callBackDelay seconds after, calls callback(userState)
+    /// and then loaded.
     /// </summary>
     internal static void Load(string scene, Action<object> callback, float callBackDelay, object userState, Action dataAction, Action loaded)
     {
@@ -38,12 +39,12 @@ public class SceneLoader : MonoBehaviour
             _instance = go.AddComponent<SceneLoader>();
         }
 
+        _previousScene = SceneManager.GetActiveScene().name;
+        AsyncOperation load = SceneManager.LoadSceneAsync(scene);
         if (dataAction != null)
         {
-            dataAction();
+            load.completed += operation => dataAction();
         }
-        _previousScene = SceneManager.GetActiveScene().name;
-        SceneManager.LoadScene(scene);
         _instance.StartCoroutine(CallBack(callback, callBackDelay, userState, loaded));
     }
 

@@ -127,6 +127,7 @@ public class Star {
     public static void ResetStaticStar()
     {
         _nbBurningStars = 0;
+        _nbHalfStars = 0;
         _lastReachedStar = null;
         _firstStar = null;
         _lastStar = null;

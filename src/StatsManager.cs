@@ -48,6 +48,21 @@ public class StatsManager : ScriptableObject
         _modifierStats[(int)Player.Player2] = statMod ?? new StatModifier();
     }
 
+    /// <summary>
+    /// The spirit's attack with its modifiers, as the arena's stat radar counts it.
+    /// </summary>
+    public float GetFinalAttack(Player player)
+    {
+        StatModifier modifier = _modifierStats[(int)player];
+        return (_spiritStats[(int)player].GetAttack() + modifier.atkModifier) * ((modifier.percentAtkModifier + 100) / 100f);
+    }
+
+    public float GetFinalDefense(Player player)
+    {
+        StatModifier modifier = _modifierStats[(int)player];
+        return (_spiritStats[(int)player].GetDefense() + modifier.defModifier) * ((modifier.percentDefModifier + 100) / 100f);
+    }
+
     public int GetFinalDokiLevel(Player player)
     {
         return _spiritStats[(int)player].GetDokiLevel() + _modifierStats[(int)player].dokiLvlModifier;

@@ -12,3 +12,22 @@ public class Symbol
         Scissors
     }
 }
+
+public static class SymbolExtension
+{
+    /// <summary>
+    /// The symbol that beats this one: Rock gives Paper; None gives None.
+    /// </summary>
+    public static Symbol.SymbolType GetBenefit(this Symbol.SymbolType symbol)
+    {
+        return symbol == Symbol.SymbolType.None ? symbol : (Symbol.SymbolType)((int)symbol % 3 + 1);
+    }
+
+    /// <summary>
+    /// The symbol that this one beats: Rock gives Scissors; None gives None.
+    /// </summary>
+    public static Symbol.SymbolType GetDisadvantage(this Symbol.SymbolType symbol)
+    {
+        return symbol == Symbol.SymbolType.None ? symbol : (Symbol.SymbolType)(((int)symbol + 1) % 3 + 1);
+    }
+}

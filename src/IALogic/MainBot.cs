@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 
@@ -27,6 +28,20 @@ namespace IALogic
         public void StartBehaviour()
         {
             GetComponent<BehaviorTree>().EnableBehavior();
+        }
+
+        /// <summary>
+        /// Reacts for the local player: the action is pressed on the react panel after timer seconds.
+        /// </summary>
+        public static void ReactSymbol(SymbolFight.ActionType action, float timer)
+        {
+            mainInstance.StartCoroutine(React(action, timer));
+        }
+
+        private static IEnumerator React(SymbolFight.ActionType action, float timer)
+        {
+            yield return new WaitForSeconds(timer);
+            FightSystemUI.instance.reactPanelAnimation.React((int)action);
         }
     }
 }

@@ -45,6 +45,14 @@ namespace UnityEngine
             _clipEnds[triggerOrState].Add(new KeyValuePair<float, Action>(seconds, call));
         }
 
+        /// <summary>
+        /// The state an Animator plays each time its object becomes active: OnClipEnd(EntryState, ...)
+        /// names what that clip calls at its end.
+        /// </summary>
+        public const string EntryState = "Entry";
+
+        internal void Activated() { PlayClip(EntryState); }
+
         private void PlayClip(string name)
         {
             List<KeyValuePair<float, Action>> ends;

@@ -80,6 +80,7 @@ namespace UnityEngine
             foreach (Component c in _components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb._destroyed && activeInHierarchy) mb.Wake();
+                else if (c is Animator animator && !animator._destroyed && activeInHierarchy) animator.Activated();
             }
             foreach (Transform child in transform._children.ToArray())
             {
