@@ -12,7 +12,18 @@ public static class Scenes
     {
         ["Main Menu"] = MainMenuScene.Build,
         ["SystemFight"] = SystemFightScene.Build,
+        ["Friends"] = FriendsScene.Build,
+        ["Designer"] = DesignerScene.Build,
     };
+
+    /// <summary>
+    /// Plays a scene by name in the first scene's place, as the engine does (host: --scene NAME).
+    /// </summary>
+    public static void Play(string name)
+    {
+        Hook();
+        SceneManager.LoadScene(name);
+    }
 
     /// <summary>
     /// Called by FirstScene.Build: each load of a named scene runs its builder.
