@@ -12,6 +12,7 @@ public static class Scenes
     {
         ["Main Menu"] = MainMenuScene.Build,
         ["SystemFight"] = SystemFightScene.Build,
+        ["Phase4"] = Phase4Scene.Build,
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
     };

@@ -26,7 +26,7 @@ public class SceneLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the scene, runs dataAction once its objects have woken (before they start), then one
+    /// Loads the scene and runs dataAction once its objects are awake (before they start), then one
     /// frame later (they have started) and callBackDelay seconds after, calls callback(userState)
     /// and then loaded.
     /// </summary>
@@ -39,12 +39,19 @@ public class SceneLoader : MonoBehaviour
             _instance = go.AddComponent<SceneLoader>();
         }
 
-        _previousScene = SceneManager.GetActiveScene().name;
-        AsyncOperation load = SceneManager.LoadSceneAsync(scene);
         if (dataAction != null)
         {
-            load.completed += operation => dataAction();
+            // Once the new scene's objects are awake, before they start.
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> awake = null;
+            awake = (loadedScene, mode) =>
+            {
+                SceneManager.sceneLoaded -= awake;
+                dataAction();
+            };
+            SceneManager.sceneLoaded += awake;
         }
+        _previousScene = SceneManager.GetActiveScene().name;
+        SceneManager.LoadScene(scene);
         _instance.StartCoroutine(CallBack(callback, callBackDelay, userState, loaded));
     }
 

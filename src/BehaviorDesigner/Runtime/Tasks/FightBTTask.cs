@@ -84,8 +84,9 @@ namespace BehaviorDesigner.Runtime.Tasks
                     mainBot == false)
                 {
                     // Draw outcome comes from the drawing scores: 0 when the remote score is
-                    // higher, otherwise 0.5, ties included. Jinrai succeeds only on 0.
-                    float val = DrawGameplayManager.GetRemoteGestureResult().score > DrawGameplayManager.GetLocalGestureResult().score ? 0f : 0.5f;
+                    // higher or the player drew nothing, otherwise 0.5, ties included. Jinrai
+                    // succeeds only on 0.
+                    float val = DrawGameplayManager.GetLocalGestureResult() == null || DrawGameplayManager.GetRemoteGestureResult().score > DrawGameplayManager.GetLocalGestureResult().score ? 0f : 0.5f;
                     fights.symbolsFights.successReact = val;
                     if(fights.symbolsFights.jinrai != null)
                     {
