@@ -69,8 +69,8 @@ public class FightInterpretor : MonoBehaviour
 
     /// <summary>
     /// A won jinrai at its level: its power heals its launcher (above 0) or hurts the adversary
-    /// (below 0), its modifiers apply to both, and it raises its handicap on the adversary unless
-    /// the adversary's antidote cures it.
+    /// (below 0), its modifiers apply to both, and it raises its handicap on the adversary, which
+    /// the adversary's antidote then cures.
     /// </summary>
     private void LaunchJinrai(JinRai jinrai, int level, Player player)
     {
@@ -93,7 +93,7 @@ public class FightInterpretor : MonoBehaviour
             jinrai.opponentStatModifier[level].Apply(adversary);
         }
 
-        if (!string.IsNullOrEmpty(jinrai.handicap) && !HandicapMgr.Instance.CheckCure(player))
+        if (!string.IsNullOrEmpty(jinrai.handicap))
         {
             IHandicap normal = (IHandicap)Activator.CreateInstance(Type.GetType(jinrai.handicap + "Normal"));
             IHandicap handicap = (IHandicap)Activator.CreateInstance(Type.GetType(jinrai.handicap + "Handicap"));
@@ -104,6 +104,7 @@ public class FightInterpretor : MonoBehaviour
                     FighterManager.instance.Fighters[(int)adversary].barAnimator.HandicapRaises(handicap.GetType().ToString(), true, handicap.GetDescription(), jinrai.handicapDuration);
                 }
                 HandicapMgr.Instance.ExecuteHandicapLate();
+                HandicapMgr.Instance.CheckCure(player);
             }
         }
     }

@@ -41,8 +41,16 @@ public static class FightPassiveBonusManager
         return i < _bonuses.Length && _bonuses[i] != null && !_used[i];
     }
 
+    /// <summary>
+    /// Executes the player's bonus, once: an Antidote cures the handicaps that the adversary raised
+    /// on the player.
+    /// </summary>
     public static void ExecuteBonus(Player player)
     {
+        if (TypeIsActive(PassiveBonusType.Antidote, player) && HandicapMgr.Instance != null)
+        {
+            HandicapMgr.Instance.CureHandicaps(player.GetAdversary());
+        }
         int i = (int)player;
         if (i < _used.Length)
         {

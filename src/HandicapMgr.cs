@@ -187,6 +187,20 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
         return handicapAdded;
     }
 
+    /// <summary>
+    /// Removes every handicap that launchedPlayer raised.
+    /// </summary>
+    public void CureHandicaps(Player launchedPlayer)
+    {
+        for (int i = _handicapRaised.Count - 1; i >= 0; i--)
+        {
+            if (_handicapRaised[i].launchedPlayer == launchedPlayer)
+            {
+                RaiseHandicap(_handicapRaised[i].raisedHandicap, false, -1, launchedPlayer);
+            }
+        }
+    }
+
     public void ExecuteHandicapLate()
     {
         Invoke("ExecuteHandicap", 2f);

@@ -83,8 +83,7 @@ public class Handicapable : MonoBehaviour
                     field.SetValue(this, handicaps[1]);
                     // The stored player is the adversary of launchedPlayer, keyed by the
                     // handicapped instance's ToString.
-                    if(!_lastPlayerHandicap.ContainsKey(handicaps[1].ToString()))
-                        _lastPlayerHandicap.Add(handicaps[1].ToString(), launchedPlayer.GetAdversary());
+                    _lastPlayerHandicap[handicaps[1].ToString()] = launchedPlayer.GetAdversary();
                 }
             }
         }

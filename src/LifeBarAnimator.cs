@@ -334,7 +334,7 @@ public class LifeBarAnimator : MonoBehaviour
         if (!animated)
         {
             waiting = 0;
-            lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+            dokiBar.fillAmount = _doki / _maxDoki;
         }
         else
         {
@@ -365,7 +365,7 @@ public class LifeBarAnimator : MonoBehaviour
             if (!animated)
             {
                 waiting = 0;
-                lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+                dokiBar.fillAmount = _doki / _maxDoki;
             }
             else
             {
@@ -547,7 +547,7 @@ public class LifeBarAnimator : MonoBehaviour
         // One energy slot per 100 points, rounded up: 250 gives 3 slots.
         dokiBar.SetNbSlot(Mathf.CeilToInt(_maxDoki / 100));
 
-        lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+        dokiBar.fillAmount = _doki / _maxDoki;
     }
 
     /// <summary>
