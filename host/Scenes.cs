@@ -15,6 +15,7 @@ public static class Scenes
         ["Phase4"] = Phase4Scene.Build,
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
+        ["SpiritSelector"] = MainMenuScene.SpiritSelector,
     };
 
     /// <summary>
