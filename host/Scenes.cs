@@ -11,6 +11,8 @@ public static class Scenes
     public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
         ["Main Menu"] = MainMenuScene.Build,
+        ["SystemFight"] = SystemFightScene.Build,
+        ["Phase4"] = Phase4Scene.Build,
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
         ["Phase0"] = Phase0Scene.Build,
