@@ -42,6 +42,9 @@ public class MatchmakingTests
             run.Until(() => GameObject.Find("Canvas/Versus") != null, "both ready");
             run.Until(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
             Assert.True(BaseBot.baseInstance != null && BaseBot.baseInstance.Started);
+            // The fighters' data, loaded once the fight's scene is awake.
+            Assert.Equal("skeleton", FightSystem.instance.skeletonP2.name);
+            Assert.NotNull(FightSystem.instance.skeletonP1);
             Assert.Equal(2, Player2Mgr.instance.player2.userSpirit.spiritId);
         }
     }
