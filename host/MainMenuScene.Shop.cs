@@ -40,7 +40,57 @@ public static partial class MainMenuScene
         }
 
         FirstScene.Button(canvas, "ShopButton", () => Object.FindObjectOfType<MenusNavigator>().ChangeState("Shop"));
+        MiniShop(canvas);
         return shop;
+    }
+
+    /// <summary>
+    /// The mini-shop of passive bonuses: its animated panel, the player's money, the equipped
+    /// article and three favourites (the item view; pressing one centres it in the carousel), the
+    /// carousel of the articles, and the buttons that show and hide it.
+    /// </summary>
+    private static void MiniShop(GameObject canvas)
+    {
+        var root = FirstScene.Child(canvas, "MiniShop");
+        root.SetActive(false);
+        FirstScene.Child(root, "Panel").AddComponent<Animator>();
+        var mini = root.AddComponent<MiniShopManager>();
+        mini.shopElements = GameManager.instance.shopItems;
+        mini.passiveElements = GameManager.instance.passiveBonuses;
+        mini.playerProfil = GameManager.instance.playerProfil;
+        mini.gemsText = FirstScene.Child(root, "Gems").AddComponent<Text>();
+        mini.goldText = FirstScene.Child(root, "BattlePoints").AddComponent<Text>();
+        var view = Resources.Load<GameObject>("MiniShop/ShopComponent");
+        mini.equiped = Slot(root, "Equiped", view, mini.SelectEquiped);
+        mini.favorites = new ShopComponent[3];
+        for (int i = 0; i < mini.favorites.Length; i++)
+        {
+            int fav = i;
+            mini.favorites[i] = Slot(root, "Favorite" + (i + 1), view, () => mini.SelectFav(fav));
+        }
+        FirstScene.Button(root, "Show", mini.ShowMiniShop);
+        FirstScene.Button(root, "Hide", mini.HideMiniShop);
+
+        var carousel = FirstScene.Child(FirstScene.Child(root, "View"), "Carousel").AddComponent<Carousel>();
+        carousel.gameObject.AddComponent<HorizontalLayoutGroup>();
+        carousel.prefab = view;
+        carousel.aimingTarget = FirstScene.Child(root, "Target").GetComponent<RectTransform>();
+        carousel.aimingSpeed = 0.01f;
+        carousel.percentDetectionZone = 50;
+        carousel.percentSelectionZone = 20;
+        carousel.selectedTime = 0.5f;
+        carousel.confirmSelectionPopUp = FirstScene.Child(root, "ConfirmHand");
+        carousel.confirmSelectionPopUp.SetActive(false);
+        carousel.confirmPopUpTime = 0.5f;
+        root.SetActive(true);
+    }
+
+    private static ShopComponent Slot(GameObject parent, string name, GameObject view, System.Action onClick)
+    {
+        var slot = Object.Instantiate(view, parent.transform);
+        slot.name = name;
+        slot.AddComponent<Button>().onClick.AddListener(() => onClick());
+        return slot.GetComponent<ShopComponent>();
     }
 
     /// <summary>

@@ -103,9 +103,8 @@ public class MiniShopManager : MonoBehaviour {
     {
         if (equiped != null && equiped.shopItem != null)
         {
-            // The item id is used directly as a carousel index, unlike SelectFav, which searches
-            // by id.
-            Carousel.instance.SelectItem(Carousel.instance.components[equiped.shopItem.id].GetComponent<CarouselItemController>());
+            // Searched by id, like SelectFav.
+            Carousel.instance.SelectItem(Carousel.instance.components.Find(c => ((ShopComponent)c).shopItem.IsEquals(equiped.shopItem)).GetComponent<CarouselItemController>());
         }
     }
 
@@ -166,8 +165,8 @@ public class MiniShopManager : MonoBehaviour {
 
             // The profile and the inventory are saved separately, in this order, with different
             // flags.
-            SaveManager.Instance.Save(playerProfil, true, null, null);
-            SaveManager.Instance.Save(shopElements.inventory, false, null, null);
+            SaveManager.instance.Save(playerProfil, true, null, null);
+            SaveManager.instance.Save(shopElements.inventory, false, null, null);
         }
 
         // Runs even when the purchase was refused, so every carousel item refreshes its buy sprite
@@ -183,7 +182,7 @@ public class MiniShopManager : MonoBehaviour {
     public void Equip(ShopComponent item)
     {
         //If it's not the same object, equip
-        if (_lastEquipedComponent != item && shopElements.inventory.GetFromItemId(item.shopItem.id).itemCount > 0)
+        if (_lastEquipedComponent != item && shopElements.inventory.GetFromItemId(item.shopItem.itemId).itemCount > 0)
         {
             // Only the chosen item's itemId is stored; the previously equipped one just refreshes
             // its sprite.

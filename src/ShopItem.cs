@@ -39,6 +39,14 @@ public class ShopItem : BaseC
     /// </summary>
     public ProductType consumptionType;
 
+    /// <summary>
+    /// The same article of the catalogue.
+    /// </summary>
+    public bool IsEquals(ShopItem other)
+    {
+        return other != null && other.id == id;
+    }
+
     public Sprite ShopIcon
     {
         get { return GetObject<Sprite>("icon"); }

@@ -50,7 +50,7 @@ public class ShopItems : MultiItemSO {
         {
             if (list.Contains(item))
             {
-                ShopItemInventory inventoryItem = inventory.GetFromItemId(item.id);
+                ShopItemInventory inventoryItem = inventory.GetFromItemId(item.itemId);
                 if (inventoryItem != null)
                 {
                     inventoryItem.itemCount++;
@@ -73,7 +73,7 @@ public class ShopItems : MultiItemSO {
         {
             if (list.Contains(item))
             {
-                ShopItemInventory inventoryItem = inventory.GetFromItemId(item.id);
+                ShopItemInventory inventoryItem = inventory.GetFromItemId(item.itemId);
                 if (inventoryItem != null)
                 {
                     inventoryItem.itemCount--;
@@ -103,7 +103,7 @@ public class ShopItems : MultiItemSO {
     /// </summary>
     public int GetShopItemCount(ShopItem item)
     {
-        ShopItemInventory result = inventory.GetFromItemId(item.id);
+        ShopItemInventory result = inventory.GetFromItemId(item.itemId);
         return result == null ? 0 : result.itemCount;
     }
 
@@ -225,7 +225,7 @@ public class ShopItems : MultiItemSO {
     }
 
     /// <summary>
-    /// Keeps catalogue items of this type whose id appears as an itemId in the inventory.
+    /// Keeps catalogue items of this type whose itemId appears in the inventory.
     /// </summary>
     public List<ShopItem> GetInventoryItemList(ShopItem.ShopItemType type)
     {
@@ -234,7 +234,7 @@ public class ShopItems : MultiItemSO {
         List<ShopItem> newItemList = new List<ShopItem>();
         for(int i = 0; i < items.Count; i++)
         {
-            bool exist = inventory.list.Exists(s => s.itemId == items[i].id);
+            bool exist = inventory.list.Exists(s => s.itemId == items[i].itemId);
             if (exist)
             {
                 newItemList.Add(items[i]);
