@@ -16,6 +16,7 @@ public static partial class MainMenuScene
         Arena,
         PVE,
         Tower,
+        Armory,
     };
 
     public static void Build()

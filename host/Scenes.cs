@@ -14,6 +14,7 @@ public static class Scenes
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
         ["SpiritSelector"] = MainMenuScene.SpiritSelector,
+        ["EquipmentSelector"] = MainMenuScene.EquipmentSelector,
     };
 
     /// <summary>

@@ -73,6 +73,19 @@ public static class Extension
     }
 
     /// <summary>
+    /// A time left as hours, minutes and seconds ("05:09:03", hours of whole days included); a
+    /// time past shows zeros.
+    /// </summary>
+    public static string FormatHHMMSS(TimeSpan time)
+    {
+        if (time < TimeSpan.Zero)
+        {
+            time = TimeSpan.Zero;
+        }
+        return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
+    }
+
+    /// <summary>
     /// Whole numbers with their thousands separated by spaces (1234567 gives "1 234 567"); any
     /// other value as its ToString.
     /// </summary>

@@ -1,13 +1,22 @@
 using System;
 
 /// <summary>
-/// A level earned by experience. The xp needed for each level follows PlayerProfil.LEVELSTEPS,
-/// straight between its anchor levels; the last anchor is the highest level.
+/// A level earned by experience. The xp needed for each level follows its steps (the player's
+/// PlayerProfil.LEVELSTEPS unless others are given, as the smith's), straight between its anchor
+/// levels; the last anchor is the highest level.
 /// </summary>
 [Serializable]
 public class PlayerLevelMgr
 {
     public float xp;
+
+    [NonSerialized]
+    public LevelStepCalculator.LevelSteps[] steps;
+
+    private LevelStepCalculator.LevelSteps[] Steps
+    {
+        get { return steps ?? PlayerProfil.LEVELSTEPS; }
+    }
 
     public int Level
     {
@@ -22,9 +31,14 @@ public class PlayerLevelMgr
         }
     }
 
-    private static int MaxLevel
+    private int MaxLevel
     {
-        get { return PlayerProfil.LEVELSTEPS[PlayerProfil.LEVELSTEPS.Length - 1].level; }
+        get { return Steps[Steps.Length - 1].level; }
+    }
+
+    public bool CheckIsMaxLevel()
+    {
+        return Level >= MaxLevel;
     }
 
     /// <summary>
@@ -72,9 +86,9 @@ public class PlayerLevelMgr
     /// <summary>
     /// Example: anchors level 1 at 0 xp and level 5 at 10000 give level 3 at 5000.
     /// </summary>
-    private static float XpAtLevel(int level)
+    private float XpAtLevel(int level)
     {
-        LevelStepCalculator.LevelSteps[] steps = PlayerProfil.LEVELSTEPS;
+        LevelStepCalculator.LevelSteps[] steps = Steps;
         for (int i = 1; i < steps.Length; i++)
         {
             if (level <= steps[i].level)

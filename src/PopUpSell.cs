@@ -1,6 +1,8 @@
+using UnityEngine.UI;
+
 /// <summary>
-/// A pop-up that sells something and tells its subscribers how the exchange ended and what it
-/// cost.
+/// A pop-up that sells something for forge scrap and tells its subscribers how the exchange ended
+/// and what it cost.
 /// </summary>
 public class PopUpSell : PopUpInfo
 {
@@ -8,11 +10,34 @@ public class PopUpSell : PopUpInfo
 
     public event ExchangeHandler OnExchange;
 
+    public Text sellingPrice;
+
     protected void Exchange(bool success, int sellingCost)
     {
         if (OnExchange != null)
         {
             OnExchange(success, sellingCost);
         }
+    }
+
+    /// <summary>
+    /// A successful exchange takes its cost in scrap from the player's profile at once, before it is
+    /// committed (a negative cost gives it back); notify also tells the subscribers.
+    /// </summary>
+    public void Exchange(bool success, int sellingCost, bool notify)
+    {
+        if (success)
+        {
+            GameManager.instance.playerProfil.ForgeScrap -= sellingCost;
+        }
+        if (notify)
+        {
+            Exchange(success, sellingCost);
+        }
+    }
+
+    public void SetSellingPrice(int price)
+    {
+        sellingPrice.text = price.ToSpaceString();
     }
 }

@@ -7,10 +7,11 @@ using UnityEngine;
 /// ("UserWeapons" or "UserShields").
 /// </summary>
 [Serializable]
-public class UserEquipments : MultiItemSO
+public class UserEquipments : MultiItemSO, ILimiter
 {
     public EquipmentType equipmentType;
     public int inventoryMaxSize = 50;
+    public int inventoryMaxCapacity = 100;
     public List<UserEquipment> list = new List<UserEquipment>();
 
     private string Controller
@@ -31,6 +32,26 @@ public class UserEquipments : MultiItemSO
         get { return list.Count >= inventoryMaxSize; }
     }
 
+    public int InventorySize
+    {
+        get { return list.Count; }
+    }
+
+    public int InventoryMaxSize
+    {
+        get { return inventoryMaxSize; }
+    }
+
+    public int InventoryMaxCapacity
+    {
+        get { return inventoryMaxCapacity; }
+    }
+
+    public void AddInventorySize(int size)
+    {
+        inventoryMaxSize = Mathf.Min(inventoryMaxSize + size, inventoryMaxCapacity);
+    }
+
     public override void Add(BaseC item)
     {
         list.Add((UserEquipment)item);
@@ -44,6 +65,11 @@ public class UserEquipments : MultiItemSO
     public UserEquipment GetFromId(int id)
     {
         return GetFromId(list, id);
+    }
+
+    public UserEquipment GetDefault()
+    {
+        return GetDefault(list);
     }
 
     /// <summary>
@@ -68,10 +94,12 @@ public class UserEquipments : MultiItemSO
             Debug.LogWarning(Controller + " not updated : " + (error != null ? error.Message : "no answer"));
             return;
         }
+        // An equipment already held is updated in place, so those who hold it see the server's values.
+        List<UserEquipment> held = list;
         list = new List<UserEquipment>();
         foreach (UserEquipmentsS equipment in equipments)
         {
-            list.Add(UserEquipment.FromServer(equipment, equipmentType, Database.GetFromId(equipment.equipmentId)));
+            list.Add(UserEquipment.FromServer(equipment, equipmentType, Database.GetFromId(equipment.equipmentId), held.Find(e => e.id == equipment.id)));
         }
     }
 

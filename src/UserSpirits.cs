@@ -28,6 +28,14 @@ public class UserSpirits : MultiItemSO
         return list.Find(s => s.spiritId == spiritId);
     }
 
+    /// <summary>
+    /// The spirit that has this weapon or shield equipped, or null.
+    /// </summary>
+    public UserSpirit GetFromEquipmentId(EquipmentType type, int equipmentId)
+    {
+        return list.Find(s => (type == EquipmentType.Weapon ? s.WeaponId : s.ShieldId) == equipmentId);
+    }
+
     public override void UpdateSO(object[] param, Action<object, Exception, object> callback, object userState, bool displayLoader = true)
     {
         RestIO.instance.Request<UserSpiritsS[]>("UserSpirits", "GetUserSpirits", GameManager.instance.playerProfil.user.userId,

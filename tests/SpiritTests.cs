@@ -102,8 +102,7 @@ public class SpiritTests
             run.Do("press " + Tower + "List/Grid/Birdy", "press " + Tower + "Details/Unlock");
             Assert.Equal(Color.red, GameObject.Find(Purchase + "Cost").GetComponent<Text>().color);
             run.Do("press " + Purchase + "Confirm");
-            run.Until(() => MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.Shop, "the shop");
-            Assert.Null(GameObject.Find("Canvas/SpiritPurchase(Clone)"));
+            run.Until(() => MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.Shop && GameObject.Find("Canvas/SpiritPurchase(Clone)") == null, "the shop");
             Assert.Single(run.server.Store.Set(userId, "userspirits"));
             Assert.Equal(40, (int)run.server.Store.Profile(userId)["runes"][0]["count"]);
         }
