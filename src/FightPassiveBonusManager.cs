@@ -32,8 +32,25 @@ public static class FightPassiveBonusManager
         return i < _bonuses.Length && _bonuses[i] != null && !_used[i] && _bonuses[i].type == type;
     }
 
+    /// <summary>
+    /// True while the player's bonus, whatever its type, has not been executed.
+    /// </summary>
+    public static bool BonusIsActive(Player player)
+    {
+        int i = (int)player;
+        return i < _bonuses.Length && _bonuses[i] != null && !_used[i];
+    }
+
+    /// <summary>
+    /// Executes the player's bonus, once: an Antidote cures the handicaps that the adversary raised
+    /// on the player.
+    /// </summary>
     public static void ExecuteBonus(Player player)
     {
+        if (TypeIsActive(PassiveBonusType.Antidote, player) && HandicapMgr.Instance != null)
+        {
+            HandicapMgr.Instance.CureHandicaps(player.GetAdversary());
+        }
         int i = (int)player;
         if (i < _used.Length)
         {
