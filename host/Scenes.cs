@@ -18,6 +18,7 @@ public static class Scenes
         ["Phase0"] = Phase0Scene.Build,
         ["SpiritSelector"] = MainMenuScene.SpiritSelector,
         ["EquipmentSelector"] = MainMenuScene.EquipmentSelector,
+        ["Shop"] = MainMenuScene.ShopScene,
     };
 
     /// <summary>
