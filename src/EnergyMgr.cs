@@ -23,6 +23,11 @@ public class EnergyMgr : MonoBehaviour
         get { return tracker.Energy <= 0; }
     }
 
+    public bool Full
+    {
+        get { return tracker.isMaxEnergy; }
+    }
+
     void Awake()
     {
         instance = this;
@@ -34,9 +39,9 @@ public class EnergyMgr : MonoBehaviour
         tracker.UpdateTimePassed(ref _recoverTime);
     }
 
-    public void AddEnergy(int energy)
+    public void AddEnergy(int energy, Action<object, Exception, object> callback = null)
     {
-        tracker.AddEnergy(energy);
+        tracker.AddEnergy(energy, callback);
     }
 
     public void SpendEnergy(int energy, Action<bool> callback)

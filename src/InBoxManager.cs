@@ -70,9 +70,11 @@ public class InBoxManager : MonoBehaviour
 
     private void Display()
     {
-        for (int i = 0; i < this.messages.list.Count; i++)
+        // A copy: an expired message removes itself from the list while it is shown.
+        EmailsS[] list = this.messages.list.ToArray();
+        for (int i = 0; i < list.Length; i++)
         {
-            this.IncommingMessage(this.messages.list[i]);
+            this.IncommingMessage(list[i]);
         }
         this.sizeAdaptator.isSizeSet = false;
     }

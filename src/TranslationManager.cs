@@ -24,6 +24,24 @@ public static class TranslationManager
         return match.Success ? GetTranslationStatic(match.Groups[2].Value, match.Groups[1].Value) : token;
     }
 
+    /// <summary>
+    /// A text that may be a "##Table:Key##" token, translated.
+    /// </summary>
+    public static string Parse(string text)
+    {
+        return ParseToken(text);
+    }
+
+    /// <summary>
+    /// With a default text for a missing key (when not empty), and arguments put in its {0}, {1}...
+    /// </summary>
+    public static string GetTranslationStatic(string key, string tableName, string defaultText, string[] args)
+    {
+        var text = GetTranslationStatic(key, tableName);
+        text = text == key && defaultText != string.Empty ? defaultText : text;
+        return args.Length > 0 ? string.Format(text, args) : text;
+    }
+
     public static string GetTranslationStatic(this string key, string tableName)
     {
         if (_parsor == null)

@@ -97,7 +97,7 @@ public class UserEquipments : MultiItemSO
     /// A new equipment for the player, with a new id, its stats drawn within the ranges of its
     /// rarity; it is added to the list and sent.
     /// </summary>
-    public UserEquipment Loot(Equipment equipment, Rarity rarity)
+    public UserEquipment Loot(Equipment equipment, Rarity rarity, bool displayLoader = true)
     {
         UserEquipment item = new UserEquipment
         {
@@ -115,8 +115,16 @@ public class UserEquipments : MultiItemSO
             item.statModifier.SetStat(modifierType, UnityEngine.Random.Range(range.minRange, range.maxRange + 1));
         }
         list.Add(item);
-        CommitOne(item);
+        CommitOne(item, null, displayLoader);
         return item;
+    }
+
+    /// <summary>
+    /// The equipment of this id, looted.
+    /// </summary>
+    public UserEquipment Loot(int equipmentId, Rarity rarity, bool displayLoader)
+    {
+        return Loot(Database.GetFromId(equipmentId), rarity, displayLoader);
     }
 
     /// <summary>
