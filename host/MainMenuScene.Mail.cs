@@ -5,7 +5,7 @@ public static partial class MainMenuScene
 {
     /// <summary>
     /// The main menu's mailbox: its InBoxManager with a row view per kind of mail (a gift's row
-    /// claims it), and Close; the header's gems and battle points that a claim adds to.
+    /// claims it), and Close.
     /// </summary>
     private static void Mail(GameObject canvas)
     {
@@ -25,9 +25,5 @@ public static partial class MainMenuScene
         inBox.islandsMovements = canvas.GetComponentInChildren<MainMenuIslandsMovement>(true);
         inBox.notificationManager = Object.FindObjectOfType<MainMenuNotificationManager>();
         FirstScene.Button(mailbox, "Close", () => mailbox.SetActive(false));
-
-        var ressources = RessourcesMgr.instance;
-        ressources.gems = ressources.transform.Find("Gems").GetComponent<RessourcesDisplay>();
-        ressources.medals = ressources.transform.Find("BattlePoint").GetComponent<RessourcesDisplay>();
     }
 }

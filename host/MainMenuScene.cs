@@ -11,7 +11,11 @@ public static partial class MainMenuScene
 {
     private static readonly List<Func<GameObject, MenuHolder>> menuBuilders = new List<Func<GameObject, MenuHolder>>
     {
+        MainMenu,
+        UserProfile,
+        Arena,
         PVE,
+        Tower,
     };
 
     public static void Build()
@@ -36,6 +40,8 @@ public static partial class MainMenuScene
             menus.Add(build(canvas));
         }
         navigator.menus = menus.ToArray();
+        MainMenuObjects(canvas, navigator);
+        Mail(canvas);
         root.SetActive(true);
     }
 }
