@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// "Friends": the pop-ups' canvas, the header's gems and battle points, the duel notice, and the
-/// friends screen (its rows, search and chat windows).
+/// "Friends": the pop-ups' canvas, the header's gems and battle points, the duel notice, the
+/// friends screen (its rows, search and chat windows) and the way back to the main menu.
 /// </summary>
 public static class FriendsScene
 {
@@ -40,6 +40,9 @@ public static class FriendsScene
         manager.chatManager = FirstScene.Child(root, "Chats").AddComponent<ChatManager>();
         manager.chatManager.chatPref = Resources.Load<GameObject>("Friends/Chat");
         root.SetActive(true);
+
+        var bar = FirstScene.Child(canvas, "PortalBar");
+        FirstScene.Button(bar, "MainMenu", bar.AddComponent<PortalBarManager>().PortalToMainMenu);
     }
 
     private static RessourcesDisplay Display(GameObject header, string name, RessourcesDisplay.RessourceType type)

@@ -30,8 +30,13 @@ public class FriendsTests
 
     internal static void OpenFriends(GameRun run)
     {
-        SceneLoader.LoadSceneStatic("Friends", null, 0f, null);
-        run.Until(() => GameObject.Find(Friends + "List") != null && GameManager.instance.friends != null, "the friends screen");
+        if (SceneManager.GetActiveScene().name == "Friends")
+        {
+            run.Do("press Canvas/PortalBar/MainMenu");
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
+        }
+        run.Do("press Canvas/PortalBar/Friends");
+        run.Until(() => GameObject.Find(Friends + "List") != null, "the friends screen");
         EngineLoop.RunUntil(() => false, 10);
     }
 

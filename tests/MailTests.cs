@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The main menu's mailbox: mail stored on the server for the player, opened, claimed, deleted.
+/// </summary>
+public class MailTests
+{
+    private static JObject Mail(GameRun run, int userId, EmailsS.MessageType type, string text, int days, EmailsS.AttachmentType gift = EmailsS.AttachmentType.None, int count = 0)
+    {
+        var mail = new JObject
+        {
+            ["type"] = (int)type, ["senderId"] = 0, ["destinationId"] = userId, ["message"] = text, ["subject"] = text,
+            ["expiration"] = DateTime.UtcNow.AddDays(days),
+            ["attachmentJson"] = gift == EmailsS.AttachmentType.None ? null : JsonConvert.SerializeObject(new EmailsS.Attachment { type = gift, count = count }),
+        };
+        return run.server.Store.Save(userId, "emails", mail);
+    }
+
+    private static InBoxMessage Row(EmailsS.MessageType type, EmailsS.AttachmentType gift = EmailsS.AttachmentType.None)
+    {
+        return UnityEngine.Object.FindObjectsOfType<InBoxMessage>().FirstOrDefault(r => r.message.type == (int)type && (r.message.attachment == null || r.message.attachment.type == gift));
+    }
+
+    private static void OpenMailbox(GameRun run, int rows)
+    {
+        run.Do("press Canvas/MainMenu/Mail");
+        run.Until(() => UnityEngine.Object.FindObjectsOfType<InBoxMessage>().Length == rows && !GameManager.instance.inGameMessages.list.Any(m => m.currentDate == default(DateTime)), "the mail");
+        EngineLoop.RunUntil(() => false, 10);
+    }
+
+    [Fact]
+    public void PlayerClaimsGiftsOpensAndDeletesMail()
+    {
+        using (var run = new GameRun())
+        {
+            int userId = FriendsTests.NewPlayer(run, "alice@example.com");
+            var profile = run.server.Store.Profile(userId);
+            profile["energy"] = 3;
+            int gems = (int?)profile["gems"] ?? 0;
+            Mail(run, userId, EmailsS.MessageType.FriendGift, "##Inbox:FriendGift##", 2, EmailsS.AttachmentType.Energy, 1);
+            Mail(run, userId, EmailsS.MessageType.Gift, "Gems for you", 2, EmailsS.AttachmentType.Gems, 5);
+            Mail(run, userId, EmailsS.MessageType.InvitationAccepted, "bob,##Friends:FriendAcceptTitle##", 2);
+            OpenMailbox(run, 3);
+            Assert.Equal("A friend sent you energy", Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy).title.text);
+            Assert.Equal("1d 23h 59min ", Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy).timeLeftValue.text);
+
+            ((InBoxGift)Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy)).actionButton.onClick.Invoke();
+            run.Until(() => run.server.Store.Set(userId, "emails").Count == 2, "the energy claimed");
+            Assert.Equal(4, (int)profile["energy"]);
+            Assert.Null(Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy));
+
+            ((InBoxGift)Row(EmailsS.MessageType.Gift, EmailsS.AttachmentType.Gems)).actionButton.onClick.Invoke();
+            run.Until(() => run.server.Store.Set(userId, "emails").Count == 1, "the gems claimed");
+            Assert.Equal(gems + 5, (int)profile["gems"]);
+
+            var accepted = Row(EmailsS.MessageType.InvitationAccepted);
+            Assert.Equal("bob accepted your invitation", accepted.title.text);
+            run.Do("press Canvas/MainMenu/Mailbox/Messages/Message(Clone)/Open");
+            Assert.Equal("bob accepted your invitation", ((PopUpInBoxOpened)PopUpManager.Instance.currentPopUp).message.text);
+            run.Do("press Canvas/MainMenu/Mailbox/Messages/Message(Clone)/Delete");
+            run.Until(() => run.server.Store.Set(userId, "emails").Count == 0, "the mail deleted");
+            Assert.Empty(GameManager.instance.inGameMessages.list);
+        }
+    }
+
+    [Fact]
+    public void FullEnergyKeepsTheGiftAndExpiredMailGoes()
+    {
+        using (var run = new GameRun())
+        {
+            int userId = FriendsTests.NewPlayer(run, "carol@example.com");
+            run.server.Store.Profile(userId)["energy"] = EnergyMgr.instance.MaxEnergy;
+            var expired = Mail(run, userId, EmailsS.MessageType.AdminMessage, "Old news", -1);
+            Mail(run, userId, EmailsS.MessageType.FriendGift, "##Inbox:FriendGift##", 2, EmailsS.AttachmentType.Energy, 1);
+            run.Start(newDevice: false);
+            run.Until(() => GameManager.instance.inGameMessages.list.Count == 2 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Menu", "the mail loaded");
+
+            // The mailbox shows the mail loaded with the game; the expired one deletes itself.
+            run.Do("press Canvas/MainMenu/Mail");
+            Assert.NotNull(Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy));
+            run.Until(() => run.server.Store.Set(userId, "emails").Count == 1, "the expired mail deleted");
+            Assert.DoesNotContain(run.server.Store.Set(userId, "emails"), m => (int)m["id"] == (int)expired["id"]);
+            EngineLoop.RunUntil(() => false, 10);
+
+            var gift = (InBoxGift)Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy);
+            gift.actionButton.onClick.Invoke();
+            run.Until(() => PopUpManager.Instance.currentPopUp is PopUpInfo, "the refusal");
+            Assert.Equal("Your energy is already full", PopUpManager.Instance.currentPopUp.message.text);
+            EngineLoop.RunUntil(() => false, 30);
+            Assert.Single(run.server.Store.Set(userId, "emails"));
+            Assert.NotNull(Row(EmailsS.MessageType.FriendGift, EmailsS.AttachmentType.Energy));
+        }
+    }
+}
