@@ -11,9 +11,13 @@ public static class Scenes
     public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
         ["Main Menu"] = MainMenuScene.Build,
+        ["SystemFight"] = SystemFightScene.Build,
+        ["Phase4"] = Phase4Scene.Build,
         ["Friends"] = FriendsScene.Build,
         ["Designer"] = DesignerScene.Build,
+        ["Phase0"] = Phase0Scene.Build,
         ["SpiritSelector"] = MainMenuScene.SpiritSelector,
+        ["Shop"] = MainMenuScene.ShopScene,
     };
 
     /// <summary>
