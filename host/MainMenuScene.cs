@@ -17,6 +17,7 @@ public static partial class MainMenuScene
         PVE,
         Shop,
         Tower,
+        Armory,
     };
 
     public static void Build()
@@ -42,6 +43,7 @@ public static partial class MainMenuScene
         }
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
+        Mail(canvas);
         root.SetActive(true);
     }
 }
