@@ -97,4 +97,52 @@ public class ShopTests
             Assert.Empty(run.server.Store.Set(userId, "passivebonus"));
         }
     }
+
+    /// <summary>
+    /// The spend pop-up, through the smith's slot 2 (100 gems): short, a refused commit, enough.
+    /// </summary>
+    [Fact]
+    public void SpendPopUpUnlocksASmithSlot()
+    {
+        const string Use = "Canvas/UseRessources(Clone)/";
+        const string Unlock = "Canvas/Armory/Smith/Slot2/Lock/Unlock";
+        using (var run = new GameRun().Start())
+        {
+            int userId = ArenaTests.NewPlayer(run, "smithy@example.com");
+            run.server.Store.Profile(userId)["gems"] = 50;
+            GameManager.instance.playerProfil.user.gems = 50;
+            run.Do("press Canvas/PortalBar/Equipment");
+            run.Until(() => GameObject.Find(Unlock) != null, "the smith");
+            run.Do("press Canvas/ShopButton");
+            run.Until(() => GameObject.Find(Products + "gems") != null, "the shop");
+            ShopManager shop = Object.FindObjectOfType<ShopManager>();
+            run.Do("press Canvas/Shop/Tabs/Runes", "press Canvas/Header/Back");
+            run.Until(() => GameObject.Find(Unlock) != null, "the smith again");
+
+            // Too few gems: the shop turns to its gems tab, nothing is spent.
+            run.Do("press " + Unlock);
+            Assert.Equal("100", run.Shown(Use + "Confirm/Count"));
+            Assert.Equal(Color.red, GameObject.Find(Use + "Confirm/Count").GetComponent<Text>().color);
+            run.Do("press " + Use + "Confirm");
+            Assert.Contains(shop.productVertical.Cast<Transform>(), t => t.name == "gems");
+            run.Until(() => GameObject.Find(Use) == null, "the pop-up closed");
+            Assert.Equal(50, Stored(run, userId, "gems"));
+
+            // The commit is refused: the gems come back and the slot stays locked.
+            run.server.Store.Profile(userId)["gems"] = 150;
+            GameManager.instance.playerProfil.user.gems = 150;
+            var update = run.server.Routes["Profil/UpdateProfil"];
+            run.server.Routes["Profil/UpdateProfil"] = r => { throw new GameServer.ServerError("SQL", 500, "down"); };
+            run.Do("press " + Unlock, "press " + Use + "Confirm");
+            run.Until(() => GameObject.Find("Canvas/Information(Clone)") != null, "the failure");
+            Assert.Equal("The purchase failed", run.Shown("Canvas/Information(Clone)/Message"));
+            Assert.Equal(150, GameManager.instance.playerProfil.user.gems);
+            run.Until(() => GameObject.Find(Use) == null, "the pop-up closed");
+
+            run.server.Routes["Profil/UpdateProfil"] = update;
+            run.Do("press " + Unlock, "press " + Use + "Confirm");
+            run.Until(() => (int)run.server.Store.Set(userId, "smith").Single()["forgeSlot2"]["slotState"] == 0, "the slot unlocked");
+            Assert.Equal(50, Stored(run, userId, "gems"));
+        }
+    }
 }
