@@ -77,7 +77,8 @@ public class Smith : BaseSO
     }
 
     /// <summary>
-    /// A timer, named after its slot, for each slot that is forging.
+    /// A timer, named after its slot, for each slot that is forging; the main menu's badges listen
+    /// to it if they are already there.
     /// </summary>
     public void CreateTimers()
     {
@@ -86,6 +87,7 @@ public class Smith : BaseSO
             if (slot.slotState == ForgeSlot.State.Busy)
             {
                 BKTimerManager.CreateTimer(slot.name, slot.endForging);
+                MainMenuNotificationManager.SubscribeForgeSlot(slot.slotNumber);
             }
         }
     }

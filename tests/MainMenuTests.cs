@@ -69,4 +69,80 @@ public class MainMenuTests
             run.Until(() => Shows("Canvas/MainMenu/Mail/Badge"), "the mail badge");
         }
     }
+
+    [Fact]
+    public void NavigatorRefusesUnknownStateAndBacksToMainMenuWhenHistoryIsEmpty()
+    {
+        using (var run = new GameRun().Start())
+        {
+            NewPlayer(run, "bea@example.com");
+            var navigator = UnityEngine.Object.FindObjectOfType<MenusNavigator>();
+            navigator.ChangeState("Nowhere");
+            EngineLoop.Step();
+            Assert.Equal(MenuHolder.Menus.MainMenu, MenusNavigator.GetCurrentStateStatic());
+
+            // The first change was not put in the history: back stays on the main menu.
+            run.Do("press Canvas/Header/Back");
+            Menu(run, MenuHolder.Menus.MainMenu);
+            run.Do("press Canvas/Header/Profile");
+            Menu(run, MenuHolder.Menus.UserProfile);
+            run.Do("press Canvas/Header/Back");
+            Menu(run, MenuHolder.Menus.MainMenu);
+            Assert.Equal(MenuHolder.Menus.UserProfile, MenusNavigator.GetPreviousStateHistoryIgnoredStatic());
+        }
+    }
+
+    [Fact]
+    public void AvatarPopUpWaitsForAPickAndBackKeyCancelsItBeforeLeavingTheMenu()
+    {
+        using (var run = new GameRun().Start())
+        {
+            NewPlayer(run, "cid@example.com");
+            run.Do("press Canvas/Header/Profile");
+            Menu(run, MenuHolder.Menus.UserProfile);
+            run.Do("press Canvas/Header/Avatar");
+            Assert.False(GameObject.Find("Canvas/Scrollable(Clone)/Valid").GetComponent<Button>().interactable);
+            Assert.Equal(2, GameObject.Find("Canvas/Scrollable(Clone)/Grid").transform.childCount);
+            run.Do("press Canvas/Scrollable(Clone)/Grid/ScrollableItem(Clone)[0]");
+            Assert.Equal("Birdy", GameObject.Find("Canvas/Header/Avatar/Picture").GetComponent<Image>().sprite.name);
+            Assert.True(GameObject.Find("Canvas/Scrollable(Clone)/Valid").GetComponent<Button>().interactable);
+            Assert.False(FingerGestures.Instance.gameObject.activeSelf);
+
+            // The back key closes the pop-up (a cancel) and leaves the menu where it is.
+            run.Do("key Escape");
+            run.Until(() => GameObject.Find("Canvas/Scrollable(Clone)") == null, "the avatars closed");
+            Assert.Equal(MenuHolder.Menus.UserProfile, MenusNavigator.GetCurrentStateStatic());
+            Assert.Equal("Bearu", GameObject.Find("Canvas/Header/Avatar/Picture").GetComponent<Image>().sprite.name);
+            Assert.True(FingerGestures.Instance.gameObject.activeSelf);
+            Assert.Equal(0, GameManager.instance.playerProfil.user.avatarId);
+
+            run.Do("key Escape");
+            Menu(run, MenuHolder.Menus.MainMenu);
+        }
+    }
+
+    [Fact]
+    public void FinishedForgeShowsItsBadgeWhenItsTimerEnds()
+    {
+        using (var run = new GameRun().Start())
+        {
+            NewPlayer(run, "dan@example.com");
+            int userId = GameManager.instance.playerProfil.user.userId;
+            var smith = run.server.Store.Set(userId, "smith")[0];
+            smith["forgeSlot1"]["slotState"] = (int)ForgeSlot.State.Busy;
+            smith["forgeSlot1"]["endForging"] = DateTime.UtcNow.AddSeconds(3);
+
+            run.Start(newDevice: false);
+            InMainMenu(run);
+            EngineLoop.Step();
+            Assert.False(Shows("Canvas/PortalBar/Equipment/Badge"));
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!Shows("Canvas/PortalBar/Equipment/Badge") && DateTime.UtcNow < end)
+            {
+                EngineLoop.Step();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(Shows("Canvas/PortalBar/Equipment/Badge"));
+        }
+    }
 }
