@@ -15,6 +15,7 @@ public static partial class MainMenuScene
         UserProfile,
         Arena,
         PVE,
+        Tower,
     };
 
     public static void Build()
