@@ -84,7 +84,7 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
     /// <param name="currentSlot"></param>
     private void RoundSetter_slotEnded(int currentSlot)
     {
-        for (int i = 0; i < _handicapRaised.Count; i++)
+        for (int i = _handicapRaised.Count - 1; i >= 0; i--)
         {
             _handicapRaised[i].duration -= 1;
             Debug.Log("HandicapMgr:RoundSetter_slotEnded: Handicap duration : " + _handicapRaised[i].duration);
@@ -185,6 +185,20 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
             }
         }
         return handicapAdded;
+    }
+
+    /// <summary>
+    /// Removes every handicap that launchedPlayer raised.
+    /// </summary>
+    public void CureHandicaps(Player launchedPlayer)
+    {
+        for (int i = _handicapRaised.Count - 1; i >= 0; i--)
+        {
+            if (_handicapRaised[i].launchedPlayer == launchedPlayer)
+            {
+                RaiseHandicap(_handicapRaised[i].raisedHandicap, false, -1, launchedPlayer);
+            }
+        }
     }
 
     public void ExecuteHandicapLate()
