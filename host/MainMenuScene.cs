@@ -42,6 +42,7 @@ public static partial class MainMenuScene
         }
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
+        Mail(canvas);
         root.SetActive(true);
     }
 }
