@@ -17,6 +17,7 @@ public static partial class MainMenuScene
         PVE,
         Shop,
         Tower,
+        Armory,
     };
 
     public static void Build()
