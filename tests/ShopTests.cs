@@ -62,6 +62,11 @@ public class ShopTests
             Assert.Equal(5, (int)run.server.Store.Profile(userId)["runes"].Single(r => (int)r["id"] == 1)["count"]);
             Assert.Equal(111, GameManager.instance.playerProfil.user.gems);
 
+            // A skin opens a chest for 5 gems.
+            run.Do("press Canvas/Shop/Tabs/Skins", "press " + Products + "WoodChest", "press " + Confirm + "Confirm");
+            run.Until(() => GameObject.Find("Canvas/Chest(Clone)") != null && GameObject.Find(Confirm) == null, "the chest");
+            Assert.Equal(106, Stored(run, userId, "gems"));
+
             // A passive bonus for 50 battle points.
             run.Do("press Canvas/Shop/Tabs/Bonus", "press " + Products + "Antidote", "press " + Confirm + "Confirm");
             run.Until(() => run.server.Store.Set(userId, "passivebonus").Count == 1 && GameObject.Find(Confirm) == null, "the bonus");
