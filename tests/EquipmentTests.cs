@@ -14,13 +14,14 @@ public class EquipmentTests
     private const string Armory = "Canvas/Armory/";
     private const string Forge = "Canvas/Forge(Clone)/";
     private const string Slot = "Canvas/Armory/Smith/Slot";
+    private const string UseRessources = "Canvas/UseRessources(Clone)/";
 
     /// <summary>
     /// A player with this scrap and these gems who owns a rare iron hammer (attack 12, health 6,
-    /// id 10) and a rare iron shield (id 11) that smith slot 1 forges, done for a minute; back in
-    /// the game and in the armory.
+    /// id 10) and a rare iron shield (id 11) that smith slot 1 forges, done for a minute (or done in
+    /// so many minutes); back in the game and in the armory.
     /// </summary>
-    private static int ArmoryPlayer(GameRun run, string email, int scrap, int gems, int moreShields = 0)
+    private static int ArmoryPlayer(GameRun run, string email, int scrap, int gems, int moreShields = 0, int doneInMinutes = -1)
     {
         int userId = FriendsTests.NewPlayer(run, email);
         var profil = run.server.Store.Profile(userId);
@@ -35,7 +36,7 @@ public class EquipmentTests
         shield["forging"] = true;
         run.server.Store.Set(userId, "usershields").Add(shield);
         var smith = run.server.Store.Set(userId, "smith").Single();
-        smith["forgeSlot1"] = new JObject { ["name"] = "SlotNB1", ["slotNumber"] = 1, ["slotState"] = 1, ["forgingEquipmentId"] = 11, ["equipmentType"] = 1, ["endForging"] = DateTime.UtcNow.AddMinutes(-1) };
+        smith["forgeSlot1"] = new JObject { ["name"] = "SlotNB1", ["slotNumber"] = 1, ["slotState"] = 1, ["forgingEquipmentId"] = 11, ["equipmentType"] = 1, ["endForging"] = DateTime.UtcNow.AddMinutes(doneInMinutes) };
         run.Start(newDevice: false);
         run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
         run.Do("press Canvas/PortalBar/Equipment");
@@ -89,6 +90,15 @@ public class EquipmentTests
             run.Until(() => (int)run.server.Store.Set(userId, "smith").Single()["forgeSlot1"]["slotState"] == 0, "the slot free on the server");
             Assert.Equal(100, (int)run.server.Store.Set(userId, "smith").Single()["xp"]);
 
+            Assert.Null(GameObject.Find(Slot + "3/Lock/Unlock"));
+            run.Do("press " + Slot + "2/Lock/Unlock");
+            Assert.Equal("100", run.Shown(UseRessources + "Confirm/Count"));
+            run.Do("press " + UseRessources + "Confirm");
+            run.Until(() => (int)run.server.Store.Set(userId, "smith").Single()["forgeSlot2"]["slotState"] == 0, "slot 2 open on the server");
+            Assert.Equal(400, (int)run.server.Store.Profile(userId)["gems"]);
+            Assert.Equal("Slot 2", run.Shown(Slot + "2/Available/SlotNb"));
+            Assert.Equal("Unlock", run.Shown(Slot + "3/Lock/Title"));
+
             run.Do("press " + Armory + "Smith/Points", "press " + Armory + "Smith/Improvement/More");
             Assert.Equal("Points:0", run.Shown(Armory + "Smith/Improvement/Available"));
             Assert.False(GameObject.Find(Armory + "Smith/Improvement/More").GetComponent<Button>().interactable);
@@ -125,6 +135,24 @@ public class EquipmentTests
             Assert.Equal("100", run.Shown(Slot + "2/Lock/Unlock/Price"));
             Assert.Equal("Locked", run.Shown(Slot + "3/Lock/Title"));
             Assert.Null(GameObject.Find(Slot + "3/Lock/Unlock"));
+        }
+    }
+
+    [Fact]
+    public void ForgingIsFinishedSoonerForGems()
+    {
+        using (var run = new GameRun())
+        {
+            int userId = ArmoryPlayer(run, "sooner@example.com", 0, 10, 0, 25);
+            Assert.Null(GameObject.Find(Slot + "1/Forge/Retrieve"));
+            run.Do("press " + Slot + "1/Forge/TimeLeft/RetrieveSooner");
+            Assert.Equal("3", run.Shown(UseRessources + "Confirm/Count"));
+            run.Do("press " + UseRessources + "Confirm");
+            run.Until(() => GameObject.Find("Canvas/Information(Clone)") != null, "the forged equipment");
+            Assert.Equal("Your equipment is forged", run.Shown("Canvas/Information(Clone)/Message"));
+            run.Until(() => (int)run.server.Store.Set(userId, "smith").Single()["forgeSlot1"]["slotState"] == 0, "the slot free on the server");
+            Assert.Equal(13, (int)ServerEquipment(run, userId, "usershields", 11)["modifier"]["defModifier"]);
+            Assert.Equal(7, (int)run.server.Store.Profile(userId)["gems"]);
         }
     }
 }
