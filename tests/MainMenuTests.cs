@@ -145,4 +145,31 @@ public class MainMenuTests
             Assert.True(Shows("Canvas/PortalBar/Equipment/Badge"));
         }
     }
+
+    [Fact]
+    public void FriendRequestBadgeAndDuelNoticeThatLeadsToTheMailbox()
+    {
+        using (var run = new GameRun().Start())
+        {
+            NewPlayer(run, "ida@example.com");
+            int ida = GameManager.instance.playerProfil.user.userId;
+            var bob = run.server.Store.NewProfile("bob", null);
+            var carol = run.server.Store.NewProfile("carol", null);
+            var friendships = run.server.Store.Set(0, "friendships");
+            friendships.Add(new JObject { ["userId"] = ida, ["friendId"] = bob["id"], ["userAcceptedId"] = ida, ["friendAcceptedId"] = bob["id"], ["gifts"] = new JObject() });
+            friendships.Add(new JObject { ["userId"] = carol["id"], ["friendId"] = ida, ["userAcceptedId"] = carol["id"], ["friendAcceptedId"] = 0, ["gifts"] = new JObject() });
+            run.Start(newDevice: false);
+            InMainMenu(run);
+            run.Until(() => Shows("Canvas/PortalBar/Friends/Badge"), "carol's request");
+
+            var bobHub = new FriendsTests.HubFriend(run, (int)bob["id"]);
+            run.Do("press Canvas/Header/Profile");
+            Menu(run, MenuHolder.Menus.UserProfile);
+            bobHub.Send(run, ida, "DUEL|" + bob["id"]);
+            run.Until(() => NotificationManager.instance.anim.triggersSet.Contains("Show"), "bob's invitation");
+            run.Do("press Canvas/Notification");
+            Menu(run, MenuHolder.Menus.MainMenu);
+            Assert.NotNull(GameObject.Find("Canvas/MainMenu/Mailbox"));
+        }
+    }
 }
