@@ -451,6 +451,8 @@ public class GameLauncher : MonoBehaviour
             GameManager.instance.dailyRewards.GetDailyStep(null, UpdateSOCallback, "dailistep", false);
         }
         GameManager.instance.tutorialTriggers.Reset(false);
+        // The tutorials that the player finished before (doneTutorials, from the server) stay finished.
+        GameManager.instance.tutorialTriggers.list.FindAll(t => Array.IndexOf(GameManager.instance.playerProfil.user.doneTutorials, t.id) >= 0).ForEach(t => t.Finished = true);
 
         IABossEventUpdater.CheckPlayerPrefs();
 

@@ -38,6 +38,7 @@ public class GameManager : MonoBehaviour
     public IADisplayRules iaDisplayRules;
     public IADisplayRules iaBossDisplayRules;
     public TutorialTriggers tutorialTriggers;
+    public Achievements achievements;
     public StatsManager statsManager;
 
     [Header("Player")]
