@@ -20,7 +20,9 @@ public static class IABaseProfil
                 userName = (string)parameters[1],
                 avatarId = baseInfo.user.avatarId,
                 level = baseInfo.user.level,
-                stats = baseInfo.user.stats,
+                // The bot's own copy: the results change the two players' ranks apart.
+                stats = new StatS { Rank = baseInfo.user.stats.Rank, Victory = baseInfo.user.stats.Victory, Defeat = baseInfo.user.stats.Defeat,
+                                    Rock = baseInfo.user.stats.Rock, Paper = baseInfo.user.stats.Paper, Scissors = baseInfo.user.stats.Scissors },
                 spiritId = userSpirit.spiritId
             };
         }
