@@ -39,7 +39,7 @@ public class FightInterpretor : MonoBehaviour
         if (fight.jinrai != null && fight.jinRaiSuccess)
         {
             FightSystem.instance.TryLaunchJinRai(fight.fightType, player, fight.jinrai);
-            LaunchJinrai(GameManager.instance.JinraisItems.GetFromId(fight.jinrai.jinRaiId), fight.jinrai.level, player);
+            LaunchJinrai(GameManager.instance.JinraisItems.GetFromId(fight.jinrai.jinRaiId), fight.jinrai.level - 1, player);
         }
         if (fight.fightSuccess)
         {
@@ -68,14 +68,14 @@ public class FightInterpretor : MonoBehaviour
     }
 
     /// <summary>
-    /// A won jinrai at its level: its power heals its launcher (above 0) or hurts the adversary
+    /// A won jinrai at its level (from 0): its power heals its launcher (above 0) or hurts the adversary
     /// (below 0), its modifiers apply to both, and it raises its handicap on the adversary, which
     /// the adversary's antidote then cures.
     /// </summary>
     private void LaunchJinrai(JinRai jinrai, int level, Player player)
     {
         Player adversary = player.GetAdversary();
-        float power = level < jinrai.power.Length ? jinrai.power[level] : 0f;
+        float power = level >= 0 && level < jinrai.power.Length ? jinrai.power[level] : 0f;
         if (power > 0f)
         {
             FighterManager.instance.Fighters[(int)player].LifeFighter.AddCurrentLife(power, false, true);
@@ -84,11 +84,11 @@ public class FightInterpretor : MonoBehaviour
         {
             FighterManager.instance.Fighters[(int)adversary].LifeFighter.MakeDamages(power, ComboManager.PointState.Damage, true);
         }
-        if (level < jinrai.statModifier.Length && jinrai.statModifier[level] != null)
+        if (level >= 0 && level < jinrai.statModifier.Length && jinrai.statModifier[level] != null)
         {
             jinrai.statModifier[level].Apply(player);
         }
-        if (level < jinrai.opponentStatModifier.Length && jinrai.opponentStatModifier[level] != null)
+        if (level >= 0 && level < jinrai.opponentStatModifier.Length && jinrai.opponentStatModifier[level] != null)
         {
             jinrai.opponentStatModifier[level].Apply(adversary);
         }

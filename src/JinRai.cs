@@ -14,7 +14,7 @@ public class JinRai : BaseC
     public bool available;
 
     /// <summary>
-    /// By jinrai level (UserJinRai.level, from 0): the power of a won jinrai, life points that it
+    /// By jinrai level (UserJinRai.level, from 1): the power of a won jinrai, life points that it
     /// heals (above 0) or deals (below 0), and the modifiers that it applies to its launcher and to
     /// the adversary.
     /// </summary>

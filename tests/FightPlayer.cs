@@ -12,7 +12,7 @@ internal sealed class FightPlayer
 {
     private const string Panel = "Canvas/SymbolPanel/";
     private readonly GameRun _run;
-    private int _panels, _reacts;
+    private int _panels, _reacts, _frame = -1;
 
     /// <summary>
     /// Exchanges so far (symbol panels shown), from 1.
@@ -84,10 +84,12 @@ internal sealed class FightPlayer
 
     private void Frame()
     {
-        if (SceneManager.GetActiveScene().name != "SystemFight")
+        // Once a frame: what the player does shows from the next one.
+        if (SceneManager.GetActiveScene().name != "SystemFight" || _frame == Time.frameCount)
         {
             return;
         }
+        _frame = Time.frameCount;
         info = InfoText.instance.text.text;
         int panels = FightSystemUI.instance.symbolPanelAnimation.symbolPanelAnimator.triggersSet.Count(t => t == "Show");
         if (panels > _panels)

@@ -37,6 +37,9 @@ public sealed class GameRun : IDisposable
     public void Fresh(bool newDevice = true)
     {
         EngineLoop.Reset();
+        // A static event outlives the run's objects: a fight screen gone with them would still hear
+        // the animator states.
+        typeof(IOEventBehaviour).GetField("OnIOEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         if (newDevice)
         {
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
