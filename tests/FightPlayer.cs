@@ -59,8 +59,21 @@ internal sealed class FightPlayer
             run.Until(() => GameObject.Find("Canvas/Arena/Arena/Jinrais/Slot" + (i + 1) + "/Icon") != null, "the jinrai in its slot");
         }
         run.Do("press Canvas/Arena/Arena/Start", "press Canvas/EnergyEmpty(Clone)/Pub");
-        run.Until(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
-        run.Until(() => InfoText.instance.text.text == "Fight !", "\"Fight !\"");
+        Meet();
+    }
+
+    /// <summary>
+    /// The player of a fight that is coming.
+    /// </summary>
+    public FightPlayer(GameRun run)
+    {
+        _run = run;
+    }
+
+    public void Meet()
+    {
+        _run.Until(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
+        _run.Until(() => InfoText.instance.text.text == "Fight !", "\"Fight !\"");
     }
 
     public Fighter Fighter(Player player)
