@@ -44,6 +44,7 @@ public static partial class MainMenuScene
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
         Mail(canvas);
+        Quests(canvas);
         root.SetActive(true);
     }
 }

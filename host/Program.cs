@@ -119,10 +119,17 @@ public static class Program
     }
 
     /// <summary>
-    /// GameObject.Find, where a last part "NAME[n]" is the n-th (from 0) active child of that name.
+    /// GameObject.Find, where a part "NAME[n]" is the n-th (from 0) active child of that name.
     /// </summary>
     private static GameObject Find(string path)
     {
+        var rest = System.Text.RegularExpressions.Regex.Match(path, @"^(.*?/[^/]+\[\d+\])/(.+)$");
+        if (rest.Success)
+        {
+            var row = Find(rest.Groups[1].Value);
+            var t = row != null ? row.transform.Find(rest.Groups[2].Value) : null;
+            return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+        }
         var match = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)/([^/]+)\[(\d+)\]$");
         if (!match.Success) return GameObject.Find(path);
         var parent = GameObject.Find(match.Groups[1].Value);
