@@ -140,7 +140,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
             maxTry--;
         }
        
-        if (maxTry == 0)
+        if (maxTry == 0 && item.value == null)
         {
             Debug.LogError("No chest item finded... Chest ID : " + chest.id);
             return;

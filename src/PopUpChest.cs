@@ -69,7 +69,7 @@ public class PopUpChest : PopUpInfo
             attempts--;
         }
 
-        if (attempts == 0)
+        if (attempts == 0 && chestItem.value == null)
         {
             Debug.LogError("No chest item finded... Chest ID : " + chestId);
             return;
