@@ -17,7 +17,7 @@ public static class FirstScene
         new GameObject("GameManager").AddComponent<GameManager>();
         new GameObject("RestIO").AddComponent<RestIO>().serverUrl = serverUrl;
         new GameObject("PopUpManager").AddComponent<PopUpManager>();
-        new GameObject("GplayManager").AddComponent<GplayManager>();
+        new GameObject("GplayManager").AddComponent<GplayManager>().gameObject.AddComponent<GoogleAchievements>();
         Sound();
         return canvas;
     }

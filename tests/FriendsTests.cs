@@ -45,7 +45,7 @@ public class FriendsTests
         return run.server.Store.Set(0, "friendships").FirstOrDefault(f => (int)f["userId"] == a && (int)f["friendId"] == b);
     }
 
-    private static JObject AcceptedFriend(GameRun run, string name, int userId)
+    internal static JObject AcceptedFriend(GameRun run, string name, int userId)
     {
         var profil = run.server.Store.NewProfile(name, null);
         var friendship = new JObject { ["userId"] = userId, ["friendId"] = profil["id"], ["userAcceptedId"] = userId, ["friendAcceptedId"] = profil["id"], ["gifts"] = new JObject() };

@@ -1,5 +1,6 @@
-// Stand-in for Google Play Games (GooglePlayGames): sign-in succeeds with a local user unless a test sets signInSucceeds = false; nothing is sent anywhere.
+// Stand-in for Google Play Games (GooglePlayGames): sign-in succeeds with a local user unless a test sets signInSucceeds = false; the platform's achievements are those a test keeps in achievements; nothing is sent anywhere.
 using System;
+using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Events;
 using UnityEngine;
@@ -32,9 +33,18 @@ namespace GooglePlayGames
         public void SignOut() { _localUser.authenticated = false; }
 
         /// <summary>
-        /// No achievement is known: always null.
+        /// The platform's achievements by id, with the player's progress (none unless a test keeps some).
         /// </summary>
-        public Achievement GetAchievement(string achievementId) { return null; }
+        public static readonly Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
+
+        /// <summary>
+        /// The kept achievement of that id, or null.
+        /// </summary>
+        public Achievement GetAchievement(string achievementId)
+        {
+            Achievement achievement;
+            return achievements.TryGetValue(achievementId, out achievement) ? achievement : null;
+        }
 
         public void IncrementAchievement(string achievementId, int steps, Action<bool> callback) { callback(IsAuthenticated()); }
 
