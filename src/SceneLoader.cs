@@ -26,9 +26,9 @@ public class SceneLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the scene and runs dataAction once its objects are awake (before they start), then one
-    /// frame later (they have started) and callBackDelay seconds after, calls callback(userState)
-    /// and then loaded.
+    /// Loads the scene and runs dataAction once its objects are awake (before they start), then
+    /// after the scene's first frame and callBackDelay seconds more, calls callback(userState) and
+    /// then loaded.
     /// </summary>
     internal static void Load(string scene, Action<object> callback, float callBackDelay, object userState, Action dataAction, Action loaded)
     {
@@ -57,6 +57,9 @@ public class SceneLoader : MonoBehaviour
 
     private static IEnumerator CallBack(Action<object> callback, float callBackDelay, object userState, Action loaded)
     {
+        // The scene loads on the next frame; its first frame then runs to its end (menus set up at
+        // the end of that frame are in place).
+        yield return null;
         yield return null;
         if (callBackDelay > 0f)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using IALogic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,6 +20,20 @@ public class MatchmakingTests
         run.Do("press Canvas/Arena/Arena/Start", "press Canvas/EnergyEmpty(Clone)/Pub");
         run.Until(() => SceneManager.GetActiveScene().name == "Phase0", "the search");
         return userId;
+    }
+
+    /// <summary>
+    /// Frames at about the host's pace, so that another player's game keeps up.
+    /// </summary>
+    private static void Paced(Func<bool> condition, string what, int seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.UtcNow < end, "never reached: " + what);
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
     }
 
     [Fact]
@@ -61,6 +76,77 @@ public class MatchmakingTests
             run.Until(() => (int)run.server.Store.Profile(userId)["energy"] == 1, "the energy given back");
             Assert.False(PhotonNetwork.connected);
             Assert.Null(Player2Mgr.instance);
+        }
+    }
+
+    [Fact]
+    public void TwoPlayersMeetAndSeeEachOthersCard()
+    {
+        using (var run = new GameRun())
+        using (var other = new SecondHost(run.server.Url))
+        {
+            other.Search("gus@example.com");
+            run.Start();
+            Search(run, "hal@example.com");
+            Animator card = Player2Mgr.instance.playerInfo.GetComponent<Animator>();
+            Paced(() => card.triggersSet.Contains("Show"), "the opponent's card");
+            Assert.Equal("gus@example.com", run.Shown("Canvas/Player2/Name"));
+            Assert.Equal("Bearu", run.Shown("Canvas/Player2/SpiritName"));
+            Assert.False(Phase0Manager.instance.IsIA);
+            other.Until("Canvas/Player2/Name", name => name == "hal@example.com", 10);
+
+            // Both ready: the fight, each against the other.
+            Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
+            Assert.False(BaseBot.baseInstance.Started);
+            Assert.Equal("gus@example.com", Player2Mgr.instance.player2.user.userName);
+        }
+    }
+
+    [Fact]
+    public void OpponentLeavingStartsANewSearch()
+    {
+        using (var run = new GameRun().Start())
+        {
+            Search(run, "ida@example.com");
+            Paced(() => PhotonNetwork.room != null, "a room waiting for an opponent");
+            string room = PhotonNetwork.room.name;
+            var peer = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the opponent in the room");
+            Assert.Contains("ReceiveOpponentProfil", peer.Received());
+            peer.SendProfil(2, "Jo");
+            Animator card = Player2Mgr.instance.playerInfo.GetComponent<Animator>();
+            Paced(() => card.triggersSet.Contains("Show"), "the opponent's card");
+            Assert.Equal("Jo", run.Shown("Canvas/Player2/Name"));
+            Assert.False(Phase0Manager.instance.backButton.interactable);
+
+            peer.Leave();
+            Paced(() => card.triggersSet.Contains("Hide"), "the card hidden");
+            Assert.True(Phase0Manager.instance.backButton.interactable);
+            Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
+        }
+    }
+
+    [Fact]
+    public void ProfileWithoutSpiritIsAskedAgainThenGivesUp()
+    {
+        using (var run = new GameRun().Start())
+        {
+            Search(run, "kim@example.com");
+            Paced(() => PhotonNetwork.room != null, "a room waiting for an opponent");
+            var peer = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the opponent in the room");
+            Assert.Contains("ReceiveOpponentProfil", peer.Received());
+            Animator card = Player2Mgr.instance.playerInfo.GetComponent<Animator>();
+            peer.SendProfil(0, "Lu");
+            var asked = System.Threading.Tasks.Task.Run(peer.Received);
+            Paced(() => asked.IsCompleted, "the game's answer");
+            Assert.Contains("ReceiveAskForSendProfil", asked.Result);
+            peer.SendProfil(0, "Lu");
+            Paced(() => GameObject.Find("Canvas/Information(Clone)/Ok") != null, "the error");
+            Assert.Equal("The opponent's profile could not be received", run.Shown("Canvas/Information(Clone)/Message"));
+            run.Do("press Canvas/Information(Clone)/Ok");
+            Paced(() => GameObject.Find("Canvas/Arena/Arena/Start") != null, "the arena");
+            Assert.Empty(card.triggersSet);
         }
     }
 }

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Another player's game: the host in a process of its own, played through its console.
+/// </summary>
+public sealed class SecondHost : IDisposable
+{
+    private readonly Process _process;
+    private readonly BlockingCollection<string> _lines = new BlockingCollection<string>();
+
+    public SecondHost(string serverUrl)
+    {
+        var start = new ProcessStartInfo(Environment.ProcessPath ?? "dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        start.ArgumentList.Add("--server");
+        start.ArgumentList.Add(serverUrl);
+        start.Environment["GAME_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        _process = Process.Start(start);
+        _process.OutputDataReceived += (sender, e) => { if (e.Data != null) _lines.Add(e.Data); };
+        _process.BeginOutputReadLine();
+    }
+
+    public void Do(string command)
+    {
+        _process.StandardInput.WriteLine(command);
+    }
+
+    /// <summary>
+    /// What the host shows at the path, or null when nothing is there.
+    /// </summary>
+    public string Shown(string path)
+    {
+        Do("show " + path);
+        string line;
+        while (_lines.TryTake(out line, 30000))
+        {
+            if (line == "[screen] nothing at " + path)
+            {
+                return null;
+            }
+            if (line.StartsWith("[screen] " + path + ": "))
+            {
+                return line.Substring(("[screen] " + path + ": ").Length);
+            }
+        }
+        throw new TimeoutException("the second host is silent");
+    }
+
+    /// <summary>
+    /// Waits until the path shows what is asked (anything, when no text is given), then presses it.
+    /// </summary>
+    public string Until(string path, Func<string, bool> shown = null, int seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        string text;
+        while ((text = Shown(path)) == null || (shown != null && !shown(text)))
+        {
+            Assert.True(DateTime.UtcNow < end, "the second host never showed " + path);
+            Thread.Sleep(100);
+        }
+        return text;
+    }
+
+    public void Press(string path)
+    {
+        Until(path);
+        Do("press " + path);
+    }
+
+    /// <summary>
+    /// A new account, then a search that a watched ad pays for.
+    /// </summary>
+    public void Search(string email)
+    {
+        Press("Canvas/NewOrRestore/New");
+        foreach (string field in new[] { "UserName " + email, "Password secret1", "RePassword secret1" })
+        {
+            Do("type Canvas/NewUser/Form/" + field);
+        }
+        Press("Canvas/NewUser/Form/OK");
+        Press("Canvas/ArenaButton");
+        Press("Canvas/Arena/Initial/Arena");
+        Press("Canvas/Arena/Arena/Start");
+        Press("Canvas/EnergyEmpty(Clone)/Pub");
+        Until("Canvas/Player1/SpiritName", text => text != string.Empty);
+    }
+
+    public void Dispose()
+    {
+        Do("quit");
+        if (!_process.WaitForExit(10000))
+        {
+            _process.Kill();
+        }
+        _process.Dispose();
+    }
+}
+
+/// <summary>
+/// Another player as the server's Photon relay sees it, sending what a broken game could.
+/// </summary>
+public sealed class RelayPeer
+{
+    private static readonly HttpClient _http = new HttpClient();
+    private readonly string _url;
+    private readonly int _actor;
+
+    public RelayPeer(string serverUrl)
+    {
+        _url = serverUrl + "/api/photon/";
+        _actor = (int)Post("connect", new JObject { ["version"] = "1.0", ["userId"] = "peer" })["actor"];
+        Post("joinRandom", new JObject { ["properties"] = new JObject() });
+    }
+
+    private JObject Post(string operation, JObject input)
+    {
+        if (operation != "connect")
+        {
+            input["actor"] = _actor;
+        }
+        HttpResponseMessage response = _http.PostAsync(_url + operation, new StringContent(input.ToString(), Encoding.UTF8, "application/json")).Result;
+        Assert.True(response.IsSuccessStatusCode, operation + ": " + response.Content.ReadAsStringAsync().Result);
+        return JObject.Parse(response.Content.ReadAsStringAsync().Result);
+    }
+
+    /// <summary>
+    /// Sends a profile: the game's own player playing that spirit under that name.
+    /// </summary>
+    public void SendProfil(int spiritId, string name)
+    {
+        FighterInfo profil = IABaseProfil.GenerateBaseProfil(PhotonGameNetwork.instance.FighterInfo, new object[] { spiritId, name });
+        byte[] data = ObjectSerializer.ObjectToByteArray(new FighterStruct(profil));
+        Post("rpc", new JObject { ["view"] = 1, ["method"] = "ReceiveOpponentProfil", ["args"] = new JArray(Convert.ToBase64String(data)) });
+    }
+
+    /// <summary>
+    /// The RPCs the game sent since the last call, by method name.
+    /// </summary>
+    public string[] Received()
+    {
+        return Post("poll", new JObject())["events"].Where(e => (string)e["type"] == "rpc").Select(e => (string)e["method"]).ToArray();
+    }
+
+    public void Leave()
+    {
+        Post("leave", new JObject());
+    }
+}
