@@ -15,7 +15,9 @@ public static partial class MainMenuScene
         UserProfile,
         Arena,
         PVE,
+        Shop,
         Tower,
+        Armory,
     };
 
     public static void Build()
@@ -41,6 +43,7 @@ public static partial class MainMenuScene
         }
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
+        Mail(canvas);
         root.SetActive(true);
     }
 }

@@ -17,6 +17,8 @@ public static class Scenes
         ["Designer"] = DesignerScene.Build,
         ["Phase0"] = Phase0Scene.Build,
         ["SpiritSelector"] = MainMenuScene.SpiritSelector,
+        ["EquipmentSelector"] = MainMenuScene.EquipmentSelector,
+        ["Shop"] = MainMenuScene.ShopScene,
     };
 
     /// <summary>
