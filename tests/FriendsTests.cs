@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using SignalR.Client._20;
 using SignalR.Client._20.Hubs;
@@ -70,9 +71,13 @@ public class FriendsTests
             run.Until(() => GameServer.HubRoutes.SignalIdOf(run.server, userId) != null, "the friend's hub connection");
         }
 
+        /// <summary>
+        /// The game sends on its own connection: each check gives it up to 0.1 s of real time, so
+        /// frames don't outrun the connection as they would on a busy machine.
+        /// </summary>
         public bool Got(string message)
         {
-            lock (received) return received.Contains(message);
+            return SpinWait.SpinUntil(() => { lock (received) return received.Contains(message); }, 100);
         }
 
         public void Send(GameRun run, int toUserId, string message)

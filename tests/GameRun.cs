@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -46,9 +48,20 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>
+    /// Frames run faster than real time, but what another connection sends (the hub, the other
+    /// player's game) comes in real time: on a slow machine, up to 20 s of paced frames more.
+    /// </summary>
     public void Until(Func<bool> condition, string what)
     {
-        Assert.True(EngineLoop.RunUntil(condition), "never reached: " + what);
+        var clock = Stopwatch.StartNew();
+        bool reached = EngineLoop.RunUntil(condition);
+        while (!reached && clock.Elapsed.TotalSeconds < 20)
+        {
+            Thread.Sleep(5);
+            reached = EngineLoop.RunUntil(condition, 1);
+        }
+        Assert.True(reached, "never reached: " + what);
     }
 
     public void Do(params string[] commands)
