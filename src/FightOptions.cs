@@ -196,6 +196,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
                 // Same ordering as the draw case: the opponent's loss is computed against the
                 // local rank after the gain.
                 opponentStat.Rank -= opponentUserStat.RankCalculator(localStat.Rank, true);
+                opponentStat.Rank = Mathf.Max(0, opponentStat.Rank);
             }
 
             backgroundImg.sprite = victoryBackgroundSprite;

@@ -11,7 +11,8 @@ public class GameMode
         Arena,
         BossEvent,
         PVE,
-        PlayerVsPlayerMatchmaking
+        // The lobby's arena search: the same mode under the name the results screen reads.
+        PlayerVsPlayerMatchmaking = Arena
     }
 
     public static Mode FightMode = Mode.Arena;

@@ -36,6 +36,7 @@ public class P4AdTimer
     public static void Init(float _maxDelay, uint _maxMultiplicator)
     {
         maxDelay = _maxDelay;
+        maxMultiplicator = _maxMultiplicator;
         // Sets the start time only on the first call, so a new Init does not restart a timer
         // already running.
         if (_lastRefreshTime <= 0.0f)

@@ -208,7 +208,7 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
                         break;
                     }
                 case RewardSteps.SpecialReward:
-                    if (_specialAlreadyGiven || !FighterManager.instance.IsP1Winner || (Player2Mgr.instance != null && Player2Mgr.instance.SpecialReward == null) || Player2Mgr.instance.SpecialReward.type == EmailsS.AttachmentType.None)
+                    if (_specialAlreadyGiven || !FighterManager.instance.IsP1Winner || (Player2Mgr.instance == null || Player2Mgr.instance.SpecialReward == null) || Player2Mgr.instance.SpecialReward.type == EmailsS.AttachmentType.None)
                     {
                         SkipAndUpdate();
                     }

@@ -17,7 +17,7 @@ public class FightTests
     /// The fighters' attack (spirit and equipment; the bot plays the player's equipment), at equal
     /// life.
     /// </summary>
-    private static Action<int> Attacks(int player, int bot)
+    internal static Action<int> Attacks(int player, int bot)
     {
         return userId =>
         {

@@ -336,6 +336,8 @@ namespace UnityEngine
             {
                 _delayed.Remove(due);
                 if (Object.IsNull(due.owner)) continue;
+                // A clip stops with its object: an Animator made inactive reaches no clip's end.
+                if (due.owner is Animator clip && !clip.gameObject.activeInHierarchy) continue;
                 try
                 {
                     due.call();
