@@ -18,6 +18,7 @@ public static partial class MainMenuScene
         Shop,
         Tower,
         Armory,
+        GamblingMachine,
     };
 
     public static void Build()

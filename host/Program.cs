@@ -8,7 +8,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: builds the first scene, runs the frame loop and takes a player's input from the
-/// console: "type PATH TEXT" fills an input field, "press PATH" clicks a button (or flips a toggle),
+/// console: "type PATH TEXT" fills an input field, "press PATH" taps the screen there: it clicks a
+/// button (or flips a toggle, or a touched object's OnMouseDown),
 /// "key NAME" presses a key (Escape: the device's back key), "show PATH" prints a text, a field, a
 /// toggle, a button's state or an image, "quit" ends. "NAME[n]" in a PATH is the n-th child of that name.
 /// What the screen shows (scenes, pop-ups, animations started) is printed.
@@ -87,6 +88,7 @@ public static class Program
                 input.onEndEdit.Invoke(input.text);
                 break;
             case "press":
+                Input.Tap();
                 var toggle = target.GetComponent<Toggle>();
                 if (toggle != null)
                 {
@@ -94,7 +96,8 @@ public static class Program
                     break;
                 }
                 var button = target.GetComponent<Button>();
-                if (button.interactable) button.onClick.Invoke();
+                if (button == null) target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                else if (button.interactable) button.onClick.Invoke();
                 else Debug.Log(parts[1] + " is not interactable");
                 break;
             case "show":

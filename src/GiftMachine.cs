@@ -44,8 +44,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
     public GiftMachineDescription itemDescriptionButton;
     /// <summary>
     /// Read only by the failure handlers, to choose between adding one gem back and returning the
-    /// battle-point price. Only OnPlayerCommited and OnPlayerGemsCommited assign it, and only on
-    /// their failure paths.
+    /// battle-point price. OnPlayerCommited and OnPlayerGemsCommited set it to what paid the draw.
     /// </summary>
     private bool _useGems;
     
@@ -139,6 +138,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
             item = chest.GetRandomChestItem(0, GameManager.instance.playerProfil.user.level.Level / 50f);
             maxTry--;
         }
+        _lastChestItem = item;
        
         if (maxTry == 0 && item.value == null)
         {
@@ -662,6 +662,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
     {
         if (error == null)
         {
+            _useGems = false;
             OnOpenChest();
         }
         else
@@ -676,6 +677,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
     {
         if (error == null)
         {
+            _useGems = true;
             OnOpenChest();
         }
         else

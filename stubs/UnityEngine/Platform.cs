@@ -94,12 +94,16 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> _pressed = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>();
+        private static bool _tapped, _mouseDown;
 
         /// <summary>The player presses a key (e.g. Escape, the device's back key): down during the next frame.</summary>
         public static void PressKey(KeyCode key) { _pressed.Add(key); }
 
-        // EngineLoop.Step: keys pressed since the last frame are down during this one.
-        internal static void NextFrame() { _down.Clear(); _down.UnionWith(_pressed); _pressed.Clear(); }
+        /// <summary>The player taps the screen: the mouse button is down during the next frame.</summary>
+        public static void Tap() { _tapped = true; }
+
+        // EngineLoop.Step: keys pressed (and a tap) since the last frame are down during this one.
+        internal static void NextFrame() { _down.Clear(); _down.UnionWith(_pressed); _pressed.Clear(); _mouseDown = _tapped; _tapped = false; }
 
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
@@ -108,7 +112,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static float GetAxis(string name) { return 0f; }
     }
