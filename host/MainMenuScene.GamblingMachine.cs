@@ -11,7 +11,9 @@ public static partial class MainMenuScene
     /// </summary>
     private static MenuHolder GamblingMachine(GameObject canvas)
     {
+        // Hidden until the menu is entered: the machine's OnEnable tells of a full inventory.
         var root = FirstScene.Child(canvas, "GamblingMachine");
+        root.SetActive(false);
         var holder = root.AddComponent<GamblingMachineHolder>();
         holder.menuName = MenuHolder.Menus.GamblingMachine;
         holder.holderObject = root;

@@ -107,7 +107,19 @@ public class MachineTests
     {
         using (var run = new GameRun())
         {
-            int userId = MachinePlayer(run, "short@example.com", 20, 0);
+            // A full inventory is told of on the way in.
+            int userId = MachinePlayer(run, "short@example.com", 20, 0, 0, id =>
+            {
+                var shields = run.server.Store.Set(id, "usershields");
+                while (shields.Count < 50)
+                {
+                    var shield = (JObject)shields[0].DeepClone();
+                    shield["id"] = shields.Count + 1;
+                    shields.Add(shield);
+                }
+            });
+            Assert.Equal("Your inventory is full: new equipment will be sent to your mailbox", run.Shown("Canvas/Information(Clone)/Message"));
+            run.Do("press Canvas/Information(Clone)/Ok");
             run.Do("press " + Machine + "Machine");
             run.Until(() => GameObject.Find(Gems + "Confirm") != null, "the gem pop-up");
             Assert.Equal("30", run.Shown(Gems + "Message"));
