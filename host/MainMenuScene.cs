@@ -44,6 +44,7 @@ public static partial class MainMenuScene
         }
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
+        BossEvent(canvas);
         Mail(canvas);
         Quests(canvas);
         root.SetActive(true);

@@ -223,6 +223,11 @@ public static class SystemFightScene
         bar.spiritNameText = FirstScene.Child(go, "SpiritName").AddComponent<Text>();
         bar.lifePointsText = FirstScene.Child(go, "LifePoints").AddComponent<Text>();
         bar.barAnimationSpeed = 1f;
+        // A life above one slice (a boss's) shows a slice icon for each more.
+        var slice = FirstScene.Child(FirstScene.Child(go, "Slices"), "Slice");
+        slice.SetActive(false);
+        bar.lifeBarSlidePrefab = slice.AddComponent<LifeBarSlice>();
+        typeof(LifeBarSlice).GetField("toggle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(bar.lifeBarSlidePrefab, slice.AddComponent<Image>());
         var doki = FirstScene.Child(go, "Doki");
         bar.dokiBar = doki.AddComponent<DynamicHorizontalDokiBar>();
         bar.dokiBar.fillImage = doki.AddComponent<Image>();

@@ -53,7 +53,6 @@ public class BossEvents : BaseSO
 
     public void SetBoss(BossS boss)
     {
-        // Unlike UpdateSOCallback, this also copies pool, which GetAIProfil and GetBossLevel read.
         this.boss = new BossEvent()
         {
             id = boss.id,
@@ -84,13 +83,12 @@ public class BossEvents : BaseSO
             if (obj != null && obj is BossS)
             {
                 BossS bossCasted = (BossS)obj;
-                // pool is not copied here, so it stays 0 and GetAIProfil and GetBossLevel then
-                // return step 6 and "Lvl 50".
                 this.boss = new BossEvent()
                 {
                     id = bossCasted.id,
                     maxLife = bossCasted.maxLife,
                     currentLife = bossCasted.currentLife,
+                    pool = bossCasted.pool,
                     isOpen = true
                 };
                 participants = bossCasted.participants;

@@ -24,9 +24,14 @@ public class LifeFighter : Handicapable
     public LifeFighter(Fighter playerM, float finalHurtPercent)
     {
         _player = playerM;
-        _lifeMax = GameManager.instance.spiritStats.GetFromSpiritId(_player.Spirit.id).GetHealth();
+        _lifeMax = GameManager.instance.statsManager.GetHealth(_player.Player);
         _currentLifePoints = _lifeMax;
         Awake();
+    }
+
+    public int LifeMax
+    {
+        get { return _lifeMax; }
     }
 
     public float pCurrentLifePoints
@@ -86,7 +91,8 @@ public class LifeFighter : Handicapable
 
     /// <summary>
     /// Takes value life points (its absolute value, as the bar shows it), down to 0; the damage
-    /// comeback sees it first. Reaching 0 kills the fighter, once, while the fight is on.
+    /// comeback sees it first. Reaching 0 kills the fighter, once, while the fight is on (in the
+    /// boss event, the player is offered to continue instead).
     /// </summary>
     public void MakeDamages(float value, ComboManager.PointState type, bool isHurt)
     {
@@ -97,9 +103,18 @@ public class LifeFighter : Handicapable
         {
             _player.barAnimator.SetDamagePoint(value);
         }
-        if (wasAlive && _currentLifePoints <= 0 && fighterKilled != null && !FightSystem.instance.IsFightEnded)
+        if (wasAlive && _currentLifePoints <= 0 && !FightSystem.instance.IsFightEnded)
         {
-            fighterKilled(null);
+            // In the boss event the player's K.O. first offers to continue (its refusal ends the
+            // fight).
+            if (GameMode.FightMode == GameMode.Mode.BossEvent && _player.Player == Player.Player1)
+            {
+                FightSystemUI.instance.TryContinue();
+            }
+            else if (fighterKilled != null)
+            {
+                fighterKilled(null);
+            }
         }
     }
 }

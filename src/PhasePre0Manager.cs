@@ -444,6 +444,7 @@ public class PhasePre0Manager : MenuHolder
 
     public void OpenBossEvent()
     {
+        GameManager.instance.bossEvents.UpdateSO(null, null);
         GameMode.FightMode = GameMode.Mode.BossEvent;
         ChangeState(PhasePre0State.BossEvent);
     }

@@ -48,6 +48,11 @@ public class StatsManager : ScriptableObject
         _modifierStats[(int)Player.Player2] = statMod ?? new StatModifier();
     }
 
+    public int GetHealth(Player player)
+    {
+        return _spiritStats[(int)player].GetHealth();
+    }
+
     /// <summary>
     /// The spirit's attack with its modifiers, as the arena's stat radar counts it.
     /// </summary>

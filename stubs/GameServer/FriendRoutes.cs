@@ -74,7 +74,7 @@ namespace GameServer
             };
         }
 
-        private static int Level(float xp)
+        internal static int Level(float xp)
         {
             int level = 1;
             for (int i = 1; i < LevelSteps.GetLength(0); i++)

@@ -45,6 +45,7 @@ namespace GameServer
             HubRoutes.Register(routes);
             PhotonRoutes.Register(routes);
             FriendRoutes.Register(routes);
+            BossRoutes.Register(routes);
             return routes;
         }
 
