@@ -18,6 +18,10 @@ public static class FirstScene
         new GameObject("RestIO").AddComponent<RestIO>().serverUrl = serverUrl;
         new GameObject("PopUpManager").AddComponent<PopUpManager>();
         new GameObject("GplayManager").AddComponent<GplayManager>().gameObject.AddComponent<GoogleAchievements>();
+        // The canvas of the network's warnings, kept across loads.
+        var warnings = new GameObject("WebServiceCanvas") { tag = "WebServiceCanvas" };
+        warnings.AddComponent<Canvas>();
+        UnityEngine.Object.DontDestroyOnLoad(warnings);
         Sound();
         return canvas;
     }

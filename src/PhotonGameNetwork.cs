@@ -120,6 +120,7 @@ public class PhotonGameNetwork : MonoBehaviour {
         _fighterInfo = null;
         _opponentFighterInfo = null;
         GameMessage.iterator = 0;
+        receivedMessage.Clear();
     }
 
     private IEnumerator TimeOut(float seconds, System.Action action) {
@@ -280,6 +281,7 @@ public class PhotonGameNetwork : MonoBehaviour {
 	#region Receive
 	[PunRPC]
 	public void ReceiveSymbol(byte[] receivedData, int id) {
+        if (AlreadyReceived(id)) return;
         Symbol.SymbolType symbol = (Symbol.SymbolType)receivedData[0];
         Symbol.SymbolType jinrai = (Symbol.SymbolType)receivedData[1];
         FightSystem.instance.SetSymbol(symbol, jinrai, Player.Player2);
@@ -356,6 +358,7 @@ public class PhotonGameNetwork : MonoBehaviour {
 
 	[PunRPC]
 	public void ReceiveSymbolFightAndStats(byte[] symFightStatsByte, int id) {
+        if (AlreadyReceived(id)) return;
 		SymFightStatsNetwork symFightStats = symFightStatsByte.ByteArrayToObject() as SymFightStatsNetwork;
 		if (symFightStats != null) {
 			if (FightSystem.instance != null) {
@@ -382,6 +385,7 @@ public class PhotonGameNetwork : MonoBehaviour {
 
 	[PunRPC]
 	public void ReceiveDrawGameplayGesture(byte[] data, int id) {
+        if (AlreadyReceived(id)) return;
 		DrawGameplayManager.GestureResult gestureResult = data.ByteArrayToObject() as DrawGameplayManager.GestureResult;
 		DrawGameplayManager.OnReceiveGestureStatic(gestureResult);
 
@@ -437,6 +441,16 @@ public class PhotonGameNetwork : MonoBehaviour {
     [PunRPC]
     public void ReceiveTest() {
         Debug.Log("ok");
+    }
+
+    /// <summary>
+    /// A message resent because its ack was lost is acked again, not applied twice.
+    /// </summary>
+    private bool AlreadyReceived(int id) {
+        if (!receivedMessage.Contains(id))
+            return false;
+        networkRPC.RPC("ReceiveAck", PhotonTargets.Others, id);
+        return true;
     }
 
     [PunRPC]

@@ -37,6 +37,10 @@ internal sealed class FightPlayer
     /// The fight's last message ("Fight !", "K.O"...).
     /// </summary>
     public string info;
+    /// <summary>
+    /// Frames at about real time, for a fight against another player's game.
+    /// </summary>
+    public bool paced;
 
     /// <summary>
     /// A new player (owning jinraiIds, the first ones in the arena's slots 1, 2...) searches,
@@ -83,11 +87,19 @@ internal sealed class FightPlayer
 
     public void Until(Func<bool> done, string what)
     {
-        _run.Until(() =>
+        Func<bool> condition = () =>
         {
             Frame();
             return done();
-        }, what);
+        };
+        if (paced)
+        {
+            MatchmakingTests.Paced(condition, what, 30, 1);
+        }
+        else
+        {
+            _run.Until(condition, what);
+        }
     }
 
     public void ToTheResults()

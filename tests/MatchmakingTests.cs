@@ -25,14 +25,14 @@ public class MatchmakingTests
     /// <summary>
     /// Frames at about the host's pace, so that another player's game keeps up.
     /// </summary>
-    private static void Paced(Func<bool> condition, string what, int seconds = 30)
+    internal static void Paced(Func<bool> condition, string what, int seconds = 30, int sleep = 5)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
         while (!condition())
         {
             Assert.True(DateTime.UtcNow < end, "never reached: " + what);
             EngineLoop.Step();
-            Thread.Sleep(5);
+            Thread.Sleep(sleep);
         }
     }
 

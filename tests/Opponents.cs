@@ -116,7 +116,7 @@ public sealed class SecondHost : IDisposable
 /// </summary>
 public sealed class RelayPeer
 {
-    private static readonly HttpClient _http = new HttpClient();
+    private static readonly HttpClient _http = new HttpClient { DefaultRequestVersion = System.Net.HttpVersion.Version10 };
     private readonly string _url;
     private readonly int _actor;
 
@@ -158,6 +158,89 @@ public sealed class RelayPeer
 
     public void Leave()
     {
+        _left = true;
         Post("leave", new JObject());
+    }
+
+    private volatile bool _left;
+    private int _sent;
+
+    /// <summary>
+    /// The RPCs the game sent while the peer plays (Play), as {method, args}.
+    /// </summary>
+    public readonly ConcurrentQueue<JObject> heard = new ConcurrentQueue<JObject>();
+
+    /// <summary>
+    /// Calls a method of the game's view.
+    /// </summary>
+    public void Send(string method, params object[] args)
+    {
+        Post("rpc", new JObject { ["view"] = 1, ["method"] = method, ["args"] = new JArray(args.Select(a => JToken.FromObject(a))) });
+    }
+
+    /// <summary>
+    /// Plays the other side on a thread of its own until it leaves: it is ready when the game is,
+    /// acks each of the game's messages and sends it back as its own, `times` times under one id (a
+    /// resend): the symbol that the game's beats, the same fights (each side's attack hits the
+    /// other); `answers` may reply to any call.
+    /// </summary>
+    public void Play(int times = 1, Func<JObject, object[]> answers = null)
+    {
+        var ids = new System.Collections.Generic.Dictionary<string, int>();
+        new Thread(() =>
+        {
+            try
+            {
+                while (!_left)
+                {
+                    foreach (JObject e in Post("poll", new JObject())["events"].Where(e => (string)e["type"] == "rpc"))
+                    {
+                        heard.Enqueue(e);
+                        string method = (string)e["method"];
+                        JArray args = (JArray)e["args"];
+                        if (method == "ReceiveReadyChanged" || method == "ReceiveReadyToFight")
+                        {
+                            Send(method, true);
+                        }
+                        else if (method == "ReceiveSymbol" || method == "ReceiveSymbolFightAndStats" || method == "ReceiveDrawGameplayGesture")
+                        {
+                            Send("ReceiveAck", (int)args[1]);
+                            string key = method + args[1];
+                            if (!ids.ContainsKey(key))
+                            {
+                                ids[key] = _sent++;
+                            }
+                            byte[] data = args[0].ToObject<byte[]>();
+                            if (method == "ReceiveSymbol")
+                            {
+                                // The symbol that the game's beats: the game wins each exchange.
+                                data[0] = (byte)((data[0] + 1) % 3 + 1);
+                            }
+                            for (int i = 0; i < times; i++)
+                            {
+                                Send(method, data, ids[key]);
+                            }
+                        }
+                        object[] answer = answers != null ? answers(e) : null;
+                        if (answer != null)
+                        {
+                            Send((string)answer[0], answer.Skip(1).ToArray());
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // The server is gone with the test.
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    /// <summary>
+    /// The relay forgets a player, as when its connection is lost.
+    /// </summary>
+    public void Drop(int actor)
+    {
+        _http.PostAsync(_url + "disconnect", new StringContent(new JObject { ["actor"] = actor }.ToString(), Encoding.UTF8, "application/json")).Wait();
     }
 }
