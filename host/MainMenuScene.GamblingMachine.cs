@@ -4,10 +4,8 @@ using UnityEngine.UI;
 public static partial class MainMenuScene
 {
     /// <summary>
-    /// The gambling machine (GamblingMachine menu): the machine that a touch starts (its button,
-    /// rarity ball, aura, reward and count; the reveal's clip ends with EventImplementation), the
-    /// player's battle points, Back and the codex, the reward's description and its link; and the
-    /// main menu's button to the machine.
+    /// The gambling machine (GamblingMachine menu): the machine with its Back button; and the main
+    /// menu's button to the machine.
     /// </summary>
     private static MenuHolder GamblingMachine(GameObject canvas)
     {
@@ -17,7 +15,21 @@ public static partial class MainMenuScene
         var holder = root.AddComponent<GamblingMachineHolder>();
         holder.menuName = MenuHolder.Menus.GamblingMachine;
         holder.holderObject = root;
+        var back = FirstScene.Button(root, "Back", () => Object.FindObjectOfType<MenusNavigator>().ChangeToPreviousState());
+        Machine(root, back).gameObject.SetActive(true);
 
+        FirstScene.Button(canvas, "MachineButton", () => Object.FindObjectOfType<MenusNavigator>().ChangeState("GamblingMachine"));
+        return holder;
+    }
+
+    /// <summary>
+    /// A gambling machine under root (the main menu's, and Phase4's after the rewards), left
+    /// inactive: the machine that a touch starts (its button, rarity ball, aura, reward and count;
+    /// the reveal's clip ends with EventImplementation), the player's battle points, the codex, the
+    /// reward's description and its link; back is what the machine keeps off while it draws.
+    /// </summary>
+    internal static GiftMachine Machine(GameObject root, Button back)
+    {
         var money = FirstScene.Child(root, "BattlePoints");
         money.SetActive(false);
         var display = money.AddComponent<RessourcesDisplay>();
@@ -48,17 +60,14 @@ public static partial class MainMenuScene
         machine.runeAvatarRenderer = FirstScene.Child(treasure, "RuneAvatar").AddComponent<Image>();
         machine.countTxt = FirstScene.Child(go, "Count").AddComponent<Text>();
 
-        machine.backButton = FirstScene.Button(root, "Back", () => Object.FindObjectOfType<MenusNavigator>().ChangeToPreviousState());
+        machine.backButton = back;
         machine.codexButton = FirstScene.Button(root, "Codex", machine.DisplayChestContent);
         machine.itemDescriptionDetails = MachineDescription(root);
         var link = FirstScene.Child(root, "Link");
         machine.itemDescriptionButton = link.AddComponent<GiftMachineDescription>();
         machine.itemDescriptionButton.canvasGroup = link.AddComponent<CanvasGroup>();
         link.AddComponent<Button>().onClick.AddListener(machine.itemDescriptionButton.OnClick);
-        go.SetActive(true);
-
-        FirstScene.Button(canvas, "MachineButton", () => Object.FindObjectOfType<MenusNavigator>().ChangeState("GamblingMachine"));
-        return holder;
+        return machine;
     }
 
     /// <summary>

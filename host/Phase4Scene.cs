@@ -106,9 +106,9 @@ public static class Phase4Scene
         rewards.minouButton = rewards.minouAnimator.gameObject.AddComponent<Button>();
         rewards.minouButton.onClick.AddListener(rewards.LaunchAd);
         rewards.gamblingAnimator = FirstScene.Child(go, "Gambling").AddComponent<Animator>();
-        var machine = FirstScene.Child(rewards.gamblingAnimator.gameObject, "Machine");
-        machine.SetActive(false);
-        rewards.gamblingMachine = machine.AddComponent<GiftMachine>();
+        rewards.gamblingMachine = MainMenuScene.Machine(rewards.gamblingAnimator.gameObject, options.homeButton);
+        rewards.gamblingAnimator.OnClipEnd("ShowMachine", 1f, () => rewards.gamblingMachine.gameObject.SetActive(true));
+        rewards.gamblingAnimator.OnClipEnd("Hide", 0.5f, () => rewards.gamblingMachine.gameObject.SetActive(false));
 
         rewards.player1RankManager = RankManager(options.player1Infos.gameObject, options.player1Infos.rank, options.player1Infos.rankIcon);
         rewards.player2RankManager = RankManager(options.player2Infos.gameObject, options.player2Infos.rank, options.player2Infos.rankIcon);

@@ -222,4 +222,31 @@ public class MachineTests
             }
         }
     }
+
+    [Fact]
+    public void ResultsMachineAfterAWinLinksToTheArmoryInTheMainMenu()
+    {
+        using (var run = new GameRun().Start())
+        {
+            const string Results = "Canvas/FightOptions/Rewards/Gambling/";
+            var player = new FightPlayer(run, "winner@example.com", null, FightTests.Attacks(5000, 0));
+            int userId = GameManager.instance.playerProfil.user.userId;
+            ResultsTests.ToTheButtons(run, player);
+            run.Until(() => GameObject.Find(Results + "Machine") != null, "the machine shown");
+            EngineLoop.RunUntil(() => false, 10);
+            var machine = GameObject.Find(Results + "Machine").GetComponent<GiftMachine>();
+            run.Do("press " + Results + "Machine");
+            run.Until(() => machine.machineAnimator.triggersSet.Contains("Start"), "the draw");
+            Assert.Equal(0, Stored(run, userId, "battlePoint"));
+            Assert.False(GameObject.Find("Canvas/FightOptions/Home").GetComponent<Button>().interactable);
+
+            run.Until(() => machine.itemDescriptionButton.isInteractable, "the reveal's end");
+            string looted = run.Shown(Results + "Description/Equipment/Name");
+            run.Do("press " + Results + "Link");
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu" && MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.Armory
+                && GameObject.Find("Canvas/Armory/Equipment/Name") != null, "the armory");
+            Assert.Equal(looted, run.Shown("Canvas/Armory/Equipment/Name"));
+            Assert.Null(Player2Mgr.instance);
+        }
+    }
 }
