@@ -28,7 +28,10 @@ public static class Phase0Scene
         {
             var network = new GameObject("PhotonGameNetwork");
             network.AddComponent<PhotonView>();
-            network.AddComponent<PhotonGameNetwork>().playerProfil = GameManager.instance.playerProfil;
+            var game = network.AddComponent<PhotonGameNetwork>();
+            game.playerProfil = GameManager.instance.playerProfil;
+            // How long a revenge request waits for the answer.
+            game.timeout = 10;
         }
 
         var root = new GameObject("Phase0Manager");

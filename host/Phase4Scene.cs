@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// cards, its buttons), the rewards' steps (RewardAnimator), the boss recap, the bot event's
 /// updater, and the clip ends that the results wait on.
 /// </summary>
-public static class Phase4Scene
+public static partial class Phase4Scene
 {
     public static void Build()
     {
@@ -50,6 +50,7 @@ public static class Phase4Scene
         go.SetActive(true);
 
         new GameObject("IABossEventUpdater").AddComponent<IABossEventUpdater>();
+        Talks(canvas);
     }
 
     /// <summary>

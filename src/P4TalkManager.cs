@@ -48,6 +48,15 @@ public class P4TalkManager : MonoBehaviour
     }
 
     /// <summary>
+    /// A line's button (on the talk panel, shown while the talks are on): sends the line to the
+    /// opponent.
+    /// </summary>
+    public void SendTalk(int sentenceID)
+    {
+        PhotonGameNetwork.instance.SendP4Talks(sentenceID);
+    }
+
+    /// <summary>
     /// False while no talk manager exists yet (the caller retries later); a sentence received
     /// while the talks are off is dropped.
     /// </summary>

@@ -13,10 +13,12 @@ public class Phase4Bonus : MonoBehaviour
     private bool _sent;
     private bool _received;
 
+    /// <summary>
+    /// Opened anew when both players asked (each answer says yes): what was confirmed or received
+    /// stays, the screen is new with each results scene.
+    /// </summary>
     public void Open()
     {
-        _sent = false;
-        _received = false;
         gameObject.SetActive(true);
     }
 

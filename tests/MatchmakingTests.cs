@@ -11,11 +11,16 @@ using Xunit;
 public class MatchmakingTests
 {
     /// <summary>
-    /// A new player spends the ad's energy and reaches the search.
+    /// A new player (setup gets its user id in the main menu) spends the ad's energy and reaches
+    /// the search.
     /// </summary>
-    internal static int Search(GameRun run, string email)
+    internal static int Search(GameRun run, string email, Action<int> setup = null)
     {
         int userId = ArenaTests.NewPlayer(run, email);
+        if (setup != null)
+        {
+            setup(userId);
+        }
         ArenaTests.OpenLobby(run);
         run.Do("press Canvas/Arena/Arena/Start", "press Canvas/EnergyEmpty(Clone)/Pub");
         run.Until(() => SceneManager.GetActiveScene().name == "Phase0", "the search");
