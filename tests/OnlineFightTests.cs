@@ -236,38 +236,43 @@ public class OnlineFightTests
     }
 
     /// <summary>
-    /// A revenge asked of a player without energy is refused at once; with energy, accepted: both
-    /// bonuses confirmed, the energy spent, the same opponent in a new fight.
+    /// A revenge asked of a player without energy is refused at once; both asking, each says yes
+    /// to the other: both bonuses confirmed (the second yes keeps the confirmation), the energy
+    /// spent, the same opponent in a new fight.
     /// </summary>
     [Fact]
-    public void RevengeAcceptedWithEnergyOnlyLeadsToANewFight()
+    public void RevengeAskedByBothWithEnergyLeadsToANewFight()
     {
         using (var run = new GameRun().Start())
         {
             var player = new FightPlayer(run) { paced = true, symbol = n => "Paper", react = (n, fight) => "Attack" };
             int userId = 0;
-            var peer = Meet(run, "eli@example.com", player, setup: id => { userId = id; Winner(run, 0)(id); });
+            var peer = Meet(run, "eli@example.com", player, setup: id => { userId = id; Winner(run, 3)(id); });
             ResultsTests.ToTheButtons(run, player);
-            Assert.False(GameObject.Find(ResultsTests.Results + "Revenge").GetComponent<UnityEngine.UI.Button>().interactable);
+            Energy(run, userId, 0);
             peer.Send("ReceiveRevengeRequest", "Jo");
             MatchmakingTests.Paced(() => peer.heard.Any(e => (string)e["method"] == "ReceiveRevengeAnwser"), "the answer");
             Assert.False((bool)Heard(peer, "ReceiveRevengeAnwser")[0]);
             Assert.Null(GameObject.Find("Canvas/YesNo(Clone)"));
 
             Energy(run, userId, 2);
+            run.Do("press " + ResultsTests.Results + "Revenge");
+            MatchmakingTests.Paced(() => peer.heard.Any(e => (string)e["method"] == "ReceiveRevengeRequest"), "the request");
             peer.Send("ReceiveRevengeRequest", "Jo");
-            MatchmakingTests.Paced(() => GameObject.Find("Canvas/YesNo(Clone)/Buttons/Yes") != null, "the question");
-            run.Do("press Canvas/YesNo(Clone)/Buttons/Yes");
+            MatchmakingTests.Paced(() => peer.heard.Any(e => (string)e["method"] == "ReceiveRevengeAnwser"), "the answer");
+            Assert.True((bool)Heard(peer, "ReceiveRevengeAnwser")[0]);
+            Assert.Null(GameObject.Find("Canvas/YesNo(Clone)"));
             MatchmakingTests.Paced(() => GameObject.Find(ResultsTests.Results + "Bonus/Confirm") != null, "the bonus screen");
             run.Do("press " + ResultsTests.Results + "Bonus/Confirm");
             MatchmakingTests.Paced(() => peer.heard.Any(e => (string)e["method"] == "ReceiveBonusPassiveID"), "the bonus sent");
-            Assert.Equal("Phase4", SceneManager.GetActiveScene().name);
+            peer.Send("ReceiveRevengeAnwser", true);
             peer.Send("ReceiveBonusPassiveID", 0);
 
             MatchmakingTests.Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the revenge");
             Assert.Equal(1, (int)run.server.Store.Profile(userId)["energy"]);
-            Assert.Equal("Jo", Player2Mgr.instance.player2.user.userName);
             new FightPlayer(run) { paced = true }.Meet();
+            Assert.Equal("Jo", Player2Mgr.instance.player2.user.userName);
+            Assert.Equal("skeleton", FightSystem.instance.skeletonP2.name);
         }
     }
 }
