@@ -173,12 +173,13 @@ public class FighterManager : MonoBehaviour
 
     /// <summary>
     /// Runs after the profile refresh. It takes the rank the player would lose against the opponent
-    /// and subtracts it from the local rank, then commits rank and total battles.
+    /// and subtracts it from the local rank (no more than it holds: a rank stays at 0 or above), then
+    /// commits rank and total battles.
     /// </summary>
     private void OnPlayerUpdated(object obj, System.Exception error, object userState)
     {
         FighterInfo opponent = GameMode.GetOpponentInfo(-1);
-		_loosedRank = PhotonGameNetwork.instance.playerProfil.user.RankCalculator(opponent.user.stats.Rank, false);
+		_loosedRank = Mathf.Min(PhotonGameNetwork.instance.playerProfil.user.RankCalculator(opponent.user.stats.Rank, false), PhotonGameNetwork.instance.playerProfil.user.stats.Rank);
 		PhotonGameNetwork.instance.playerProfil.user.stats.Rank -= _loosedRank;
 		GameManager.instance.playerProfil.Commit(new object[] { new UpdateTag[] {UpdateTag.Rank, UpdateTag.totalBattles} });
     }

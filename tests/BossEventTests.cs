@@ -82,6 +82,8 @@ public class BossEventTests
             Assert.Null(GameObject.Find(ResultsTests.Results + "AddFriend"));
             run.Until(() => GameObject.Find("Canvas/FightOptions").GetComponent<Animator>().triggersSet.Contains("ShowButtons"), "the buttons");
             Assert.Equal(0, (int?)run.server.Store.Profile(userId)["battlePoint"] ?? 0);
+            // The boss's defeat takes no more rank than the player has.
+            Assert.Equal(0, (int)run.server.Store.Profile(userId)["stats"]["Rank"]);
 
             run.Do("press " + ResultsTests.Results + "Dojo");
             run.Until(() => GameObject.Find("Canvas/Arena/BossEvent/Fight") != null, "the boss tab");

@@ -34,12 +34,16 @@ public class FightTests
     {
         using (var run = new GameRun().Start())
         {
-            var player = new FightPlayer(run, "fighter@example.com");
+            var player = new FightPlayer(run, "fighter@example.com", null, id =>
+            {
+                run.server.Store.Profile(id)["stats"]["Rank"] = 100;
+                GameManager.instance.playerProfil.user.stats.Rank = 100;
+            });
             int userId = GameManager.instance.playerProfil.user.userId;
             Assert.Equal("1000 / 1000", run.Shown("Canvas/LeftLB/LifePoints"));
             Assert.Equal("900 / 900", run.Shown("Canvas/RightLB/LifePoints"));
             // The rank that a loss costs is taken at the start (16 between equal ranks).
-            run.Until(() => (int)run.server.Store.Profile(userId)["stats"]["Rank"] == -16, "the rank committed");
+            run.Until(() => (int)run.server.Store.Profile(userId)["stats"]["Rank"] == 84, "the rank committed");
 
             // Paper beats the bot's first Rock: the attack hurts the bot and gains doki.
             player.Until(() => player.exchange == 2, "the second exchange");
