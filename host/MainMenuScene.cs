@@ -18,6 +18,7 @@ public static partial class MainMenuScene
         Shop,
         Tower,
         Armory,
+        GamblingMachine,
     };
 
     public static void Build()
@@ -43,6 +44,7 @@ public static partial class MainMenuScene
         }
         navigator.menus = menus.ToArray();
         MainMenuObjects(canvas, navigator);
+        BossEvent(canvas);
         Mail(canvas);
         Quests(canvas);
         root.SetActive(true);
