@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Networking): UnityWebRequest doing real HTTP through one shared HttpClient.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -100,6 +101,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var message = new HttpRequestMessage(new HttpMethod(method), url);
+            message.Version = HttpVersion.Version10;
             if (uploadHandler?.data != null)
             {
                 message.Content = new ByteArrayContent(uploadHandler.data);
