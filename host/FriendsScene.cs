@@ -15,8 +15,8 @@ public static class FriendsScene
 
         var header = FirstScene.Child(canvas, "Ressources");
         var ressources = header.AddComponent<RessourcesMgr>();
-        ressources.gems = Display(header, "Gems", RessourcesDisplay.RessourceType.Gems);
-        ressources.medals = Display(header, "BattlePoints", RessourcesDisplay.RessourceType.BattlePoint);
+        ressources.gems = MainMenuScene.Display(header, RessourcesDisplay.RessourceType.Gems);
+        ressources.medals = MainMenuScene.Display(header, RessourcesDisplay.RessourceType.BattlePoint);
 
         var notice = FirstScene.Child(canvas, "Notification");
         notice.SetActive(false);
@@ -43,16 +43,5 @@ public static class FriendsScene
 
         var bar = FirstScene.Child(canvas, "PortalBar");
         FirstScene.Button(bar, "MainMenu", bar.AddComponent<PortalBarManager>().PortalToMainMenu);
-    }
-
-    private static RessourcesDisplay Display(GameObject header, string name, RessourcesDisplay.RessourceType type)
-    {
-        var obj = FirstScene.Child(header, name);
-        obj.SetActive(false);
-        var display = obj.AddComponent<RessourcesDisplay>();
-        display.type = type;
-        display.valueText = obj.AddComponent<Text>();
-        obj.SetActive(true);
-        return display;
     }
 }

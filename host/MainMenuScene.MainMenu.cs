@@ -122,7 +122,7 @@ public static partial class MainMenuScene
         return news;
     }
 
-    private static RessourcesDisplay Display(GameObject header, RessourcesDisplay.RessourceType type)
+    internal static RessourcesDisplay Display(GameObject header, RessourcesDisplay.RessourceType type)
     {
         var obj = FirstScene.Child(header, type.ToString());
         obj.SetActive(false);
