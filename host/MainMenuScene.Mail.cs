@@ -16,7 +16,8 @@ public static partial class MainMenuScene
         inBox.messages = GameManager.instance.inGameMessages;
         var message = Resources.Load<GameObject>("InBox/Message");
         var gift = Resources.Load<GameObject>("InBox/Gift");
-        inBox.friendAccept = inBox.friendMessage = inBox.adminMessage = inBox.friendDuel = message;
+        inBox.friendAccept = inBox.friendMessage = inBox.adminMessage = message;
+        inBox.friendDuel = Resources.Load<GameObject>("InBox/Duel");
         inBox.friendGift = inBox.adminGift = inBox.bossReward = inBox.inventoryFull = gift;
         inBox.messgaZone = zone;
         inBox.sizeAdaptator = zone.AddComponent<GridSizeAdaptor>();

@@ -122,7 +122,8 @@ public class HubClient : MonoBehaviour
     /// <summary>
     /// Friend requests and acceptances refresh the friends, a mail refreshes the mailbox, a busy
     /// answer marks the invited friend busy, and connections change the friends' states. A duel
-    /// invitation is shown as a notice; chat lines, requests and leaving go to the friends screen.
+    /// invitation is shown as a notice and put into the mailbox; its acceptance opens the arena for
+    /// the duel, its cancel leaves it; chat lines, requests and leaving go to the friends screen.
     /// </summary>
     private void Dispatch(string message)
     {
@@ -147,10 +148,25 @@ public class HubClient : MonoBehaviour
                 opponentBusy = true;
                 break;
             case MessageType.DUEL:
+            case MessageType.DUELOK:
                 if (NotificationManager.instance != null && GameManager.instance.friends.GetFromId(senderId) != null)
                 {
                     NotificationManager.instance.Show(type, GameManager.instance.friends.GetFromId(senderId));
                 }
+                if (type == MessageType.DUELOK)
+                {
+                    StartCoroutine(PhotonConnectionManager.AcceptInvitation(GameManager.instance.playerProfil.user.userId, senderId, true));
+                }
+                else
+                {
+                    // The invitation is kept as a mail of the player's own on the server, so the
+                    // mailbox's fetches keep it; then it comes in as any mail does.
+                    GameManager.instance.inGameMessages.Send(new EmailsS { type = (int)EmailsS.MessageType.Duel, senderId = senderId, destinationId = GameManager.instance.playerProfil.user.userId, message = "##Inbox:FriendDuel##" },
+                        (obj, error, userState) => Dispatch(MessageType.EMAIL + "|" + senderId), null, false);
+                }
+                break;
+            case MessageType.DUELCANCEL:
+                PhotonConnectionManager.CancelInvitationProcedure();
                 break;
             case MessageType.CHAT:
                 if (FindObjectOfType<ChatManager>() != null)

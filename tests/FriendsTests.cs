@@ -202,6 +202,72 @@ public class FriendsTests
         }
     }
 
+    /// <summary>
+    /// Ann's game (a process of its own) invites bob and goes back to the main menu; bob clicks the
+    /// notice and opens the invitation's row: both arenas count down, then both meet in the room
+    /// named by ann's id, each card showing the other, and fight.
+    /// </summary>
+    [Fact]
+    public void AFriendAcceptsTheDuelAndBothMeetInOneRoom()
+    {
+        using (var run = new GameRun())
+        using (var ann = new SecondHost(run.server.Url))
+        {
+            const string row = "Canvas/MainMenu/Mailbox/Messages/Duel(Clone)/";
+            ann.SignUp("ann@example.com");
+            int bob = NewPlayer(run, "bob@example.com");
+            int annId = (int)run.server.Store.FindProfile("ann@example.com")["id"];
+            run.server.Store.Set(0, "friendships").Add(new JObject { ["userId"] = annId, ["friendId"] = bob, ["userAcceptedId"] = annId, ["friendAcceptedId"] = bob, ["gifts"] = new JObject() });
+            OpenFriends(run);
+            run.Do("press Canvas/PortalBar/MainMenu");
+            ann.Press("Canvas/PortalBar/Friends");
+            ann.Press(Friends + "List/bob@example.com/Duel");
+            ann.Press("Canvas/PortalBar/MainMenu");
+            ann.Until("Canvas/MainMenu/Mail");
+
+            run.Until(() => NotificationManager.instance != null && NotificationManager.instance.subNotif.text.Contains(">ann@example.com<"), "ann's invitation");
+            run.Do("press Canvas/Notification");
+            run.Until(() => GameObject.Find(row + "Open") != null, "the invitation's row");
+            Assert.Equal("ann@example.com invites you to a duel", run.Shown(row + "Title"));
+            run.Do("press " + row + "Open");
+            MatchmakingTests.Paced(() => GameObject.Find("Canvas/Arena/Arena/Start/Text") != null && run.Shown("Canvas/Arena/Arena/Start/Text") == "9", "the countdown");
+            ann.Until("Canvas/Arena/Arena/Start/Text", text => int.TryParse(text, out _));
+            MatchmakingTests.Paced(() => PopUpManager.Instance.currentPopUp is PopUpEnergy, "no energy to start");
+            run.Do("press Canvas/EnergyEmpty(Clone)/Pub");
+            ann.Press("Canvas/EnergyEmpty(Clone)/Pub");
+            MatchmakingTests.Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 2, "ann in the room", 60, 10);
+            Assert.Equal(annId.ToString(), PhotonNetwork.room.name);
+            MatchmakingTests.Paced(() => run.Shown("Canvas/Player2/Name") == "ann@example.com", "ann's card", 30, 10);
+            Assert.Equal("bob@example.com", ann.Until("Canvas/Player2/Name", text => text != string.Empty));
+            MatchmakingTests.Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight", 60, 10);
+            ann.Until("Canvas/LeftLB/LifePoints");
+        }
+    }
+
+    /// <summary>
+    /// Alice invites bob, then goes to the shop: bob's acceptance is answered BUSY.
+    /// </summary>
+    [Fact]
+    public void AcceptedOutsideTheMainMenuTheInviterIsBusy()
+    {
+        using (var run = new GameRun())
+        {
+            int alice = NewPlayer(run, "alice@example.com");
+            int bob = (int)AcceptedFriend(run, "bob", alice)["id"];
+            var bobHub = new HubFriend(run, bob);
+            OpenFriends(run);
+            run.Until(() => GameObject.Find(Friends + "List/bob/Duel") != null, "bob's row");
+            run.Do("press " + Friends + "List/bob/Duel");
+            run.Until(() => bobHub.Got("DUEL|" + alice), "the invitation");
+            run.Do("press Canvas/PortalBar/MainMenu");
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
+            run.Do("press Canvas/PortalBar/Shop");
+            run.Until(() => SceneManager.GetActiveScene().name == "Shop", "the shop");
+            bobHub.Send(run, alice, "DUELOK|" + bob);
+            run.Until(() => bobHub.Got("BUSY|" + alice), "the busy answer");
+        }
+    }
+
     [Fact]
     public void ChatWithAFriend()
     {

@@ -83,9 +83,9 @@ public sealed class SecondHost : IDisposable
     }
 
     /// <summary>
-    /// A new account, then a search that a watched ad pays for.
+    /// A new account, in the main menu.
     /// </summary>
-    public void Search(string email)
+    public void SignUp(string email)
     {
         Press("Canvas/NewOrRestore/New");
         foreach (string field in new[] { "UserName " + email, "Password secret1", "RePassword secret1" })
@@ -93,6 +93,14 @@ public sealed class SecondHost : IDisposable
             Do("type Canvas/NewUser/Form/" + field);
         }
         Press("Canvas/NewUser/Form/OK");
+    }
+
+    /// <summary>
+    /// A new account, then a search that a watched ad pays for.
+    /// </summary>
+    public void Search(string email)
+    {
+        SignUp(email);
         Press("Canvas/ArenaButton");
         Press("Canvas/Arena/Initial/Arena");
         Press("Canvas/Arena/Arena/Start");

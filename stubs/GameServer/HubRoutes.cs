@@ -12,16 +12,20 @@ namespace GameServer
     /// Form posts to /signalr/{connect, send, poll, abort}, fields connectionId, userId and data.
     /// A player's signalId is its connection id. "send" data {"H": hub, "M": "SendToClient",
     /// "A": [signalId, message]} queues {"H", "M": "receive", "A": [message]} for that connection;
-    /// connecting and leaving queue "CONNECTED|userId" / "DISCONNECTED|userId" for everyone else.
+    /// connecting and leaving (an abort, or no poll for StaleMs) queue "CONNECTED|userId" /
+    /// "DISCONNECTED|userId" for everyone else.
     /// </summary>
     public static class HubRoutes
     {
         public const int PollWaitMs = 5000;
+        public const int StaleMs = 15000;
 
         private sealed class Client
         {
             public int UserId;
             public readonly List<JObject> Queue = new List<JObject>();
+            public bool Polling;
+            public DateTime LastSeen = DateTime.UtcNow;
         }
 
         private static readonly ConditionalWeakTable<Server, Dictionary<string, Client>> _hubs = new ConditionalWeakTable<Server, Dictionary<string, Client>>();
@@ -91,22 +95,30 @@ namespace GameServer
 
         /// <summary>
         /// Waits (releasing the store) until the connection has messages or PollWaitMs passed; an unknown
-        /// or ended connection is answered NotExist.
+        /// or ended connection is answered NotExist. The connections that stopped polling leave first.
         /// </summary>
         private static object Poll(Request r)
         {
             DateTime end = DateTime.UtcNow.AddMilliseconds(PollWaitMs);
             lock (r.Store)
             {
+                foreach (var stale in Clients(r.Server).Where(c => !c.Value.Polling && (DateTime.UtcNow - c.Value.LastSeen).TotalMilliseconds > StaleMs).ToList())
+                {
+                    Clients(r.Server).Remove(stale.Key);
+                    Broadcast(r, "DISCONNECTED|" + stale.Value.UserId);
+                }
                 Client client;
                 while (Clients(r.Server).TryGetValue(r.Form["connectionId"], out client) && client.Queue.Count == 0 && DateTime.UtcNow < end)
                 {
+                    client.Polling = true;
                     Monitor.Wait(r.Store, Math.Max(0, (int)(end - DateTime.UtcNow).TotalMilliseconds));
                 }
                 if (client == null)
                 {
                     throw ServerError.NotExist("No connection " + r.Form["connectionId"]);
                 }
+                client.Polling = false;
+                client.LastSeen = DateTime.UtcNow;
                 JObject[] messages = client.Queue.ToArray();
                 client.Queue.Clear();
                 return new { M = messages };
