@@ -56,7 +56,7 @@ public class PhasePre0JinraisSelection : MonoBehaviour
             _opened[i] = jinRaiChosen[i].infos;
         }
 
-        foreach (Button old in jinraisParent.GetComponentsInChildren<Button>())
+        foreach (Button old in jinraisParent.GetComponentsInChildren<Button>(true))
         {
             Destroy(old.gameObject);
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -104,6 +105,28 @@ public class ArenaTests
             run.Until(() => GameObject.Find(Lobby + "Jinrais/Slot1/Icon") != null, "the arena again");
             Assert.Equal(1, GameManager.instance.userSpirits.list.Single().jinraiIdSlot1);
             Assert.Equal(1, (int)run.server.Store.Set(userId, "userspirits").Single()["jinraiIdSlot1"]);
+        }
+    }
+
+    [Fact]
+    public void JinraiSelectorListsTheCurrentSpiritsJinraisOnce()
+    {
+        using (var run = new GameRun().Start())
+        {
+            int userId = NewPlayer(run, "eve@example.com", 1, 3);
+            run.server.Store.Set(userId, "userspirits").Add(new JObject { ["id"] = 1, ["userId"] = userId, ["spiritId"] = 2, ["name"] = "Birdy" });
+            run.Start(newDevice: false);
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu with Birdy");
+            OpenLobby(run);
+            Func<string> listed = () => string.Join(",", GameObject.Find("Canvas/Arena/JinraiSelector/Jinrais").GetComponentsInChildren<Button>().Select(b => b.name));
+
+            run.Do("press " + Lobby + "Spirits/Birdy", "press " + Lobby + "Jinrais/Slot3");
+            run.Until(() => listed() == "Shuriken", "Birdy's jinrais");
+            run.Do("press Canvas/Arena/JinraiSelector/Jinrais/Shuriken", "press Canvas/Arena/JinraiSelector/Cancel");
+            run.Until(() => (int?)run.server.Store.Set(userId, "userspirits")[1]["jinraiIdSlot3"] == -1, "Birdy's slot saved empty");
+
+            run.Do("press " + Lobby + "Spirits/Bearu", "press " + Lobby + "Jinrais/Slot1");
+            run.Until(() => listed() == "HappyTrick,Shuriken", "Bearu's jinrais");
         }
     }
 
