@@ -141,7 +141,14 @@ public class HubClient : MonoBehaviour
                 GameManager.instance.friends.UpdateSO(new object[] { false }, null, null, false);
                 break;
             case MessageType.EMAIL:
-                GameManager.instance.inGameMessages.UpdateSO(null, null, null, false);
+                // The reload adds every mail again: an open mailbox is rebuilt, as when it opens.
+                GameManager.instance.inGameMessages.UpdateSO(null, (obj, error, state) =>
+                {
+                    if (FindObjectOfType<InBoxManager>() != null)
+                    {
+                        FindObjectOfType<InBoxManager>().SendMessage("OnEnable");
+                    }
+                }, null, false);
                 break;
             case MessageType.BUSY:
                 opponentBusy = true;

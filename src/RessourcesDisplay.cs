@@ -26,6 +26,15 @@ public class RessourcesDisplay : MonoBehaviour
         Add(0);
     }
 
+    private void Update()
+    {
+        // The energy also changes through EnergyMgr (a claimed gift, its recovery).
+        if (type == RessourceType.Energy)
+        {
+            Add(0);
+        }
+    }
+
     public void Provision(int amount)
     {
         Add(amount);

@@ -69,6 +69,39 @@ public class MailTests
     }
 
     [Fact]
+    public void GiftArrivingInTheOpenMailboxShowsOnceAndEachClaimGivesOnce()
+    {
+        using (var run = new GameRun())
+        {
+            int userId = FriendsTests.NewPlayer(run, "dave@example.com");
+            var profile = run.server.Store.Profile(userId);
+            profile["energy"] = 3;
+            int gems = (int?)profile["gems"] ?? 0;
+            int bob = (int)FriendsTests.AcceptedFriend(run, "bob", userId)["id"];
+            var bobHub = new FriendsTests.HubFriend(run, bob);
+            Mail(run, userId, EmailsS.MessageType.Gift, "Gems for you", 2, EmailsS.AttachmentType.Gems, 5);
+            OpenMailbox(run, 1);
+
+            Mail(run, userId, EmailsS.MessageType.FriendGift, "##Inbox:FriendGift##", 2, EmailsS.AttachmentType.Energy, 1);
+            bobHub.Send(run, userId, "EMAIL|" + bob);
+            run.Until(() => GameManager.instance.inGameMessages.list.Count == 2, "bob's gift");
+            EngineLoop.RunUntil(() => false, 10);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<InBoxMessage>().Length);
+
+            while (UnityEngine.Object.FindObjectsOfType<InBoxMessage>().Length > 0)
+            {
+                int left = run.server.Store.Set(userId, "emails").Count;
+                run.Do("press Canvas/MainMenu/Mailbox/Messages/Gift(Clone)/Claim");
+                run.Until(() => run.server.Store.Set(userId, "emails").Count < left, "a claim");
+                EngineLoop.RunUntil(() => false, 10);
+            }
+            Assert.Equal(gems + 5, (int)profile["gems"]);
+            Assert.Equal(4, (int)profile["energy"]);
+            Assert.Equal("4", run.Shown("Canvas/Ressources/Energy"));
+        }
+    }
+
+    [Fact]
     public void FullEnergyKeepsTheGiftAndExpiredMailGoes()
     {
         using (var run = new GameRun())
