@@ -29,7 +29,7 @@ public class PhasePre0SpiritSelection : MonoBehaviour
         Spirit spirit = GameManager.instance.spirits.GetFromId(userSpirit.spiritId);
         spiritImage.sprite = spirit.GetSkin(userSpirit.GetSelectedSkinName());
 
-        foreach (PhasePre0SpiritLiteInfo old in tilesParent.GetComponentsInChildren<PhasePre0SpiritLiteInfo>())
+        foreach (PhasePre0SpiritLiteInfo old in tilesParent.GetComponentsInChildren<PhasePre0SpiritLiteInfo>(true))
         {
             if (old != tileTemplate)
             {

@@ -127,6 +127,12 @@ public class ArenaTests
 
             run.Do("press " + Lobby + "Spirits/Bearu", "press " + Lobby + "Jinrais/Slot1");
             run.Until(() => listed() == "HappyTrick,Shuriken", "Bearu's jinrais");
+
+            run.Do("press Canvas/Arena/JinraiSelector/Cancel", "press " + Lobby + "Back", "press Canvas/Arena/Initial/Back");
+            run.Until(() => MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.MainMenu, "the main menu");
+            OpenLobby(run);
+            run.Until(() => MenusNavigator.GetCurrentStateStatic() == MenuHolder.Menus.Arena && Manager.arena.activeSelf, "the lobby again");
+            Assert.Single(GameObject.Find(Lobby + "Spirits").GetComponentsInChildren<PhasePre0SpiritLiteInfo>(), t => t.name == "Birdy");
         }
     }
 
