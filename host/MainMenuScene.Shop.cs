@@ -71,8 +71,17 @@ public static partial class MainMenuScene
         FirstScene.Button(root, "Show", mini.ShowMiniShop);
         FirstScene.Button(root, "Hide", mini.HideMiniShop);
 
-        var carousel = FirstScene.Child(FirstScene.Child(root, "View"), "Carousel").AddComponent<Carousel>();
-        carousel.gameObject.AddComponent<HorizontalLayoutGroup>();
+        // The view is 600 wide; the content's left edge starts at the view's, and its padding puts
+        // the first article (200 wide) at the view's centre, where the aiming target stands.
+        var zone = FirstScene.Child(root, "View");
+        zone.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 300);
+        var carousel = FirstScene.Child(zone, "Carousel").AddComponent<Carousel>();
+        var content = carousel.GetComponent<RectTransform>();
+        content.pivot = new Vector2(0, 0.5f);
+        content.anchoredPosition = new Vector2(-300, 0);
+        var row = carousel.gameObject.AddComponent<HorizontalLayoutGroup>();
+        row.padding = new RectOffset { left = 200, right = 200 };
+        row.spacing = 20;
         carousel.prefab = view;
         carousel.aimingTarget = FirstScene.Child(root, "Target").GetComponent<RectTransform>();
         carousel.aimingSpeed = 0.01f;

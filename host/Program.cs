@@ -9,9 +9,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The start: builds the first scene, runs the frame loop and takes a player's input from the
 /// console: "type PATH TEXT" fills an input field, "press PATH" taps the screen there: it clicks a
-/// button (or flips a toggle, or a touched object's OnMouseDown),
+/// button (or flips a toggle, or clicks a pointer-click handler, or a touched object's OnMouseDown),
 /// "key NAME" presses a key (Escape: the device's back key), "show PATH" prints a text, a field, a
-/// toggle, a button's state or an image, "quit" ends. "NAME[n]" in a PATH is the n-th child of that name.
+/// toggle, a button's state, an image or where its clip stands, "quit" ends. "NAME[n]" in a PATH is the n-th child of that name.
 /// What the screen shows (scenes, pop-ups, animations started) is printed.
 /// </summary>
 public static class Program
@@ -96,7 +96,9 @@ public static class Program
                     break;
                 }
                 var button = target.GetComponent<Button>();
-                if (button == null) target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                var click = target.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>();
+                if (button == null && click != null) click.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                else if (button == null) target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
                 else if (button.interactable) button.onClick.Invoke();
                 else Debug.Log(parts[1] + " is not interactable");
                 break;
@@ -106,8 +108,10 @@ public static class Program
                 var shown = target.GetComponent<Button>();
                 var check = target.GetComponent<Toggle>();
                 var image = target.GetComponent<Image>();
+                var clip = target.GetComponent<Animator>();
                 Debug.Log("[screen] " + parts[1] + ": " + (text != null ? text.text : field != null ? field.text : check != null ? (check.isOn ? "on" : "off")
-                    : shown != null ? (shown.interactable ? "enabled" : "disabled") : image != null ? (image.enabled ? (image.sprite != null ? image.sprite.name : "shown") : "hidden") : target.activeSelf.ToString()));
+                    : shown != null ? (shown.interactable ? "enabled" : "disabled") : image != null ? (image.enabled ? (image.sprite != null ? image.sprite.name : "shown") : "hidden")
+                    : clip != null ? "clip at " + clip.GetCurrentAnimatorStateInfo(0).normalizedTime : target.activeSelf.ToString()));
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts.Length > 1 ? parts[1] : "Escape", true));

@@ -55,4 +55,34 @@ public class MiniShopTests
             Assert.Equal(new[] { -1, -1, -1 }, GameManager.instance.shopItems.itemFavs);
         }
     }
+
+    [Fact]
+    public void PlayerBrowsesTheCarousel()
+    {
+        using (var run = new GameRun().Start())
+        {
+            int userId = ArenaTests.NewPlayer(run, "browse@example.com");
+            run.server.Store.Profile(userId)["battlePoint"] = 60;
+            run.Start(newDevice: false);
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu" && GameObject.Find(Cleanse) != null, "the mini-shop");
+            run.Do("press " + Mini + "Show");
+            var first = GameObject.Find(Cleanse).GetComponent<CarouselItemController>();
+            var second = GameObject.Find(Antidote).GetComponent<CarouselItemController>();
+            GameObject hand = Carousel.instance.confirmSelectionPopUp;
+            System.Func<CarouselItemController, bool> alone = c => c.Selected && !(c == first ? second : first).Selected && hand.activeSelf
+                && Mathf.Abs(c.transform.position.x - c.target.position.x) < 1;
+            run.Until(() => alone(first), "the first article at the centre");
+
+            run.Do("press " + Antidote.TrimEnd('/'));
+            run.Until(() => alone(second), "the second article at the centre");
+            run.Do("press " + Antidote.TrimEnd('/'));
+            EngineLoop.RunUntil(() => false, 60);
+            Assert.True(alone(second));
+
+            run.Do("press " + Cleanse + "Fav", "press " + Mini + "Favorite1");
+            run.Until(() => alone(first), "the favourite at the centre");
+            run.Do("press " + Antidote + "Buy", "press " + Antidote + "Buy", "press " + Mini + "Equiped");
+            run.Until(() => alone(second), "the equipped article at the centre");
+        }
+    }
 }

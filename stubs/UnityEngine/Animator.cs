@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Animator keeps its parameters and the triggers set; no clip runs,
+// Stand-in for the Unity engine (UnityEngine): Animator keeps its parameters, the triggers set and the time Play starts a state at; no clip runs,
 // but a clip's end that the scene's builder names is called on the frame loop.
 using System;
 using System.Collections.Generic;
@@ -8,9 +8,11 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string _state;
+        internal float _time;
         /// <summary>True for the state last given to Animator.Play.</summary>
         public bool IsName(string name) { return _state != null && (_state == name || _state.EndsWith("." + name)); }
-        public float normalizedTime { get { return 1f; } }
+        /// <summary>The time given to Animator.Play, else 1: no clip runs, it has ended.</summary>
+        public float normalizedTime { get { return _time; } }
         public float length { get { return 0f; } }
     }
 
@@ -20,6 +22,7 @@ namespace UnityEngine
     {
         private Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private string _state;
+        private float _time = 1f;
         private Dictionary<string, List<KeyValuePair<float, Action>>> _clipEnds = new Dictionary<string, List<KeyValuePair<float, Action>>>();
 
         /// <summary>Every trigger set, in order (tests read it).</summary>
@@ -79,8 +82,8 @@ namespace UnityEngine
         public int GetInteger(string name) { return Get<int>(name); }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { _state = stateName; PlayClip(stateName); }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { _state = _state }; }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { _state = stateName; _time = float.IsNegativeInfinity(normalizedTime) ? 1f : normalizedTime; PlayClip(stateName); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { _state = _state, _time = _time }; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -77,7 +77,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random(0);
+        private static System.Random _random = new System.Random();
         public static void InitState(int seed) { _random = new System.Random(seed); }
         public static float value { get { return (float)_random.NextDouble(); } }
         public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }

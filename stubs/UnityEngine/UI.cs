@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): UI components as plain holders of their values; events fire on value changes.
+// Stand-in for the Unity engine (UnityEngine.UI): UI components as plain holders of their values; events fire on value changes; horizontal and vertical layout groups place their children along their axis.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -246,6 +246,28 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
+
+        // Before the frame is drawn, the engine places the active children in order along the axis
+        // (left to right, or top to bottom) from the padding, each its LayoutElement size (else its
+        // own) and the spacing apart; the other axis is left as it is.
+        private void LateUpdate()
+        {
+            bool horizontal = this is HorizontalLayoutGroup;
+            Rect area = ((RectTransform)transform).rect;
+            float pos = horizontal ? padding.left : padding.top;
+            foreach (RectTransform child in transform)
+            {
+                if (!child.gameObject.activeInHierarchy) continue;
+                var element = child.GetComponent<LayoutElement>();
+                float wanted = element == null ? -1f : horizontal ? Mathf.Max(element.minWidth, element.preferredWidth) : Mathf.Max(element.minHeight, element.preferredHeight);
+                float size = wanted >= 0 ? wanted : horizontal ? child.rect.width : child.rect.height;
+                Vector3 p = child.localPosition;
+                if (horizontal) p.x = area.xMin + pos + size * child.pivot.x;
+                else p.y = area.yMax - pos - size * (1 - child.pivot.y);
+                child.localPosition = p;
+                pos += size + spacing;
+            }
+        }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
