@@ -1,8 +1,8 @@
-using UnityEngine;
+using System;
 
 /// <summary>
-/// A friend's duel invitation: opening it accepts (DUELOK to the friend, then the arena opens for a
-/// duel in the friend's room) and removes it.
+/// A friend's duel invitation: opening it accepts (the friend refreshed first, so his signalId and
+/// state are current: DUELOK to him, then the arena opens for a duel in his room) and removes it.
 /// </summary>
 public class InBoxDuel : InBoxMessage
 {
@@ -18,9 +18,15 @@ public class InBoxDuel : InBoxMessage
         FriendsS friend = GameManager.instance.friends.GetFromId(this.message.senderId);
         if (friend != null)
         {
-            HubClient.instance.SendToClient(friend.signalId, HubClient.MessageType.DUELOK + "|" + GameManager.instance.playerProfil.user.userId);
+            GameManager.instance.friends.RefreshOne(friend, AcceptCallback, friend, true);
         }
-        HubClient.instance.StartCoroutine(PhotonConnectionManager.AcceptInvitation(this.message.senderId, this.message.senderId));
         this.Delete();
+    }
+
+    private static void AcceptCallback(object obj, Exception error, object userState)
+    {
+        FriendsS friend = (FriendsS)userState;
+        HubClient.instance.SendToClient(friend.signalId, HubClient.MessageType.DUELOK + "|" + GameManager.instance.playerProfil.user.userId);
+        HubClient.instance.StartCoroutine(PhotonConnectionManager.AcceptInvitation(friend.id, friend.id));
     }
 }

@@ -215,11 +215,13 @@ public class FriendsTests
         {
             const string row = "Canvas/MainMenu/Mailbox/Messages/Duel(Clone)/";
             ann.SignUp("ann@example.com");
+            ann.Until("Canvas/PortalBar/Friends");
             int bob = NewPlayer(run, "bob@example.com");
             int annId = (int)run.server.Store.FindProfile("ann@example.com")["id"];
             run.server.Store.Set(0, "friendships").Add(new JObject { ["userId"] = annId, ["friendId"] = bob, ["userAcceptedId"] = annId, ["friendAcceptedId"] = bob, ["gifts"] = new JObject() });
             OpenFriends(run);
             run.Do("press Canvas/PortalBar/MainMenu");
+            run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
             ann.Press("Canvas/PortalBar/Friends");
             ann.Press(Friends + "List/bob@example.com/Duel");
             ann.Press("Canvas/PortalBar/MainMenu");

@@ -42,6 +42,8 @@ public sealed class GameRun : IDisposable
         // A static event outlives the run's objects: a fight screen gone with them would still hear
         // the animator states.
         typeof(IOEventBehaviour).GetField("OnIOEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        // So does a friend duel's mark, which the next fight's results would read.
+        typeof(PhotonConnectionManager).GetField("_friendDuel", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         if (newDevice)
         {
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
