@@ -33,7 +33,7 @@ public class SpiritTests
 
     private static JObject ServerSpirit(GameRun run, int userId, int spiritId)
     {
-        return run.server.Store.Set(userId, "userspirits").FirstOrDefault(s => (int)s["spiritId"] == spiritId);
+        lock (run.server.Store) return run.server.Store.Set(userId, "userspirits").FirstOrDefault(s => (int)s["spiritId"] == spiritId);
     }
 
     [Fact]
@@ -51,7 +51,7 @@ public class SpiritTests
             Assert.True(GameObject.Find(Purchase + "Confirm").GetComponent<Button>().interactable);
             run.Do("press " + Purchase + "Confirm");
             run.Until(() => GameManager.instance.userSpirits.list.Count == 2 && ServerSpirit(run, userId, 2) != null, "Birdy unlocked");
-            Assert.Equal(0, (int)run.server.Store.Profile(userId)["runes"].Single(r => (int)r["id"] == 2)["count"]);
+            run.Until(() => { lock (run.server.Store) return (int)run.server.Store.Profile(userId)["runes"].Single(r => (int)r["id"] == 2)["count"] == 0; }, "Birdy's runes spent");
             Assert.Equal(2, GameManager.instance.playerProfil.user.spiritId);
             Assert.Null(GameObject.Find(Tower + "Details/Unlock"));
 
