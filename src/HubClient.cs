@@ -145,9 +145,10 @@ public class HubClient : MonoBehaviour
                 // The reload adds every mail again: an open mailbox is rebuilt, as when it opens.
                 GameManager.instance.inGameMessages.UpdateSO(null, (obj, error, state) =>
                 {
-                    if (FindObjectOfType<InBoxManager>() != null)
+                    InBoxManager openMailbox = FindObjectOfType<InBoxManager>();
+                    if (openMailbox != null)
                     {
-                        FindObjectOfType<InBoxManager>().SendMessage("OnEnable");
+                        openMailbox.SendMessage("OnEnable");
                     }
                 }, null, false);
                 break;

@@ -28,8 +28,8 @@ public class RessourcesDisplay : MonoBehaviour
 
     private void Update()
     {
-        // The energy also changes through EnergyMgr (a claimed gift, its recovery).
-        if (type == RessourceType.Energy)
+        // The energy also changes through EnergyMgr (a claimed gift, its recovery): drawn when it does.
+        if (type == RessourceType.Energy && _value != GameManager.instance.playerProfil.user.energy)
         {
             Add(0);
         }
