@@ -146,11 +146,10 @@ public class GameLauncher : MonoBehaviour
                 GameManager.instance.playerProfil.user.SetUser((user as ProfilS));
                 GameManager.instance.GenerateNewProfile(GameManager.instance.playerProfil.user.userName);
                 PlayerPrefs.SetString("email", createProfil.userName.text);
-                PlayerPrefs.SetString("pwd", createProfil.password.text);
                 PlayerPrefs.Save();
                 newUserPopUp.SetTrigger("Hide");
                 _firstConnect = true;
-                StartCoroutine(RestIO.instance.GetToken(instance.GetTokenCallback, ""));
+                StartCoroutine(RestIO.instance.GetToken(instance.GetTokenCallback, createProfil.userName.text, createProfil.password.text));
             }
             else
             {
@@ -230,7 +229,6 @@ public class GameLauncher : MonoBehaviour
                     (restoreProfil.password.text != string.Empty && restoreProfil.password.text != PlayerPrefs.GetString("pwd")))
                 {
                     PlayerPrefs.SetString("email", restoreProfil.email.text);
-                    PlayerPrefs.SetString("pwd", restoreProfil.password.text);
                     PlayerPrefs.Save();
                 }
                 if (PlayerPrefs.HasKey("Gplay"))

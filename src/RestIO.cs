@@ -71,6 +71,11 @@ public class RestIO : MonoBehaviour
         if (error != null)
         {
             Debug.LogWarning("RestIO " + controller + "/" + action + " : " + error.GetType().Name + " " + error.Message);
+            if ((error as BaseException)?.codeError == 401)
+            {
+                // A remembered token that the server refuses is forgotten: the next sign-in asks.
+                PlayerPrefs.DeleteKey("token");
+            }
         }
         if (callbacks != null)
         {
@@ -82,7 +87,9 @@ public class RestIO : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty email uses the remembered PlayerPrefs "email" and "pwd".
+    /// An empty email signs in again with the remembered token (PlayerPrefs "token") while it is
+    /// valid, else with the remembered "email" (and, once, the "pwd" that an older version kept).
+    /// The token is remembered, never the password.
     /// </summary>
     public IEnumerator GetToken(Action<object, Exception, object> callback, string email, string password = null)
     {
@@ -90,6 +97,13 @@ public class RestIO : MonoBehaviour
         {
             email = PlayerPrefs.GetString("email");
             password = PlayerPrefs.GetString("pwd");
+            PlayerPrefs.DeleteKey("pwd");
+            _token = PlayerPrefs.HasKey("token") ? JsonConvert.DeserializeObject<Token>(PlayerPrefs.GetString("token")) : null;
+            if (!NeedToken())
+            {
+                Call(callback, _token, null, null);
+                yield break;
+            }
         }
         string form = "grant_type=password&username=" + Uri.EscapeDataString(email ?? "") + "&password=" + Uri.EscapeDataString(password ?? "");
         UnityWebRequest request = NewRequest(serverUrl + "/token", "POST", form, "application/x-www-form-urlencoded");
@@ -100,6 +114,8 @@ public class RestIO : MonoBehaviour
         {
             _token = JsonConvert.DeserializeObject<Token>(request.downloadHandler.text);
             _token.obtained = DateTime.UtcNow;
+            PlayerPrefs.SetString("token", JsonConvert.SerializeObject(_token));
+            PlayerPrefs.Save();
         }
         request.Dispose();
         Call(callback, error == null ? _token : null, error, null);

@@ -302,6 +302,7 @@ public class UserProfileManager : MenuHolder
 			// not reuse them.
 			PlayerPrefs.DeleteKey("email");
 			PlayerPrefs.DeleteKey("pwd");
+			PlayerPrefs.DeleteKey("token");
 			PlayerPrefs.DeleteKey("Gplay");
 			GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 			Application.Quit();

@@ -30,6 +30,9 @@ public class AccountTests
             ReachMainMenu(run);
             var user = GameManager.instance.playerProfil.user;
             Assert.Equal("alice@example.com", PlayerPrefs.GetString("email"));
+            // The device keeps the server's token, never the password.
+            Assert.False(PlayerPrefs.HasKey("pwd"));
+            Assert.DoesNotContain("secret1", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "playerprefs.json")));
             Assert.Equal(user.userId, RestIO.instance.userId);
             var spirits = run.server.Store.Set(user.userId, "userspirits");
             Assert.NotEmpty(spirits);
@@ -40,6 +43,25 @@ public class AccountTests
             ReachMainMenu(run);
             Assert.Empty(run.launcher.newOrRestorePopUp.triggersSet);
             Assert.Equal(user.userId, GameManager.instance.playerProfil.user.userId);
+
+            // A password that an older version kept signs in once, then is dropped.
+            PlayerPrefs.DeleteKey("token");
+            PlayerPrefs.SetString("pwd", "secret1");
+            PlayerPrefs.Save();
+            run.Start(newDevice: false);
+            ReachMainMenu(run);
+            Assert.False(PlayerPrefs.HasKey("pwd"));
+
+            // A token that the server refuses is forgotten: after the retry, the password is asked.
+            PlayerPrefs.SetString("token", Newtonsoft.Json.JsonConvert.SerializeObject(new Token { access_token = "refused", expires_in = 3600, obtained = System.DateTime.UtcNow }));
+            PlayerPrefs.Save();
+            run.Start(newDevice: false);
+            run.Until(() => PopUpManager.Instance.currentPopUp is PopUpYesNo, "the retry pop-up");
+            run.Do("press Canvas/YesNo(Clone)/Buttons/Yes");
+            run.Until(() => run.launcher.restorePopUp.triggersSet.Contains("Show"), "the password asked");
+            Assert.Equal("alice@example.com", run.launcher.restoreProfil.email.text);
+            run.Do("type " + Restore + "Password secret1", "press " + Restore + "OK");
+            ReachMainMenu(run);
         }
     }
 
@@ -61,6 +83,7 @@ public class AccountTests
             ReachMainMenu(run);
             Assert.Equal(userId, GameManager.instance.playerProfil.user.userId);
             Assert.Equal(spirits, GameManager.instance.userSpirits.list.Select(s => s.spiritId));
+            Assert.False(PlayerPrefs.HasKey("pwd"));
             // Eleven spirit runes became two runes of random spirits.
             var profile = run.server.Store.Profile(userId);
             Assert.Equal(0, (int)profile["spiritRune"]);

@@ -98,6 +98,7 @@ public class ProfileTests
             run.Start(newDevice: false);
             run.Until(() => run.launcher.newOrRestorePopUp.triggersSet.Contains("Show"), "the sign-in choice");
             Assert.False(PlayerPrefs.HasKey("email"));
+            Assert.False(PlayerPrefs.HasKey("token"));
         }
     }
 
