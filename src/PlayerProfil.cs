@@ -198,6 +198,22 @@ public class PlayerProfil : BaseSO
         user.partyTry = userTest.partyTry;
         user.perchemin = userTest.perchemin;
         user.tokenId = userTest.tokenId;
+        user.gameId = userTest.gameId;
+        user.fbId = userTest.fbId;
+        user.creator = userTest.creator;
+        user.avatarId = userTest.avatarId;
+        user.timeBeforeNextTick = userTest.timeBeforeNextTick;
+        user.jinraiParchment = userTest.jinraiParchment;
+        user.spiritRune = userTest.spiritRune;
+        user.forgeScrap = userTest.forgeScrap;
+        user.bossRock = userTest.bossRock;
+        user.bossChain = userTest.bossChain;
+        user.runes = userTest.runes;
+        user.totalBattles = userTest.totalBattles;
+        user.totalWins = userTest.totalWins;
+        user.regenWeapon = userTest.regenWeapon;
+        user.regenShield = userTest.regenShield;
+        user.doneTutorials = userTest.doneTutorials;
 
         instance = this;
     }
