@@ -78,7 +78,7 @@ public class SplashScreenMgr : MonoBehaviour {
 
 	/// <summary>
 	/// On success the device is registered and the player connects; a lookup with no profile
-	/// creates one, internet errors offer a retry, and other errors quit when the popup closes.
+	/// asks for a nickname, internet errors offer a retry, and other errors quit when the popup closes.
 	/// </summary>
 	public void GetProfilFromToken(object user, Exception error, object userState) {
 		if (error == null) {
@@ -102,10 +102,7 @@ public class SplashScreenMgr : MonoBehaviour {
 		} else {
 			PopUpYesNo popup = null;
 			if (error is NotExistException) {
-				ProfilS profil = new ProfilS ();
-				profil.name = "fuck";
-				profil.tokenid = "fuck";
-				RestIO.instance.Request<ProfilS> ("profil", "CreateProfil", profil, new Action<object, Exception, object>[]{ FuckCallBack }, null, true, true, RestIO.RESTMethod.POST);
+				FuckCallBack(null, null, null);
 			} else if (error is DoublonException || error is SQLException) {
 				popup = PopUpManager.Instance.Show(
 					PopUpManager.PopUpType.YesNo,

@@ -27,6 +27,8 @@ public class SplashTests
 
             splash.CheckFirstConnection();
             run.Until(() => splash.connectionAnimator.triggersSet.Contains("Show"), "the nickname form");
+            // No profile is made on the server before the player gives his nickname.
+            Assert.Empty(run.server.Store.Profiles);
             run.Do("type Canvas/Connection/Nickname Zo");
             Assert.False(splash.okBtn.interactable);
             run.Do("type Canvas/Connection/Nickname Zoe", "press Canvas/Connection/OK");
@@ -34,6 +36,7 @@ public class SplashTests
             Assert.Equal("Zoe", GameManager.instance.playerProfil.user.userName);
             Assert.Equal("Zoe", (string)run.server.Store.Profile(GameManager.instance.playerProfil.user.userId)["name"]);
             Assert.Contains("Hide", splash.connectionAnimator.triggersSet);
+            Assert.Single(run.server.Store.Profiles);
         }
     }
 }
