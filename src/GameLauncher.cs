@@ -188,7 +188,7 @@ public class GameLauncher : MonoBehaviour
             }
             else
             {
-                popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("RetryMessage", "Errors") + ". Error code : " + (error as BaseException).codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpYesNo;
+                popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("RetryMessage", "Errors") + ". Error code : " + (error as BaseException)?.codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpYesNo;
                 popup.OnClickedHandler += popup_OnClickedHandler;
             }
         }
@@ -210,7 +210,7 @@ public class GameLauncher : MonoBehaviour
         }
         else
         {
-            var popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : " + (error as BaseException).codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpInfo;
+            var popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : " + (error as BaseException)?.codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpInfo;
         }
     }
 

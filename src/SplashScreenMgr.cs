@@ -196,7 +196,7 @@ public class SplashScreenMgr : MonoBehaviour {
 			} else {
 				popup = PopUpManager.Instance.Show(
 					PopUpManager.PopUpType.YesNo,
-					TranslationManager.GetTranslationStatic("RetryMessage", "Errors") + ". Error code : " + ((BaseException)error).codeError,
+					TranslationManager.GetTranslationStatic("RetryMessage", "Errors") + ". Error code : " + (error as BaseException)?.codeError,
 					TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"),
 					string.Empty, null, null, true) as PopUpYesNo;
 				popup.OnClickedHandler += popUpErrorQuit;
