@@ -376,7 +376,7 @@ public class GameLauncher : MonoBehaviour
             {
                 GameManager.instance.playerProfil.SetRunes(new SpiritRune { id = GameManager.instance.spirits.GetRandomSpirit().id, count = 1 });
             }
-            GameManager.instance.playerProfil.user.spiritRune = 0;
+            GameManager.instance.playerProfil.user.spiritRune -= count * 5;
             GameManager.instance.playerProfil.Commit(new object[] { new UpdateTag[] { UpdateTag.SpiritRune, UpdateTag.Runes } },null,null,false);
             yield return new WaitForSeconds(1);
         }

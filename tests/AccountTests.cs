@@ -84,9 +84,9 @@ public class AccountTests
             Assert.Equal(userId, GameManager.instance.playerProfil.user.userId);
             Assert.Equal(spirits, GameManager.instance.userSpirits.list.Select(s => s.spiritId));
             Assert.False(PlayerPrefs.HasKey("pwd"));
-            // Eleven spirit runes became two runes of random spirits.
+            // Eleven spirit runes became two runes of random spirits; the one left over stays.
             var profile = run.server.Store.Profile(userId);
-            Assert.Equal(0, (int)profile["spiritRune"]);
+            Assert.Equal(1, (int)profile["spiritRune"]);
             Assert.Equal(2, profile["runes"].Sum(r => (int)r["count"]));
         }
     }
