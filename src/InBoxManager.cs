@@ -50,6 +50,11 @@ public class InBoxManager : MonoBehaviour
 
     private void ReceiveMailCallback(object obj, Exception error, object userSate)
     {
+        // The screen may be gone when the mail comes: nothing to rebuild then.
+        if (this == null)
+        {
+            return;
+        }
         // Once mail has been fetched, the list is rebuilt the same way as when the screen is
         // re-enabled.
         this.OnEnable();

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -98,6 +100,35 @@ public class MailTests
             Assert.Equal(gems + 5, (int)profile["gems"]);
             Assert.Equal(4, (int)profile["energy"]);
             Assert.Equal("4", run.Shown("Canvas/Ressources/Energy"));
+        }
+    }
+
+    [Fact]
+    public void MailboxLeftBeforeItsMailComes()
+    {
+        using (var run = new GameRun())
+        {
+            FriendsTests.NewPlayer(run, "erin@example.com");
+            var getEmails = run.server.Routes["Emails/GetEmails"];
+            bool answered = false;
+            run.server.Routes["Emails/GetEmails"] = r => { Thread.Sleep(500); var mail = getEmails(r); answered = true; return mail; };
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                run.Do("press Canvas/MainMenu/Mail");
+                EngineLoop.Step();
+                run.Do("press Canvas/PortalBar/Friends");
+                run.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Friends", "the friends screen");
+                run.Until(() => answered, "the mail");
+                EngineLoop.RunUntil(() => false, 10);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Exception", log.ToString());
         }
     }
 
