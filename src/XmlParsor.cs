@@ -214,8 +214,8 @@ public class XmlParsor{
         //For all node in the xml file
         for(int i = 0; i<Node.ChildNodes.Count; i++)
 		{
-            // Text and comment children are counted too and get an entry; their attribute
-            // collection is null, so the Count read below throws for them.
+            // Text and comment children are counted too and get an entry, with no attributes
+            // (their attribute collection is null).
             NodeBuffer = Node.ChildNodes[i];
 
             //The name of the node
@@ -224,10 +224,10 @@ public class XmlParsor{
             datas[i].innerText = RemoveUselessCharacter(NodeBuffer.InnerText);
 			//Creates an empty array of AttributeData with the size of the number of
 			//attributes in a node
-			datas[i].attributes = new AttributeData[NodeBuffer.Attributes.Count];
+			datas[i].attributes = new AttributeData[NodeBuffer.Attributes == null ? 0 : NodeBuffer.Attributes.Count];
 			
 			//Initializing all attributes name and value
-			for(int j = 0; j<NodeBuffer.Attributes.Count; j++)
+			for(int j = 0; j<datas[i].attributes.Length; j++)
 			{
 				AttributeBuffer = NodeBuffer.Attributes[j];
 				
