@@ -51,8 +51,7 @@ public static class TutorialAsker
 
     public static bool IsTutorialFinish(int ID)
     {
-        // Returns true when the tutorial is still available, meaning not finished and not current.
-        return GameManager.instance.tutorialTriggers.IsTutorialAvailable(ID);
+        return GameManager.instance.tutorialTriggers.list.Exists(t => t.id == ID && t.Finished);
     }
 
     public static bool IsLastTutorialFinish()

@@ -29,6 +29,7 @@ public class TutorialTests
             int userId = GameManager.instance.playerProfil.user.userId;
             Assert.False(TutorialManager.IsPresent);
             Assert.False(Trigger("Spirits").current);
+            Assert.False(TutorialAsker.IsTutorialFinish(Trigger("Spirits").id));
 
             // At level 5 the first menu change starts it; Forge waits for it to be finished.
             run.server.Store.Profile(userId)["level"] = new JObject { ["xp"] = 10000 };
@@ -50,6 +51,7 @@ public class TutorialTests
             Assert.Equal(1, Running("Spirits"));
             run.Do("press Canvas/Tower/List/Grid/Bearu");
             Assert.True(Trigger("Spirits").Finished);
+            Assert.True(TutorialAsker.IsTutorialFinish(Trigger("Spirits").id));
             run.Until(() => run.server.Store.Profile(userId)["doneTutorials"]?.ToObject<int[]>().SequenceEqual(new[] { 1 }) == true, "the tutorial done on the server");
             run.Until(() => Running("Spirits") == 0, "the tutorial gone");
 
