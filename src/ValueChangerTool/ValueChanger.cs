@@ -104,8 +104,9 @@ namespace ValueChangerTool
 
         public void RestoreSmoothTimeScale(float duration)
         {
-            // Only one smooth restore runs at a time; calls while one runs are ignored.
-            if (_lastChangedTimeScale == -1)
+            // Only one smooth restore runs at a time, and only when a change saved a value; other
+            // calls are ignored.
+            if (_lastChangedTimeScale == -1 && TimeScaleEnable)
             {
                 _parentScript.StartCoroutine(RestoreTimeScaleOverTime(duration));
             }
