@@ -62,7 +62,6 @@ public class Chat : MonoBehaviour, IDragHandler
             chatText.text = friend.name + " " + message;
 
         chatText.color = colorText[1];
-		inputText.text = string.Empty;
 		textList.Add(chatText);
 		resizer.Resize();
 		StartCoroutine(FocusText());

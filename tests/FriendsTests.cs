@@ -287,8 +287,11 @@ public class FriendsTests
             run.Until(() => GameObject.Find(chat + "Input") != null, "the chat window");
             run.Do("press " + chat + "Send", "type " + chat + "Input hi", "press " + chat + "Send");
             run.Until(() => bobHub.Got("CHAT|" + alice + "|hi"), "the line");
+            // A line that comes while alice types leaves what she typed.
+            run.Do("type " + chat + "Input how are");
             bobHub.Send(run, alice, "CHAT|" + bob + "|hello");
             run.Until(() => GameObject.Find(chat + "Messages").transform.childCount == 2, "bob's line");
+            Assert.Equal("how are", GameObject.Find(chat + "Input").GetComponent<UnityEngine.UI.InputField>().text);
             var lines = GameObject.Find(chat + "Messages").GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
             Assert.Equal(new[] { "alice@example.com : hi", "bob : hello" }, lines);
             Assert.Single(bobHub.received, m => m.StartsWith("CHAT|"));
