@@ -39,6 +39,7 @@ public class NotificationManager : MonoBehaviour {
     public void ShowEnqueue(NotifStruct notifStruct) {
         switch(notifStruct.type) {
             case HubClient.MessageType.DUEL:
+                message.text = TranslationManager.GetTranslationStatic("DuelInvitation", "PopUpMisc");
                 subNotif.text = TranslationManager.GetTranslationStatic("From", "Common") + " : <color=#2E80E1FF>" + notifStruct.sender.name + "</color>";
                 break;
             case HubClient.MessageType.DUELOK:

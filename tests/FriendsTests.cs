@@ -188,6 +188,7 @@ public class FriendsTests
             bobHub.Send(run, alice, "DUEL|" + bob);
             run.Until(() => NotificationManager.instance.subNotif.text.Contains(">bob<"), "bob's invitation");
             Assert.StartsWith("From : ", NotificationManager.instance.subNotif.text);
+            Assert.Equal("Invitation to a duel", NotificationManager.instance.message.text);
 
             run.Do("press " + Friends + "List/bob/Energy");
             run.Until(() => bobHub.Got("EMAIL|" + alice), "the gift's notice");
