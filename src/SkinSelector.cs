@@ -41,7 +41,7 @@ public class SkinSelector : MonoBehaviour {
 		// The true argument is passed through to GetSpiritSkins, and its meaning is not shown.
 		_currentSpiritSkins = GameManager.instance.spiritSkins.GetSpiritSkins(_currentSpirit.id, true);
 		if (_currentUserSpirit == null)
-			_currentSkinIndex = 0;
+			_currentSkinIndex = -1;
 		else
 			_currentSkinIndex = _currentSpiritSkins.FindIndex(skins => { return skins.id == _currentUserSpirit.selectedSkin; });
 		_currentSkinIndex++;

@@ -46,7 +46,11 @@ public class SpiritTests
             Assert.Equal("Bearu", GameObject.Find(Tower + "List/Grid").transform.GetChild(0).name);
             Assert.False(GameObject.Find(Tower + "List/Grid/Birdy/Lock") == null);
 
-            run.Do("press " + Tower + "List/Grid/Birdy", "press " + Tower + "Details/Unlock");
+            // A spirit not unlocked yet shows its default skin first.
+            run.Do("press " + Tower + "List/Grid/Birdy", "press " + Tower + "Details/Skins");
+            Assert.False(GameObject.Find(Tower + "Details/SkinSelector/Left").GetComponent<Button>().interactable);
+            Assert.Null(GameObject.Find(Tower + "Details/SkinSelector/Buy"));
+            run.Do("press " + Tower + "Details/SkinSelector/Cancel", "press " + Tower + "Details/Unlock");
             Assert.Equal("100", run.Shown(Purchase + "Cost"));
             Assert.True(GameObject.Find(Purchase + "Confirm").GetComponent<Button>().interactable);
             run.Do("press " + Purchase + "Confirm");
