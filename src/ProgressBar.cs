@@ -66,10 +66,10 @@ public class ProgressBar : MonoBehaviour
     {
         if (_animate)
         {
-            elapsedTime += Time.deltaTime / time;
-
-            if (elapsedTime <= 1)
+            if (elapsedTime < 1)
             {
+                // The frame that passes 1 still fills: Lerp stops at the current ratio.
+                elapsedTime += Time.deltaTime / time;
                 float currentRatio = GetPercent(_progress.min, _progress.max, _progress.current);
                 float lastRatio = GetPercent(_progress.min, _progress.max, _progress.last);
                 float tick = Mathf.Lerp(lastRatio, currentRatio, elapsedTime);
