@@ -293,6 +293,11 @@ public class SoundManager : MonoBehaviour
 
 		string sceneName = scene.name;
 
+		// What the last scene or menu left pending (the boss music's sequence, the switch to the
+		// Phase4 music) stops: the music is chosen anew.
+		StopAllCoroutines();
+		CancelInvoke("SwitchToP4Music");
+
 		// The menu is one scene, so the navigator's current state name chooses the music instead
 		// of the scene name.
 		if (sceneName == "Main Menu")
@@ -393,8 +398,6 @@ public class SoundManager : MonoBehaviour
 			nextPlayingMusic = sequence.Dequeue ();
 			switchMusic.Invoke ();
 			while (sequence.Count>0) {
-				// Waits on nextPlayingMusic, which another scene load may replace, changing this
-				// wait.
 				yield return new WaitForSeconds (nextPlayingMusic.clip.length);
 				nextPlayingMusic = sequence.Dequeue ();
 				switchMusic.Invoke ();

@@ -64,6 +64,11 @@ public class BossEventTests
                 FightTests.Attacks(300, 0)(id);
                 run.server.Store.Profile(id)["level"]["xp"] = 280000f;
                 GameManager.instance.playerProfil.user.level.xp = 280000f;
+                // The boss's opening music and the results' music last long enough to outlast the screens.
+                foreach (var track in new[] { SoundManager.MusicSound.BossFightStart, SoundManager.MusicSound.WonGame, SoundManager.MusicSound.LostGame })
+                {
+                    SoundManager.instance.musics.Find(m => m.track == track).clip.length = 300;
+                }
             });
             Assert.Equal("Lvl 21 - 30", GameManager.instance.bossEvents.GetBossLevel());
             var player = FightTheBoss(run);
@@ -71,7 +76,10 @@ public class BossEventTests
             Assert.Equal("Master", PhotonGameNetwork.instance.OpponentFighterInfo.user.userName);
             Assert.Equal("50000 / 50000", run.Shown("Canvas/RightLB/LifePoints"));
 
+            var music = SoundManager.instance.audioGroups[(int)SoundManager.AudioGroup.Music];
+            Assert.Equal("BossFightStart", music.clip.name);
             player.ToTheResults();
+            float results = Time.time;
             LifeFighter boss = player.Fighter(Player.Player2).LifeFighter;
             int damage = boss.LifeMax - (int)boss.pCurrentLifePoints;
             Assert.True(damage > 0);
@@ -87,6 +95,12 @@ public class BossEventTests
 
             run.Do("press " + ResultsTests.Results + "Dojo");
             run.Until(() => GameObject.Find("Canvas/Arena/BossEvent/Fight") != null, "the boss tab");
+
+            // Once the fight's and the results' music would have ended, the arena's music goes on.
+            run.Until(() => music.clip.name == "PhasePre0", "the arena's music");
+            Assert.True(Time.time < results + 300);
+            EngineLoop.RunUntil(() => Time.time > results + 302, 20000);
+            Assert.Equal("PhasePre0", music.clip.name);
         }
     }
 
