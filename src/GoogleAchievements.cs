@@ -29,8 +29,9 @@ public class GoogleAchievements : AchievementBase
                 data = PlayGamesPlatform.Instance.GetAchievement(GameManager.instance.achievements.list[cpt].unicID);
                 if (data != null)
                 {
-                    // The stored progress is a ratio, e.g. 3 of 10 steps gives 0.3.
-                    GameManager.instance.achievements.list[cpt].FullUpdate(data.Name, data.Description, (float)data.CurrentSteps / (float)data.TotalSteps, data.IsUnlocked);
+                    // The stored progress is a ratio, e.g. 3 of 10 steps gives 0.3; one with no steps
+                    // (not incremental) is done or not.
+                    GameManager.instance.achievements.list[cpt].FullUpdate(data.Name, data.Description, data.TotalSteps != 0 ? (float)data.CurrentSteps / (float)data.TotalSteps : (data.IsUnlocked ? 1f : 0f), data.IsUnlocked);
                 }
             }
 

@@ -49,6 +49,8 @@ public class GooglePlayTests
                                                                                       IsIncremental = true, CurrentSteps = 3, TotalSteps = 10 };
         PlayGamesPlatform.achievements["GPG_ACHIEVEMENT_FIRST_VICTORY"] = new Achievement { Id = "GPG_ACHIEVEMENT_FIRST_VICTORY", Name = "First victory", Description = "Win a fight",
                                                                                            CurrentSteps = 1, TotalSteps = 1, IsUnlocked = true };
+        // Not incremental: no steps at all.
+        PlayGamesPlatform.achievements["GPG_ACHIEVEMENT_COLLECTOR"] = new Achievement { Id = "GPG_ACHIEVEMENT_COLLECTOR", Name = "Collector", Description = "Unlock every spirit" };
         try
         {
             using (var run = new GameRun())
