@@ -165,9 +165,8 @@ public class LayoutGrid : MonoBehaviour
           // Manual takes the smaller of the two axis factors.
           _Factor = _FactorX > _FactorY ? _FactorY : _FactorX;
 
-          // This adds the factor to the diagonal where the other modes multiply, e.g. factor 0.5
-          // and diagonal 10 give 10.5.
-          _OffsetFromOrigin = _Factor + _sprite.bounds.size.magnitude;
+          // The factor scales the diagonal, e.g. factor 0.5 and diagonal 10 give 5.
+          _OffsetFromOrigin = _Factor * _sprite.bounds.size.magnitude;
           break;
         }
       default:
