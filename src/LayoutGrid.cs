@@ -49,10 +49,9 @@ public class LayoutGrid : MonoBehaviour
   // Use this for initialization
   void Start () 
   {
-    RefreshGrid();
-    // The availability check runs after the first refresh, so the first layout uses no sprite
-    // origin.
+    // The sprite is read first, so the first layout uses its origin and spacing.
     CheckAlignementAvailability();
+    RefreshGrid();
   }
 
   public bool CheckAlignementAvailability()
