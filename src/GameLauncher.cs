@@ -231,17 +231,14 @@ public class GameLauncher : MonoBehaviour
                     PlayerPrefs.SetString("email", restoreProfil.email.text);
                     PlayerPrefs.Save();
                 }
-                if (PlayerPrefs.HasKey("Gplay"))
+                if (RestIO.instance.NeedToken())
                 {
-                    if (RestIO.instance.NeedToken())
-                    {
-                        StartCoroutine(RestIO.instance.GetToken(instance.GetTokenCallback, ""));
-                    }
-                    else
-                    {
-                        StartCoroutine(ConnectPlayer());
-                    }                    
+                    StartCoroutine(RestIO.instance.GetToken(instance.GetTokenCallback, ""));
                 }
+                else
+                {
+                    StartCoroutine(ConnectPlayer());
+                }                    
             }
             else
             {

@@ -66,6 +66,27 @@ public class AccountTests
     }
 
     [Fact]
+    public void WithoutPlayGamesTheAccountIsRememberedToo()
+    {
+        try
+        {
+            using (var run = new GameRun())
+            {
+                GooglePlayGames.PlayGamesPlatform.signInSucceeds = false;
+                run.Start();
+                CreateAccount(run, "gus@example.com", "secret1");
+                ReachMainMenu(run);
+                run.Start(newDevice: false);
+                ReachMainMenu(run);
+            }
+        }
+        finally
+        {
+            GooglePlayGames.PlayGamesPlatform.signInSucceeds = true;
+        }
+    }
+
+    [Fact]
     public void RestoredAccountOnAnotherDeviceReachesMainMenu()
     {
         using (var run = new GameRun().Start())
