@@ -143,6 +143,16 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
         if (maxTry == 0 && item.value == null)
         {
             Debug.LogError("No chest item finded... Chest ID : " + chest.id);
+            if (_useGems)
+            {
+                GameManager.instance.playerProfil.user.gems++;
+            }
+            else
+            {
+                moneyDisplay.Provision(price);
+            }
+
+            Reset();
             return;
         }
 

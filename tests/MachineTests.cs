@@ -220,6 +220,21 @@ public class MachineTests
                 Assert.Equal("x3", run.Shown(Machine + "Machine/Count"));
                 Assert.Equal(3, (int)profil["jinraiParchment"]);
             }
+
+            // Nothing found on any redraw: the price comes back and the machine is ready again.
+            run.Until(() => TheMachine().itemDescriptionButton.isInteractable, "the reveal's end");
+            run.Do("press " + Machine + "Machine");
+            run.Until(() => TheMachine().machineAnimator.triggersSet.Contains("End") && Ready(), "ready again");
+            int none = Enumerable.Range(0, 1000).First(s =>
+            {
+                UnityEngine.Random.InitState(s);
+                return gold.GetRandomChestItem().value == null && gold.GetRandomChestItem(0, 11 / 50f).value == null && gold.GetRandomChestItem(0, 11 / 50f).value == null;
+            });
+            run.Do("press " + Machine + "Machine");
+            UnityEngine.Random.InitState(none);
+            run.Until(() => Stored(run, userId, "battlePoint") == 20 && Ready(), "ready after nothing found");
+            Assert.Equal(70, GameManager.instance.playerProfil.user.battlePoint);
+            Assert.Single(TheMachine().machineAnimator.triggersSet, t => t == "Start");
         }
     }
 
