@@ -177,7 +177,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
                     userWeapon = GameManager.instance.userWeapons.Loot((Equipment)item.value, item.rarity);
                 }
 
-                if (item.extraData != null)
+                if (userWeapon != null && item.extraData != null)
                 {
                     // extraData holds an int stat type and a StatModifier. MainStat copies only
                     // the attack modifier onto the looted weapon. All replaces the whole modifier.
@@ -216,7 +216,7 @@ public class GiftMachine : MonoBehaviour, IEventCaller, IGoogleEvent
                     userShield = GameManager.instance.userShields.Loot((Equipment)item.value, item.rarity);
                 }
 
-                if (item.extraData != null)
+                if (userShield != null && item.extraData != null)
                 {
                     // Same layout as for weapons, but MainStat copies the defence modifier.
                     Chest.EquipmentStatCustomType type = (Chest.EquipmentStatCustomType)(int)((object[])item.extraData)[0];
