@@ -155,9 +155,11 @@ public class InBoxGift : InBoxMessage
                 // The rarity is parsed by name from the attachment's "other" string; Enum.Parse
                 // throws if it is null or not a Rarity name.
                 GameManager.instance.userWeapons.Loot((int)this.message.attachment.attachmentId, (Rarity)((int)Enum.Parse(typeof(Rarity), this.message.attachment.other)), false);
+                this.Delete();
                 break;
             case EmailsS.AttachmentType.Shield:
                 GameManager.instance.userShields.Loot((int)this.message.attachment.attachmentId, (Rarity)((int)Enum.Parse(typeof(Rarity), this.message.attachment.other)), false);
+                this.Delete();
                 break;
             case EmailsS.AttachmentType.Spirit:
                 GameManager.instance.userSpirits.CommitOne(new UserSpirit() { spiritId = this.message.attachment.attachmentId }, new Action<object, Exception, object>(this.CommitCallback), true);

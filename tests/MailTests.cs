@@ -10,13 +10,13 @@ using Xunit;
 /// </summary>
 public class MailTests
 {
-    private static JObject Mail(GameRun run, int userId, EmailsS.MessageType type, string text, int days, EmailsS.AttachmentType gift = EmailsS.AttachmentType.None, int count = 0)
+    private static JObject Mail(GameRun run, int userId, EmailsS.MessageType type, string text, int days, EmailsS.AttachmentType gift = EmailsS.AttachmentType.None, int count = 0, int attachmentId = 0, string other = null)
     {
         var mail = new JObject
         {
             ["type"] = (int)type, ["senderId"] = 0, ["destinationId"] = userId, ["message"] = text, ["subject"] = text,
             ["expiration"] = DateTime.UtcNow.AddDays(days),
-            ["attachmentJson"] = gift == EmailsS.AttachmentType.None ? null : JsonConvert.SerializeObject(new EmailsS.Attachment { type = gift, count = count }),
+            ["attachmentJson"] = gift == EmailsS.AttachmentType.None ? null : JsonConvert.SerializeObject(new EmailsS.Attachment { type = gift, count = count, attachmentId = attachmentId, other = other }),
         };
         return run.server.Store.Save(userId, "emails", mail);
     }
@@ -65,6 +65,27 @@ public class MailTests
             run.Do("press Canvas/MainMenu/Mailbox/Messages/Message(Clone)/Delete");
             run.Until(() => run.server.Store.Set(userId, "emails").Count == 0, "the mail deleted");
             Assert.Empty(GameManager.instance.inGameMessages.list);
+        }
+    }
+
+    [Fact]
+    public void EquipmentGiftsAreGivenAndTheirMailGoes()
+    {
+        using (var run = new GameRun())
+        {
+            int userId = FriendsTests.NewPlayer(run, "erin@example.com");
+            var weapons = run.server.Store.Set(userId, "userweapons");
+            var shields = run.server.Store.Set(userId, "usershields");
+            int weaponCount = weapons.Count, shieldCount = shields.Count;
+            Mail(run, userId, EmailsS.MessageType.Gift, "A hammer", 2, EmailsS.AttachmentType.Weapon, 1, 2, "Rare");
+            Mail(run, userId, EmailsS.MessageType.Gift, "A shield", 2, EmailsS.AttachmentType.Shield, 1, 2, "Common");
+            OpenMailbox(run, 2);
+            ((InBoxGift)Row(EmailsS.MessageType.Gift, EmailsS.AttachmentType.Weapon)).actionButton.onClick.Invoke();
+            ((InBoxGift)Row(EmailsS.MessageType.Gift, EmailsS.AttachmentType.Shield)).actionButton.onClick.Invoke();
+            run.Until(() => weapons.Count == weaponCount + 1 && shields.Count == shieldCount + 1, "the equipment saved");
+            run.Until(() => run.server.Store.Set(userId, "emails").Count == 0, "the gifts' mail deleted");
+            Assert.Equal(2, (int)weapons.Last()["equipmentId"]);
+            Assert.Equal(2, (int)shields.Last()["equipmentId"]);
         }
     }
 
