@@ -136,7 +136,7 @@ public class EnergyTracker : BaseC
 		// Only the latest callback is kept; overlapping spends all report to the last caller.
 		_lastSpendCallBack = callBack;
 		// Refreshes the profile first so the check uses the server's energy; if that refresh
-		// fails, nothing is committed and the callback is never called.
+		// fails, nothing is committed and the callback reports failure.
 		GameManager.instance.playerProfil.UpdateSO(null, (obj, ex, userstate)=>{
 			if(ex == null)
 			{
@@ -159,6 +159,10 @@ public class EnergyTracker : BaseC
 				GameManager.instance.playerProfil.Commit(
 					new object[]{new UpdateTag[]{UpdateTag.Energy}},
 					CheckEnergySaved);
+			}
+			else
+			{
+				callBack(false);
 			}
 		}, null);
 	}

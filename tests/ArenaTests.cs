@@ -185,6 +185,14 @@ public class ArenaTests
             Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
             Assert.Equal(0, GameManager.instance.playerProfil.user.energy);
             Assert.Equal(0, (int)run.server.Store.Profile(userId)["energy"]);
+
+            // The energy can't be checked: the start button comes back, nothing is spent.
+            run.server.Store.Profile(userId)["energy"] = GameManager.instance.playerProfil.user.energy = 1;
+            run.server.Routes["profil/GetProfil"] = r => throw new GameServer.ServerError("SQL", 500, "down");
+            run.Do("press " + Lobby + "Start");
+            run.Until(() => Manager.startButton.interactable, "the start button back after the failed check");
+            Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, (int)run.server.Store.Profile(userId)["energy"]);
         }
     }
 }
