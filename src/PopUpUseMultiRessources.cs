@@ -210,7 +210,7 @@ public class PopUpUseMultiRessources : PopUpInfo
 
     private void OnPlayerProfilUpdated(object obj, System.Exception error, object userState)
     {
-        if(error == null)
+        if(error == null && CheckCurrencyAvailability())
         {
             // Collects one update tag per currency so a single commit sends every spent balance
             // together.
@@ -277,7 +277,7 @@ public class PopUpUseMultiRessources : PopUpInfo
         else
         {
             Exchanged(false, _ressourcesNeeded, _currency, _userState);
-            Debug.LogError("PopUpUseRessources:OnPlayerProfilUpdated: Can't update player profil.\n" + error.Message);
+            Debug.LogError("PopUpUseRessources:OnPlayerProfilUpdated: Can't update player profil.\n" + (error != null ? error.Message : "not enough ressources"));
             GetComponent<Animator>().SetTrigger("Hide");
         }
     }

@@ -118,7 +118,7 @@ public class PopUpUseRessources : PopUpInfo
 
     private void OnPlayerProfilUpdated(object obj, System.Exception error, object userState)
     {
-        if(error == null)
+        if(error == null && CheckCurrencyAvailability())
         {
             // Stays None for an unhandled currency, so nothing is deducted but a commit with that
             // tag is still sent.
@@ -168,7 +168,7 @@ public class PopUpUseRessources : PopUpInfo
         else
         {
             OnExchange(false, _ressourcesNeeded, _currency);
-            Debug.LogError("PopUpUseRessources:OnPlayerProfilUpdated: Can't update player profil.\n" + error.Message);
+            Debug.LogError("PopUpUseRessources:OnPlayerProfilUpdated: Can't update player profil.\n" + (error != null ? error.Message : "not enough ressources"));
             GetComponent<Animator>().SetTrigger("Hide");
         }
     }

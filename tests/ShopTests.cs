@@ -104,7 +104,8 @@ public class ShopTests
     }
 
     /// <summary>
-    /// The spend pop-up, through the smith's slot 2 (100 gems): short, a refused commit, enough.
+    /// The spend pop-up, through the smith's slot 2 (100 gems): short, a refused commit, short on the
+    /// server, enough.
     /// </summary>
     [Fact]
     public void SpendPopUpUnlocksASmithSlot()
@@ -145,6 +146,16 @@ public class ShopTests
             run.Until(() => GameObject.Find(Use) == null, "the pop-up closed");
 
             run.server.Routes["Profil/UpdateProfil"] = update;
+
+            // Spent elsewhere: the device counts 150 gems, the server 60; nothing is spent.
+            run.server.Store.Profile(userId)["gems"] = 60;
+            run.Do("press " + Unlock, "press " + Use + "Confirm");
+            run.Until(() => GameObject.Find(Use) == null, "the pop-up closed");
+            Assert.Equal(60, Stored(run, userId, "gems"));
+            Assert.Equal(60, GameManager.instance.playerProfil.user.gems);
+
+            run.server.Store.Profile(userId)["gems"] = 150;
+            GameManager.instance.playerProfil.user.gems = 150;
             run.Do("press " + Unlock, "press " + Use + "Confirm");
             run.Until(() => (int)run.server.Store.Set(userId, "smith").Single()["forgeSlot2"]["slotState"] == 0, "the slot unlocked");
             Assert.Equal(50, Stored(run, userId, "gems"));
