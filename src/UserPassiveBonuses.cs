@@ -134,7 +134,7 @@ public class UserPassiveBonuses : MultiItemSO
 
     /// <summary>
     /// Batches all changes into one request. Duplicates of a bonus not yet owned are merged into
-    /// one entry, but that entry's count rises by 1 rather than by the duplicate's count.
+    /// one entry, whose count rises by each duplicate's count.
     /// </summary>
     public void ProvisionBonus(UserPassiveBonus[] items, System.Action<object, System.Exception, object> callback)
     {
@@ -157,7 +157,7 @@ public class UserPassiveBonuses : MultiItemSO
                 }
                 else
                 {
-                    match.count++;
+                    match.count += items[i].count;
                 }
             }
         }
