@@ -35,8 +35,7 @@ public class Currencies : BaseSO
 	public float	percentRaisedPartyToGold;
 
 	/// <summary>
-	/// These private rates are never assigned here and hold 0; dividing 1 by 0 gives infinity, and
-	/// the int cast of that is unspecified.
+	/// These private rates are never assigned here and hold 0, so no conversion reads them.
 	/// </summary>
 	private float TunaToGold;
 	private float WazabiToGold;
@@ -77,18 +76,18 @@ public class Currencies : BaseSO
 			result = (1f / gemsToGold) * ressources;
 			break;
 		case Currency.Dust :
-			result = (1f / goldToDust) * ressources;
+			result = (1f / gemsToDust) * ressources;
 			break;
 		case Currency.Tuna :
-			// 1 / goldToTuna is float division because goldToTuna is a float, so 1 and 1f act the
+			// 1 / gemsToTuna is float division because gemsToTuna is a float, so 1 and 1f act the
 			// same here.
-			result = (1 / goldToTuna) * ressources;
+			result = (1 / gemsToTuna) * ressources;
 			break;
 		case Currency.Energy :
 			result = (1 / gemsToEnergy) * ressources;
 			break;
 		case Currency.Xp :
-			result = (1 / goldToXp) * ressources;
+			result = (1 / goldToXp / gemsToGold) * ressources;
 			break;
 		default :
 			break;
@@ -101,8 +100,9 @@ public class Currencies : BaseSO
 	}
 
 	/// <summary>
-	/// Rates act as divisors: gemsToGold 10 with 50 resources gives 50 / 10 = 5. Each result is
-	/// truncated and never falls below 1.
+	/// A rate aToB is the b that one a is worth: with gemsToGold 10, 50 gold give 5 gems and 5 gems
+	/// give 50 gold; a pair without a rate of its own goes through gold. Each result is truncated
+	/// and never falls below 1.
 	/// </summary>
 	public int Convert(int ressources, Currency currency, Currency toCurrency)
 	{
@@ -114,19 +114,19 @@ public class Currencies : BaseSO
 			switch(toCurrency)
 			{
 			case Currency.Gold :
-				result = (1f / gemsToGold) * ressources;
+				result = gemsToGold * ressources;
 				break;
 			case Currency.Dust :
-				result = (1f / gemsToDust) * ressources;
+				result = gemsToDust * ressources;
 				break;
 			case Currency.Tuna :
-				result = (1 / gemsToTuna) * ressources;
+				result = gemsToTuna * ressources;
 				break;
 			case Currency.Energy :
-				result = (1 / gemsToEnergy) * ressources;
+				result = gemsToEnergy * ressources;
 				break;
 			case Currency.Xp :
-				result = (1 / gemsToXp) * ressources;
+				result = gemsToGold * goldToXp * ressources;
 				break;
 			case Currency.Gems :
 				result = ressources;
@@ -145,13 +145,13 @@ public class Currencies : BaseSO
 				result = (1f / dustToGold) * ressources;
 				break;
 			case Currency.Tuna :
-				result = (1 / TunaToGold) * ressources;
+				result = goldToTuna * ressources;
 				break;
 			case Currency.Energy :
-				result = (1 / WazabiToGold) * ressources;
+				result = goldToWazabi * ressources;
 				break;
 			case Currency.Xp :
-				result = (1 / XpToGold) * ressources;
+				result = goldToXp * ressources;
 				break;
 			default :
 				break;
@@ -167,7 +167,7 @@ public class Currencies : BaseSO
 				result = (1f / gemsToDust) * ressources;
 				break;
 			case Currency.Xp :
-				result = (1 / dustToXp) * ressources;
+				result = dustToXp * ressources;
 				break;
 			default :
 				break;
@@ -177,23 +177,22 @@ public class Currencies : BaseSO
 			switch(toCurrency)
 			{
 			case Currency.Gold :
-				// Every Tuna target uses goldToDust, whatever toCurrency is.
-				result = (1f / goldToDust) * ressources;
+				result = (1f / goldToTuna) * ressources;
 				break;
 			case Currency.Gems :
-				result = (1f / goldToDust) * ressources;
+				result = (1f / gemsToTuna) * ressources;
 				break;
 			case Currency.Dust :
-				result = (1f / goldToDust) * ressources;
+				result = (1f / goldToTuna / dustToGold) * ressources;
 				break;
 			case Currency.Tuna :
-				result = (1f / goldToDust) * ressources;
+				result = ressources;
 				break;
 			case Currency.Energy :
-				result = (1f / goldToDust) * ressources;
+				result = (1f / goldToTuna * goldToWazabi) * ressources;
 				break;
 			case Currency.Xp :
-				result = (1f / goldToDust) * ressources;
+				result = (1f / goldToTuna * goldToXp) * ressources;
 				break;
 			default :
 				break;
@@ -211,13 +210,13 @@ public class Currencies : BaseSO
 			switch(toCurrency)
 			{
 			case Currency.Gold :
-				result = (1 / xPToDust) * ressources;
+				result = (1 / goldToXp) * ressources;
 				break;
 			case Currency.Gems :
-				result = (1 / xpToGems) * ressources;
+				result = (1 / goldToXp / gemsToGold) * ressources;
 				break;
 			case Currency.Dust :
-				result = (1 / xpToDust) * ressources;
+				result = (1 / dustToXp) * ressources;
 				break;
 			default :
 				break;
