@@ -58,9 +58,8 @@ public class MachineItemDescription : MonoBehaviour
                     icon.sprite = spirit.GetAvatar();
                 }
                 spiritRuneBg.enabled = true;
-                // spirit is used here even when GetFromId returned null above; only the icon is
-                // guarded.
-                itemNameTxt.text = TranslationManager.GetTranslationStatic("Runes", "Currency") + " " + spirit.name;
+                // A rune of an unknown spirit is named without the spirit.
+                itemNameTxt.text = TranslationManager.GetTranslationStatic("Runes", "Currency") + " " + (spirit != null ? spirit.name : string.Empty);
                 descriptionTxt.text = TranslationManager.GetTranslationStatic("RunesDescription", "Currency");
                 break;
             case Chest.ChestItemTypes.PassiveBonus:
