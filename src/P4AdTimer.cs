@@ -59,6 +59,7 @@ public class P4AdTimer
 
     public static void IncreaseMultiplicator(uint _times = 1)
     {
+        Refresh();
 
         _lastRefreshTime = Time.time;
 
