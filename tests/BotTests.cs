@@ -20,6 +20,10 @@ public class BotTests
             int eventFight = 0;
             var player = new FightPlayer(run, "learner@example.com", null, userId => eventFight = PlayerPrefs.GetInt("IAEventFight"));
             Assert.Equal("Apprentice", PhotonGameNetwork.instance.OpponentFighterInfo.user.userName);
+            // The player has no jinrai, so neither has the bot: a next jinrai still unset stays so.
+            var setJinrai = new SetJinrai { jinrai = new IASymbol(), nextJinrai = new SharedIASymbol() };
+            setJinrai.OnStart();
+            Assert.Null(setJinrai.nextJinrai.Value);
             player.symbol = n => "Rock";
             // Until it has seen the player's three Rocks followed by a Rock, it plays its first
             // symbol (Rock); then the Paper that beats the Rock it predicts.

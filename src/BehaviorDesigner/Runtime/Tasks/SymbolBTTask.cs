@@ -47,7 +47,7 @@ namespace BehaviorDesigner.Runtime.Tasks
             }
 
             //When able to launch jinrai
-            if (CheckCanLaunchJinrai(nextJinrai.Value.symbol))
+            if (nextJinrai.Value != null && CheckCanLaunchJinrai(nextJinrai.Value.symbol))
             {
                 jinrai.Value = nextJinrai.Value;
                 // Clearing the pending choice makes the next run draw a fresh symbol.
