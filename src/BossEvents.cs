@@ -92,9 +92,9 @@ public class BossEvents : BaseSO
                     isOpen = true
                 };
                 participants = bossCasted.participants;
-                // SingleOrDefault throws if the player appears twice, and gives null if the player
-                // is absent.
-                groupBoss = bossCasted.participants.SingleOrDefault(g => g.participant.id == GameManager.instance.playerProfil.user.userId);
+                // SingleOrDefault throws if the player appears twice; a player not yet among the
+                // participants gets an empty group.
+                groupBoss = bossCasted.participants.SingleOrDefault(g => g.participant.id == GameManager.instance.playerProfil.user.userId) ?? new GroupBossS();
                 GameManager.instance.spiritStats.SetBossEventStat(boss.maxLife);
             }
             else

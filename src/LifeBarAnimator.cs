@@ -476,9 +476,9 @@ public class LifeBarAnimator : MonoBehaviour
 
         if (_maxLife > lifePointsBySlice)
         {
-            // Example: 35000 max at 10000 per slice gives floor(3.5) - 1 = 2 slice icons, the
-            // prefab plus one clone.
-            int numberOfBar = Mathf.FloorToInt(_maxLife / lifePointsBySlice) - 1;
+            // Example: 35000 max at 10000 per slice gives ceil(3.5) - 1 = 3 slice icons, the
+            // prefab plus two clones, and the main bar the half slice.
+            int numberOfBar = Mathf.CeilToInt(_maxLife / lifePointsBySlice) - 1;
             if (numberOfBar > 0)
             {
 
@@ -512,7 +512,7 @@ public class LifeBarAnimator : MonoBehaviour
 
     /// <summary>
     /// Returns the fill for the current slice and toggles slice icons. Example: 23000 at 10000 per
-    /// slice lights 2 slices and returns 0.3; exactly 20000 returns 1 with 2 lit.
+    /// slice lights 2 slices and returns 0.3; exactly 20000 returns 1 with 1 lit.
     /// </summary>
     private float GetSlicedLifeFillAmount(float currentLife)
     {
@@ -522,8 +522,12 @@ public class LifeBarAnimator : MonoBehaviour
             lifeFillAmount = (currentLife / lifePointsBySlice);
             int intlifeFillAmount = Mathf.FloorToInt(lifeFillAmount);
             lifeFillAmount = lifeFillAmount - intlifeFillAmount;
+            // A life at an exact slice multiple shows its last slice in the full main bar.
             if (lifeFillAmount == 0 && currentLife > 0)
+            {
                 lifeFillAmount = 1;
+                intlifeFillAmount--;
+            }
 
             for (int i = 0; i < _lifeBarSliceList.Count; i++)
             {

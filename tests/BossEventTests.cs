@@ -124,6 +124,39 @@ public class BossEventTests
     }
 
     /// <summary>
+    /// A player not yet among the boss's participants has his three entries; the boss's life bar
+    /// shows a slice for each full 10000 past the main bar's: 45000 is four and a half, 40000
+    /// three and a full bar.
+    /// </summary>
+    [Fact]
+    public void NewParticipantFightsAndTheBossLifeShowsInSlices()
+    {
+        using (var run = new GameRun().Start())
+        {
+            BossTab(run, "slices@example.com", id =>
+            {
+                FightTests.Attacks(6667, 0)(id);
+                run.server.Store.Set(0, "bosses").Add(new JObject { ["id"] = 900, ["maxLife"] = 45000 });
+                var getBoss = run.server.Routes["Boss/GetBoss"];
+                run.server.Routes["Boss/GetBoss"] = r => { var boss = (JObject)getBoss(r); boss["participants"] = new JArray(); return boss; };
+            });
+            var player = FightTheBoss(run);
+            Assert.Equal("45000 / 45000", run.Shown("Canvas/RightLB/LifePoints"));
+            Assert.Equal(4, LitSlices());
+            Assert.Equal(0.5f, GameObject.Find("Canvas/RightLB/Life").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
+            player.Until(() => FightTests.Life(run, "RightLB") < 45000, "a hit");
+            Assert.Equal("40000 / 45000", run.Shown("Canvas/RightLB/LifePoints"));
+            Assert.Equal(3, LitSlices());
+            Assert.Equal(1f, GameObject.Find("Canvas/RightLB/Life").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
+        }
+    }
+
+    private static int LitSlices()
+    {
+        return GameObject.Find("Canvas/RightLB/Slices").GetComponentsInChildren<LifeBarSlice>(true).Count(s => s.GetComponent<UnityEngine.UI.Image>().enabled);
+    }
+
+    /// <summary>
     /// A player whom the boss knocks out at its first hit, and who never reacts.
     /// </summary>
     private static Action<int> Knocked(GameRun run, int energy, int gems, Action<int> more = null)
