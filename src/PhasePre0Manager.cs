@@ -503,7 +503,7 @@ public class PhasePre0Manager : MenuHolder
     {
         int slot = -1;
         UserSpirit spirit = GameManager.instance.userSpirits.GetFromId(currentSpiritId);
-        JinRai[] jinrais = GameManager.instance.JinraisItems.list.FindAll(j => j.spiritId == spirit.spiritId || j.spiritId == -1).ToArray();
+        JinRai[] jinrais = GameManager.instance.JinraisItems.list.FindAll(j => spirit != null && (j.spiritId == spirit.spiritId || j.spiritId == -1)).ToArray();
         bool isPresent = false;
         int nbUserJinrai = 0;
         if (jinrais != null && jinrais.Length > 0)
