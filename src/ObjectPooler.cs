@@ -158,7 +158,7 @@ public class ObjectPooler : MonoBehaviour
 
                         // With denyBone the prefab's world position is kept for later copies;
                         // rotation is decided separately below either way.
-                        if (animations[i].particles[o].particleList[j].denyBone)
+                        if (animations[i].particles[o].particleList[j].denyBone && animations[i].particles[o].particleList[j].Particle != null)
                         {
                                 localOriginalPosition = animations[i].particles[o].particleList[j].Particle.transform.position;
                         }

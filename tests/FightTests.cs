@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -91,6 +93,25 @@ public class FightTests
             Assert.Equal(SymbolFight.FightType.Draw, player.lastFight);
             Assert.Equal("Miss", reacts.GetChild(2).GetComponentInChildren<Image>().sprite.name);
             Assert.Equal(900, Life(run, "RightLB"));
+        }
+    }
+
+    /// <summary>
+    /// A fighter's effects preload, though one kept in place (denyBone) has no prefab.
+    /// </summary>
+    [Fact]
+    public void EffectsPreloadWithoutAPrefab()
+    {
+        using (var run = new GameRun().Start())
+        {
+            new FightPlayer(run, "effects@example.com");
+            ObjectPooler pooler = UnityEngine.Object.FindObjectOfType<ObjectPooler>();
+            var effect = new ParticleAnimation { particle = string.Empty, denyBone = true };
+            var animation = new SpiritAnimation { action = SpiritAnimation.Actions.AtkOk, particles = new List<ParticleAnimationList> { new ParticleAnimationList(0) } };
+            animation.particles[0].particleList.Add(effect);
+            pooler.StartCoroutine(pooler.SetPrefabs(new[] { animation }));
+            run.Until(() => pooler.isReady, "the effects preloaded");
+            Assert.Equal(effect, pooler.atkOk.Single().particleAnim);
         }
     }
 
