@@ -176,7 +176,8 @@ public class Glyph : MonoBehaviour {
         }
 
         // Stars are popped to test the path, so a dead end (null) clears the list and the grid and
-        // starts over; after 500 attempts it stops and keeps whatever partial list it has.
+        // starts over; after 500 attempts it stops and keeps whatever partial list it has, which
+        // is then the path to trace.
         int counter = 0;
         do
         {
@@ -273,7 +274,7 @@ public class Glyph : MonoBehaviour {
                 // Each interval shows the star after the next one as a half star, within the
                 // bounds of the path. NbHalfStars grows on every call that counts, so the index
                 // moves forward.
-                if (Star.NbHalfStars + 1 < nbStar && _finalStarList.Count > 0)
+                if (Star.NbHalfStars + 1 < _finalStarList.Count && _finalStarList.Count > 0)
                 {
                     bool canBeHalf = _finalStarList[Star.NbHalfStars + 1].DisplayHalfStar();
                     if (canBeHalf)
@@ -394,16 +395,16 @@ public class Glyph : MonoBehaviour {
 
     /// <summary>
     /// Lights the star at index NbStars and half-lights the one after it. After DisplayStar the
-    /// count has grown, so NbStars - 1 is the star just lit. When every star has been reached, the
-    /// glyph ends in success.
+    /// count has grown, so NbStars - 1 is the star just lit. When every star of the path has been
+    /// reached, the glyph ends in success.
     /// </summary>
     void PopNextStar()
     {
         bool canBeBurned = false;
 
-        if (Star.NbStars < nbStar)
+        if (Star.NbStars < _finalStarList.Count)
         {
-            if(Star.NbStars + 1 < nbStar)
+            if(Star.NbStars + 1 < _finalStarList.Count)
             {
                 canBeBurned = _finalStarList[Star.NbStars + 1].DisplayHalfStar();
                 if(canBeBurned)
@@ -427,7 +428,7 @@ public class Glyph : MonoBehaviour {
             }
         }
 
-        else if (Star.NbStars == nbStar && !_ended)
+        else if (Star.NbStars == _finalStarList.Count && !_ended)
         {
             _ended = true;
             EndGlyph(true);

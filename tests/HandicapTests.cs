@@ -91,6 +91,24 @@ public class HandicapTests
     }
 
     /// <summary>
+    /// A glyph of more stars than its grid holds in a path is traced as far as its path goes.
+    /// </summary>
+    [Fact]
+    public void GlyphWithoutAFullPathIsTracedAsFound()
+    {
+        using (var run = new GameRun().Start())
+        {
+            var player = new FightPlayer(run, "stars@example.com", new[] { 1 });
+            player.symbol = n => n <= 4 ? "Paper" : "Rock";
+            player.jinrai = n => n >= 4 ? "Rock" : null;
+            Glyph.instance.nbStar = 30;
+            GameObject state = GameObject.Find("Canvas/RightLB/States").transform.GetChild(0).gameObject;
+            player.Until(() => state.activeSelf, "the handicap's icon");
+            Assert.Equal("ReactTimerHandicap", state.name);
+        }
+    }
+
+    /// <summary>
     /// The bot's won SwitchSymbol (75 % roll given), as its jinrai raises it on the player.
     /// </summary>
     private static bool Raise(string successRate)
