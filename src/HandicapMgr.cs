@@ -158,9 +158,8 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
             }
             else
             {
-                // Re-raising resets the duration, but this lookup ignores the player, so it can
-                // reset another player's entry of the same type.
-                _handicapRaised.Find(hR => hR.raisedHandicap[0].GetType().ToString() == handicaps[0].GetType().ToString()).duration = duration;
+                // Re-raising resets the duration of this player's entry of the type.
+                _handicapRaised.Find(hR => hR.raisedHandicap[0].GetType().ToString() == handicaps[0].GetType().ToString() && hR.launchedPlayer == launchedPlayer).duration = duration;
                 Debug.Log("HandicapMgr:RaiseHandicap: Handicap reset : " + handicaps[1].GetType().ToString());
             }
 

@@ -91,6 +91,30 @@ public class HandicapTests
     }
 
     /// <summary>
+    /// Each player's SwitchSymbol lasts on its own: the bot's raised again lasts anew, the
+    /// player's, raised with it, ends first.
+    /// </summary>
+    [Fact]
+    public void ReRaisedHandicapLastsAnewForItsPlayerOnly()
+    {
+        using (var run = new GameRun().Start())
+        {
+            var player = new FightPlayer(run, "both@example.com");
+            player.symbol = n => null;
+            var ended = new List<Player>();
+            HandicapMgr.Instance.OnHandicap += (handicaps, active, launchedPlayer, duration) => { if (!active) ended.Add(launchedPlayer); };
+            SymbolPanelAnimation panel = SymbolPanelAnimation.instance;
+            player.Until(() => panel.canInteract, "the first panel");
+            Assert.True(Raise("100", Player.Player1));
+            Assert.True(Raise("100"));
+            player.Until(() => player.exchange == 2 && panel.canInteract, "the second panel");
+            Assert.False(Raise("100"));
+            player.Until(() => ended.Count > 0, "a handicap's end");
+            Assert.Equal(Player.Player1, ended[0]);
+        }
+    }
+
+    /// <summary>
     /// A glyph of more stars than its grid holds in a path is traced as far as its path goes.
     /// </summary>
     [Fact]
@@ -109,12 +133,12 @@ public class HandicapTests
     }
 
     /// <summary>
-    /// The bot's won SwitchSymbol (75 % roll given), as its jinrai raises it on the player.
+    /// A won SwitchSymbol (75 % roll given) of the bot (or the player), as its jinrai raises it.
     /// </summary>
-    private static bool Raise(string successRate)
+    private static bool Raise(string successRate, Player player = Player.Player2)
     {
         var handicap = new SwitchSymbolHandicap();
-        return handicap.Init(new[] { successRate }, 2, Player.Player2)
-            && HandicapMgr.Instance.RaiseHandicap(new List<IHandicap> { new SwitchSymbolNormal(), handicap }, true, 2, Player.Player2);
+        return handicap.Init(new[] { successRate }, 2, player)
+            && HandicapMgr.Instance.RaiseHandicap(new List<IHandicap> { new SwitchSymbolNormal(), handicap }, true, 2, player);
     }
 }
