@@ -143,7 +143,9 @@ public class MonstersManager : MonoBehaviour {
     }
 
     void OnDestroy() {
-        instance = null;
+        if (instance == this) {
+            instance = null;
+        }
         monsters = null;
     }
 }
