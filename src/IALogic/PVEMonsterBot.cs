@@ -34,7 +34,9 @@ namespace IALogic
             if (_monstersInstances == null) {
                 _monstersInstances = new List<PVEMonsterBot>();
             }
-            _index = _monstersInstances.Count;
+            // The profile's place in the manager's monsters, which keeps every profile: an index
+            // is not taken again when a monster is destroyed.
+            _index = MonstersManager.instance.monsters.Count;
             _monstersInstances.Add(this);
 
             MonstersManager.instance.monsters.Add(profil);
