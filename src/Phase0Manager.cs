@@ -28,9 +28,11 @@ public class Phase0Manager : MonoBehaviour {
     private float _lauchIATimeout;
 
     /// <summary>
-    /// Each SetReady call moves this count up or down; two or more ready fighters start the fight.
+    /// Each SetReady call that changes a fighter's state moves this count up or down; two ready
+    /// fighters start the fight.
     /// </summary>
     private int _readyCount;
+    private bool[] _playersReady = new bool[2];
 
     public Button backButton;
 
@@ -323,6 +325,11 @@ public class Phase0Manager : MonoBehaviour {
 
     public void SetReady(bool ready, Player player)
     {
+        // A fighter counts once, e.g. when the ready lock forces a player who is already ready.
+        if (_playersReady[(int)player] == ready)
+            return;
+        _playersReady[(int)player] = ready;
+
         if (ready)
             _readyCount++;
         else
@@ -343,6 +350,11 @@ public class Phase0Manager : MonoBehaviour {
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Phase0")
         {
             Player2Mgr.instance.HideAnimation();
+
+            // The ready lock and the ready states were this opponent's; the next one starts anew.
+            _readyCurrentLockTimeout = -1;
+            _readyCount = 0;
+            _playersReady = new bool[2];
 
             // A positive host id means a friend fight, so it waits for the same host again and not
             // a random match.

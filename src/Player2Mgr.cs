@@ -85,10 +85,10 @@ public class Player2Mgr : MonoBehaviour {
     {
         player2 = user;
 
-        if (!_spiritEmpty)
+        if (!_spiritEmpty || player2.userSpirit.spiritId != 0)
         {
             // A spirit id of 0 means the profile came in incomplete, so it is asked for once more;
-            // a second join after that shows an error.
+            // a second incomplete one after that shows an error.
             if(player2.userSpirit.spiritId == 0)
             {
                 _spiritEmpty = true;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using IALogic;
 using UnityEngine;
@@ -39,6 +40,15 @@ public class MatchmakingTests
             EngineLoop.Step();
             Thread.Sleep(sleep);
         }
+    }
+
+    /// <summary>
+    /// Waits, at the host's pace, until the peer hears that call from the game.
+    /// </summary>
+    internal static void Hears(RelayPeer peer, string method)
+    {
+        var heard = System.Threading.Tasks.Task.Run(() => { while (!peer.Received().Contains(method)) { } });
+        Paced(() => heard.IsCompleted, "the game's " + method);
     }
 
     [Fact]
@@ -124,10 +134,23 @@ public class MatchmakingTests
             Assert.Equal("Jo", run.Shown("Canvas/Player2/Name"));
             Assert.False(Phase0Manager.instance.backButton.interactable);
 
+            // It leaves ready, while the player's ready lock runs.
+            peer.Send("ReceiveReadyChanged", true);
             peer.Leave();
             Paced(() => card.triggersSet.Contains("Hide"), "the card hidden");
             Assert.True(Phase0Manager.instance.backButton.interactable);
             Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
+
+            // The next opponent: the player is forced ready, the fight waits for the opponent's.
+            var next = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the next opponent in the room");
+            next.SendProfil(1, "Kai");
+            Hears(next, "ReceiveReadyChanged");
+            Assert.Equal("Kai", run.Shown("Canvas/Player2/Name"));
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            next.Send("ReceiveReadyChanged", true);
+            Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
+            Assert.Equal("Kai", Player2Mgr.instance.player2.user.userName);
         }
     }
 
@@ -152,6 +175,38 @@ public class MatchmakingTests
             run.Do("press Canvas/Information(Clone)/Ok");
             Paced(() => GameObject.Find("Canvas/Arena/Arena/Start") != null, "the arena");
             Assert.Empty(card.triggersSet);
+        }
+    }
+
+    /// <summary>
+    /// A profile without spirit, asked again, comes complete: the card shows. The player's game
+    /// drops and rejoins, the opponent sends its profile again: the ready lock forces the player
+    /// ready once more, which counts once; the fight waits for the opponent's ready.
+    /// </summary>
+    [Fact]
+    public void ResentProfileShowsAndEachPlayerIsReadyOnce()
+    {
+        using (var run = new GameRun().Start())
+        {
+            Search(run, "max@example.com");
+            Paced(() => PhotonNetwork.room != null, "a room waiting for an opponent");
+            var peer = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the opponent in the room");
+            peer.SendProfil(0, "Jo");
+            Hears(peer, "ReceiveAskForSendProfil");
+            peer.SendProfil(2, "Jo");
+            Hears(peer, "ReceiveReadyChanged");
+            Assert.Equal("Jo", run.Shown("Canvas/Player2/Name"));
+            Assert.Null(GameObject.Find("Canvas/Information(Clone)"));
+
+            int actor = PhotonNetwork.player.ID;
+            peer.Drop(actor);
+            Paced(() => PhotonNetwork.room != null && PhotonNetwork.player.ID != actor, "back in the room");
+            peer.SendProfil(2, "Jo");
+            Hears(peer, "ReceiveReadyChanged");
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            peer.Send("ReceiveReadyChanged", true);
+            Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
         }
     }
 }
