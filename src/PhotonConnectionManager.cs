@@ -153,9 +153,9 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
         {
             Debug.Log("Update() was called by Unity. Scene is loaded. Let's connect to the Photon Master Server. Calling: PhotonNetwork.ConnectUsingSettings();");
 
-            // Connecting is attempted only once per manager, because the flag is never set back to
-            // true. The game version string is built from Version and the scene build index, and
-            // clients with different strings are kept apart by Photon.
+            // Connecting is attempted once, until OnDisconnectedFromPhoton sets the flag back out
+            // of a room. The game version string is built from Version and the scene build index,
+            // and clients with different strings are kept apart by Photon.
             ConnectInUpdate = false;
             PhotonNetwork.ConnectUsingSettings(String.Format("{0}.{1}", Version, SceneManagerHelper.ActiveSceneBuildIndex));
         }
@@ -518,11 +518,16 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
 
             StartCoroutine(Reconnect());
         }
+        // Out of a room, Update connects again, unless the room was left for the computer.
+        else if (currentRoom == null && !_aiAlreadyMeet)
+        {
+            ConnectInUpdate = true;
+        }
     }
 
     /// <summary>
     /// Calls Reconnect every 0.5 s until the client is ready again, then rejoins the room it was
-    /// in. This relies on currentRoom not having been cleared while it waits.
+    /// in, unless that room was exited while it waited.
     /// </summary>
     private System.Collections.IEnumerator Reconnect()
     {
@@ -531,7 +536,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
             PhotonNetwork.Reconnect();
             yield return new WaitForSeconds(0.5f);
         }
-        if (PhotonNetwork.connectedAndReady)
+        if (PhotonNetwork.connectedAndReady && currentRoom != null)
         {
             _rejoin = true;
             PhotonNetwork.JoinRoom(currentRoom.name);

@@ -172,9 +172,26 @@ public class MatchmakingTests
             peer.SendProfil(0, "Lu");
             Paced(() => GameObject.Find("Canvas/Information(Clone)/Ok") != null, "the error");
             Assert.Equal("The opponent's profile could not be received", run.Shown("Canvas/Information(Clone)/Message"));
+
+            // The connection lost there comes back only once the arena has left the room: the
+            // game connects again and rejoins nothing.
+            var connect = run.server.Routes["photon/connect"];
+            run.server.Routes["photon/connect"] = r => throw new GameServer.ServerError("Server", 500, "down");
+            peer.Drop(PhotonNetwork.player.ID);
+            Paced(() => !PhotonNetwork.connected, "the connection lost");
             run.Do("press Canvas/Information(Clone)/Ok");
             Paced(() => GameObject.Find("Canvas/Arena/Arena/Start") != null, "the arena");
             Assert.Empty(card.triggersSet);
+            run.server.Routes["photon/connect"] = connect;
+            float back = Time.time + 1;
+            Paced(() => PhotonNetwork.connected && Time.time > back, "connected again");
+
+            // Lost again out of a room: the game connects again, and its next search has a room.
+            int actor = PhotonNetwork.player.ID;
+            peer.Drop(actor);
+            Paced(() => PhotonNetwork.connected && PhotonNetwork.player.ID != actor, "connected once more");
+            run.Do("press Canvas/Arena/Arena/Start", "press Canvas/EnergyEmpty(Clone)/Pub");
+            Paced(() => PhotonConnectionManager.IsRoomConnected(), "a room waiting for an opponent", 10);
         }
     }
 
