@@ -32,6 +32,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
 
     private  bool _reconnect = false;
     private bool _rejoin = false;
+    private float _rejoinStart;
     public float maxDisconnectionDelay = 15.0f;
     // Minimal delay between two reconnection attempt i.e. two JoinRoom calls
     public float minDelayBetweenTwoReconnection = 2.0f;
@@ -287,8 +288,8 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// A failed rejoin just tries JoinRoom again with the same name, with no delay and no attempt
-    /// cap. currentRoom must still be set on this path.
+    /// A failed rejoin tries JoinRoom again with the same name minDelayBetweenTwoReconnection
+    /// later, until maxDisconnectionDelay has passed since the first try.
     /// </summary>
     public void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
@@ -299,7 +300,21 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
             OnRoomConnected(false);
         }
         else
+            StartCoroutine(RejoinLater());
+    }
+
+    /// <summary>
+    /// The rejoin ends here when it is over (a room joined), the room was exited meanwhile, or
+    /// maxDisconnectionDelay has passed.
+    /// </summary>
+    private System.Collections.IEnumerator RejoinLater()
+    {
+        yield return new WaitForSeconds(minDelayBetweenTwoReconnection);
+        _rejoin = _rejoin && currentRoom != null && Time.time - _rejoinStart < maxDisconnectionDelay;
+        if (_rejoin)
+        {
             PhotonNetwork.JoinRoom(currentRoom.name);
+        }
     }
 
     #region PhotonConnection
@@ -539,6 +554,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
         if (PhotonNetwork.connectedAndReady && currentRoom != null)
         {
             _rejoin = true;
+            _rejoinStart = Time.time;
             PhotonNetwork.JoinRoom(currentRoom.name);
             Debug.Log("Reconnected to room name : " + currentRoom.name);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -163,10 +164,17 @@ public class OnlineFightTests
             peer.Leave();
             player.Until(() => PhotonNetwork.room.playerCount == 1, "the opponent gone");
             float left = Time.time;
+            int joins = 0;
+            var join = run.server.Routes["photon/join"];
+            run.server.Routes["photon/join"] = r => { Interlocked.Increment(ref joins); return join(r); };
             peer.Drop(PhotonNetwork.player.ID);
             player.Until(() => GameObject.Find("WebServiceCanvas/PlayerDisconnected(Clone)/Ok") != null, "the warning");
             Assert.True(Time.time - left > PhotonConnectionManager.instance.maxDisconnectionDelay);
             Assert.Equal(0f, Time.timeScale);
+            // The room is gone with both: its rejoin is tried every minDelayBetweenTwoReconnection
+            // until maxDisconnectionDelay has passed.
+            PhotonConnectionManager manager = PhotonConnectionManager.instance;
+            Assert.InRange(joins, 2, 1 + (int)(manager.maxDisconnectionDelay / manager.minDelayBetweenTwoReconnection));
 
             run.Do("press WebServiceCanvas/PlayerDisconnected(Clone)/Ok");
             player.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the menu");
