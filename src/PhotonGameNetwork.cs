@@ -89,11 +89,12 @@ public class PhotonGameNetwork : MonoBehaviour {
     }
 
     public IEnumerator UpdateAcknowledge() {
+        float lastPass = Time.time;
         while (_checkAck) {
             try {
                 if (PhotonConnectionManager.IsRoomConnected()) {
                     for (int i = 0; i < sentMessage.Count; i++) {
-                        sentMessage[i].time += Time.deltaTime;
+                        sentMessage[i].time += Time.time - lastPass;
                         if (!sentMessage[i].Acked && sentMessage[i].time > _ttl) {
                             networkRPC.RPC(sentMessage[i].method, PhotonTargets.Others, sentMessage[i].param, sentMessage[i].id);
                             Debug.Log("NetworkRPC::UpdateAcknowledge : Re-Send id " + sentMessage[i].id);
@@ -106,6 +107,7 @@ public class PhotonGameNetwork : MonoBehaviour {
                 Debug.LogError(e.Message + "\n" + e.StackTrace);
             }
 
+            lastPass = Time.time;
             yield return new WaitForSeconds(0.125f);
         }
     }

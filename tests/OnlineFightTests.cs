@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -135,9 +136,31 @@ public class OnlineFightTests
     {
         using (var run = new GameRun().Start())
         {
-            // Each of the opponent's messages comes twice under its id.
+            // Each of the opponent's messages comes twice under its id; its first ack is lost, and
+            // that message goes again five seconds later.
+            int lost = -1;
+            var sent = new List<(int id, float time)>();
+            var rpc = run.server.Routes["photon/rpc"];
+            run.server.Routes["photon/rpc"] = r =>
+            {
+                var args = (JArray)r.Input["args"];
+                bool game = (int)r.Input["actor"] == PhotonNetwork.player.ID;
+                if (!game && (string)r.Input["method"] == "ReceiveAck" && lost < 0)
+                {
+                    lost = (int)args[0];
+                    return new { };
+                }
+                if (game && args.Count == 2)
+                {
+                    sent.Add(((int)args[1], Time.time));
+                }
+                return rpc(r);
+            };
+            Func<float[]> times = () => { lock (run.server.Store) { return sent.Where(m => m.id == lost).Select(m => m.time).ToArray(); } };
             var player = new FightPlayer(run) { paced = true, react = (n, fight) => "Attack" };
             var peer = Meet(run, "ann@example.com", player, 2, 1);
+            player.Until(() => times().Length >= 2, "the message sent again");
+            Assert.InRange(times()[1] - times()[0], 4.8f, 5.5f);
             player.Until(() => player.exchange == 3, "the third exchange");
             SameLife(run);
 
