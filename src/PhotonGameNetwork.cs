@@ -122,6 +122,7 @@ public class PhotonGameNetwork : MonoBehaviour {
         _fighterInfo = null;
         _opponentFighterInfo = null;
         GameMessage.iterator = 0;
+        sentMessage.Clear();
         receivedMessage.Clear();
     }
 
