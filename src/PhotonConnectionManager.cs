@@ -119,11 +119,13 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// This runs for the surviving instance and also for destroyed duplicates. Both clear the
-    /// static instance and disconnect.
+    /// Only the surviving instance clears the static instance and disconnects; a destroyed
+    /// duplicate leaves both to it.
     /// </summary>
     void OnDestroy()
     {
+        if (instance != this)
+            return;
         ExitRoom();
         currentRoom = null;
         instance = null;

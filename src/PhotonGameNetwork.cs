@@ -113,6 +113,9 @@ public class PhotonGameNetwork : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        // A copy that destroys itself in Awake leaves the live one's instance and message ids.
+        if (instance != this)
+            return;
         instance = null;
         CleanUpRPC();
         playerProfil = null;

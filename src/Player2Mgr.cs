@@ -294,7 +294,9 @@ public class Player2Mgr : MonoBehaviour {
 
     void OnDestroy()
     {
-        instance = null;
+        // A copy that destroys itself in Awake leaves the live manager in place.
+        if (instance == this)
+            instance = null;
         player2 = null;
         playerInfo = null;
         joinedQueue.Clear();
