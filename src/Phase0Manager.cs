@@ -336,7 +336,7 @@ public class Phase0Manager : MonoBehaviour {
             _readyCount--;
         
         // Ready count only rises toward here from SetReady(true) calls; a fall below 2 after this
-        // point does not cancel the pending Invoke.
+        // point does not cancel the pending Invoke (the opponent leaving does).
         if(_readyCount >= 2)
         {
             _readyCurrentLockTimeout = -1;
@@ -351,10 +351,13 @@ public class Phase0Manager : MonoBehaviour {
         {
             Player2Mgr.instance.HideAnimation();
 
-            // The ready lock and the ready states were this opponent's; the next one starts anew.
+            // The ready lock, the ready states and a fight about to start were this opponent's;
+            // the next one starts anew.
             _readyCurrentLockTimeout = -1;
             _readyCount = 0;
             _playersReady = new bool[2];
+            CancelInvoke("SwitchToFight");
+            versus.SetActive(false);
 
             // A positive host id means a friend fight, so it waits for the same host again and not
             // a random match.

@@ -142,6 +142,7 @@ public class MatchmakingTests
             Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
 
             // The next opponent: the player is forced ready, the fight waits for the opponent's.
+            room = PhotonNetwork.room.name;
             var next = new RelayPeer(run.server.Url);
             Paced(() => PhotonNetwork.room.playerCount == 2, "the next opponent in the room");
             next.SendProfil(1, "Kai");
@@ -149,8 +150,15 @@ public class MatchmakingTests
             Assert.Equal("Kai", run.Shown("Canvas/Player2/Name"));
             Assert.Null(GameObject.Find("Canvas/Versus"));
             next.Send("ReceiveReadyChanged", true);
-            Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
-            Assert.Equal("Kai", Player2Mgr.instance.player2.user.userName);
+            Paced(() => GameObject.Find("Canvas/Versus") != null, "both ready");
+
+            // It leaves before the fight: no fight, a new search.
+            float fight = Time.time + Phase0Manager.instance.waitTimeFight + 1;
+            next.Leave();
+            Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            Paced(() => Time.time > fight, "the fight's time");
+            Assert.Equal("Phase0", SceneManager.GetActiveScene().name);
         }
     }
 
