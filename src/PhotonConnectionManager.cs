@@ -32,6 +32,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
 
     private  bool _reconnect = false;
     private bool _rejoin = false;
+    private float _rejoinStart;
     public float maxDisconnectionDelay = 15.0f;
     // Minimal delay between two reconnection attempt i.e. two JoinRoom calls
     public float minDelayBetweenTwoReconnection = 2.0f;
@@ -118,11 +119,13 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// This runs for the surviving instance and also for destroyed duplicates. Both clear the
-    /// static instance and disconnect.
+    /// Only the surviving instance clears the static instance and disconnects; a destroyed
+    /// duplicate leaves both to it.
     /// </summary>
     void OnDestroy()
     {
+        if (instance != this)
+            return;
         ExitRoom();
         currentRoom = null;
         instance = null;
@@ -153,9 +156,9 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
         {
             Debug.Log("Update() was called by Unity. Scene is loaded. Let's connect to the Photon Master Server. Calling: PhotonNetwork.ConnectUsingSettings();");
 
-            // Connecting is attempted only once per manager, because the flag is never set back to
-            // true. The game version string is built from Version and the scene build index, and
-            // clients with different strings are kept apart by Photon.
+            // Connecting is attempted once, until OnDisconnectedFromPhoton sets the flag back out
+            // of a room. The game version string is built from Version and the scene build index,
+            // and clients with different strings are kept apart by Photon.
             ConnectInUpdate = false;
             PhotonNetwork.ConnectUsingSettings(String.Format("{0}.{1}", Version, SceneManagerHelper.ActiveSceneBuildIndex));
         }
@@ -287,8 +290,8 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// A failed rejoin just tries JoinRoom again with the same name, with no delay and no attempt
-    /// cap. currentRoom must still be set on this path.
+    /// A failed rejoin tries JoinRoom again with the same name minDelayBetweenTwoReconnection
+    /// later, until maxDisconnectionDelay has passed since the first try.
     /// </summary>
     public void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
@@ -299,7 +302,21 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
             OnRoomConnected(false);
         }
         else
+            StartCoroutine(RejoinLater());
+    }
+
+    /// <summary>
+    /// The rejoin ends here when it is over (a room joined), the room was exited meanwhile, or
+    /// maxDisconnectionDelay has passed.
+    /// </summary>
+    private System.Collections.IEnumerator RejoinLater()
+    {
+        yield return new WaitForSeconds(minDelayBetweenTwoReconnection);
+        _rejoin = _rejoin && currentRoom != null && Time.time - _rejoinStart < maxDisconnectionDelay;
+        if (_rejoin)
+        {
             PhotonNetwork.JoinRoom(currentRoom.name);
+        }
     }
 
     #region PhotonConnection
@@ -518,11 +535,16 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
 
             StartCoroutine(Reconnect());
         }
+        // Out of a room, Update connects again, unless the room was left for the computer.
+        else if (currentRoom == null && !_aiAlreadyMeet)
+        {
+            ConnectInUpdate = true;
+        }
     }
 
     /// <summary>
     /// Calls Reconnect every 0.5 s until the client is ready again, then rejoins the room it was
-    /// in. This relies on currentRoom not having been cleared while it waits.
+    /// in, unless that room was exited while it waited.
     /// </summary>
     private System.Collections.IEnumerator Reconnect()
     {
@@ -531,9 +553,10 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
             PhotonNetwork.Reconnect();
             yield return new WaitForSeconds(0.5f);
         }
-        if (PhotonNetwork.connectedAndReady)
+        if (PhotonNetwork.connectedAndReady && currentRoom != null)
         {
             _rejoin = true;
+            _rejoinStart = Time.time;
             PhotonNetwork.JoinRoom(currentRoom.name);
             Debug.Log("Reconnected to room name : " + currentRoom.name);
         }

@@ -89,11 +89,12 @@ public class PhotonGameNetwork : MonoBehaviour {
     }
 
     public IEnumerator UpdateAcknowledge() {
+        float lastPass = Time.time;
         while (_checkAck) {
             try {
                 if (PhotonConnectionManager.IsRoomConnected()) {
                     for (int i = 0; i < sentMessage.Count; i++) {
-                        sentMessage[i].time += Time.deltaTime;
+                        sentMessage[i].time += Time.time - lastPass;
                         if (!sentMessage[i].Acked && sentMessage[i].time > _ttl) {
                             networkRPC.RPC(sentMessage[i].method, PhotonTargets.Others, sentMessage[i].param, sentMessage[i].id);
                             Debug.Log("NetworkRPC::UpdateAcknowledge : Re-Send id " + sentMessage[i].id);
@@ -106,11 +107,15 @@ public class PhotonGameNetwork : MonoBehaviour {
                 Debug.LogError(e.Message + "\n" + e.StackTrace);
             }
 
+            lastPass = Time.time;
             yield return new WaitForSeconds(0.125f);
         }
     }
 
     private void OnDestroy() {
+        // A copy that destroys itself in Awake leaves the live one's instance and message ids.
+        if (instance != this)
+            return;
         instance = null;
         CleanUpRPC();
         playerProfil = null;
@@ -120,6 +125,7 @@ public class PhotonGameNetwork : MonoBehaviour {
         _fighterInfo = null;
         _opponentFighterInfo = null;
         GameMessage.iterator = 0;
+        sentMessage.Clear();
         receivedMessage.Clear();
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using IALogic;
 using UnityEngine;
@@ -39,6 +40,15 @@ public class MatchmakingTests
             EngineLoop.Step();
             Thread.Sleep(sleep);
         }
+    }
+
+    /// <summary>
+    /// Waits, at the host's pace, until the peer hears that call from the game.
+    /// </summary>
+    internal static void Hears(RelayPeer peer, string method)
+    {
+        var heard = System.Threading.Tasks.Task.Run(() => { while (!peer.Received().Contains(method)) { } });
+        Paced(() => heard.IsCompleted, "the game's " + method);
     }
 
     [Fact]
@@ -124,10 +134,31 @@ public class MatchmakingTests
             Assert.Equal("Jo", run.Shown("Canvas/Player2/Name"));
             Assert.False(Phase0Manager.instance.backButton.interactable);
 
+            // It leaves ready, while the player's ready lock runs.
+            peer.Send("ReceiveReadyChanged", true);
             peer.Leave();
             Paced(() => card.triggersSet.Contains("Hide"), "the card hidden");
             Assert.True(Phase0Manager.instance.backButton.interactable);
             Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
+
+            // The next opponent: the player is forced ready, the fight waits for the opponent's.
+            room = PhotonNetwork.room.name;
+            var next = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the next opponent in the room");
+            next.SendProfil(1, "Kai");
+            Hears(next, "ReceiveReadyChanged");
+            Assert.Equal("Kai", run.Shown("Canvas/Player2/Name"));
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            next.Send("ReceiveReadyChanged", true);
+            Paced(() => GameObject.Find("Canvas/Versus") != null, "both ready");
+
+            // It leaves before the fight: no fight, a new search.
+            float fight = Time.time + Phase0Manager.instance.waitTimeFight + 1;
+            next.Leave();
+            Paced(() => PhotonNetwork.room != null && PhotonNetwork.room.name != room, "a new search");
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            Paced(() => Time.time > fight, "the fight's time");
+            Assert.Equal("Phase0", SceneManager.GetActiveScene().name);
         }
     }
 
@@ -149,9 +180,58 @@ public class MatchmakingTests
             peer.SendProfil(0, "Lu");
             Paced(() => GameObject.Find("Canvas/Information(Clone)/Ok") != null, "the error");
             Assert.Equal("The opponent's profile could not be received", run.Shown("Canvas/Information(Clone)/Message"));
+
+            // The connection lost there comes back only once the arena has left the room: the
+            // game connects again and rejoins nothing.
+            var connect = run.server.Routes["photon/connect"];
+            run.server.Routes["photon/connect"] = r => throw new GameServer.ServerError("Server", 500, "down");
+            peer.Drop(PhotonNetwork.player.ID);
+            Paced(() => !PhotonNetwork.connected, "the connection lost");
             run.Do("press Canvas/Information(Clone)/Ok");
             Paced(() => GameObject.Find("Canvas/Arena/Arena/Start") != null, "the arena");
             Assert.Empty(card.triggersSet);
+            run.server.Routes["photon/connect"] = connect;
+            float back = Time.time + 1;
+            Paced(() => PhotonNetwork.connected && Time.time > back, "connected again");
+
+            // Lost again out of a room: the game connects again, and its next search has a room.
+            int actor = PhotonNetwork.player.ID;
+            peer.Drop(actor);
+            Paced(() => PhotonNetwork.connected && PhotonNetwork.player.ID != actor, "connected once more");
+            run.Do("press Canvas/Arena/Arena/Start", "press Canvas/EnergyEmpty(Clone)/Pub");
+            Paced(() => PhotonConnectionManager.IsRoomConnected(), "a room waiting for an opponent", 10);
+        }
+    }
+
+    /// <summary>
+    /// A profile without spirit, asked again, comes complete: the card shows. The player's game
+    /// drops and rejoins, the opponent sends its profile again: the ready lock forces the player
+    /// ready once more, which counts once; the fight waits for the opponent's ready.
+    /// </summary>
+    [Fact]
+    public void ResentProfileShowsAndEachPlayerIsReadyOnce()
+    {
+        using (var run = new GameRun().Start())
+        {
+            Search(run, "max@example.com");
+            Paced(() => PhotonNetwork.room != null, "a room waiting for an opponent");
+            var peer = new RelayPeer(run.server.Url);
+            Paced(() => PhotonNetwork.room.playerCount == 2, "the opponent in the room");
+            peer.SendProfil(0, "Jo");
+            Hears(peer, "ReceiveAskForSendProfil");
+            peer.SendProfil(2, "Jo");
+            Hears(peer, "ReceiveReadyChanged");
+            Assert.Equal("Jo", run.Shown("Canvas/Player2/Name"));
+            Assert.Null(GameObject.Find("Canvas/Information(Clone)"));
+
+            int actor = PhotonNetwork.player.ID;
+            peer.Drop(actor);
+            Paced(() => PhotonNetwork.room != null && PhotonNetwork.player.ID != actor, "back in the room");
+            peer.SendProfil(2, "Jo");
+            Hears(peer, "ReceiveReadyChanged");
+            Assert.Null(GameObject.Find("Canvas/Versus"));
+            peer.Send("ReceiveReadyChanged", true);
+            Paced(() => SceneManager.GetActiveScene().name == "SystemFight", "the fight");
         }
     }
 }
