@@ -39,8 +39,8 @@ public class ChestTest : MonoBehaviour
 		// T draws one item from chestId using the three factors. R draws a whole pack.
 		if (Input.GetKeyDown(KeyCode.T))
 		{
-			Chest fromId = GameManager.instance.chests.GetFromId(this.chestId);
-			Chest.ChestItem randomChestItem = fromId.GetRandomChestItem(this.specificFactor, this.rarityFactor, this.typeFactor);
+			Chest chest = GameManager.instance.chests.GetFromId(this.chestId);
+			Chest.ChestItem randomChestItem = chest.GetRandomChestItem(this.specificFactor, this.rarityFactor, this.typeFactor);
 			// A null value means the draw returned nothing.
 			if (randomChestItem.value == null)
 			{
@@ -63,8 +63,8 @@ public class ChestTest : MonoBehaviour
 		}
 		if (Input.GetKeyDown(KeyCode.R))
 		{
-			ChestPack fromId2 = GameManager.instance.chestPacks.GetFromId(this.chestPackId);
-			Chest.ChestItem[] randomChestItemPack = fromId2.GetRandomChestItemPack(this.specificPackFactor, this.rarityPackFactor, this.typePackFactor);
+			ChestPack chestPack = GameManager.instance.chestPacks.GetFromId(this.chestPackId);
+			Chest.ChestItem[] randomChestItemPack = chestPack.GetRandomChestItemPack(this.specificPackFactor, this.rarityPackFactor, this.typePackFactor);
 			for (int i = 0; i < randomChestItemPack.Length; i++)
 			{
 				if (randomChestItemPack[i].value == null)
