@@ -270,16 +270,16 @@ public class UserPassiveBonuses : MultiItemSO
     private void CommitOneCallback(object result, Exception error, object userState)
     {
         if (error == null) {
-            UserPassiveBonus quest = userState as UserPassiveBonus;
+            UserPassiveBonus item = userState as UserPassiveBonus;
             UserPassiveBonusS itemResult = result as UserPassiveBonusS;
             if (result != null && result is UserPassiveBonusS) {
                 UserPassiveBonus toUpdate = list.Find(b => b.id == itemResult.id);
                 if(toUpdate == null)
                 {
-                    quest.id = itemResult.id;
-                    list.Add(quest);
+                    item.id = itemResult.id;
+                    list.Add(item);
                 }
-                quest.count = itemResult.count;
+                item.count = itemResult.count;
             }
             else {
                 Debug.LogWarning("PassiveBonus commit is null");
