@@ -53,7 +53,7 @@ public class EquipmentSelectorManager : MenuHolder
             item.name = spirit.name;
             item.equipmentManager = this;
             item.userSpirit = spirit;
-            item.spiritSkin = GameManager.instance.spirits.GetFromId(spirit.spiritId);
+            item.spirit = GameManager.instance.spirits.GetFromId(spirit.spiritId);
             item.SetupEquipments(equipmentDisplayer);
             item.RefreshItem();
             _spiritItems.Add(item);

@@ -11,7 +11,7 @@ public class EquipmentSelectorSpiritListItem : MonoBehaviour {
 	[HideInInspector]
 	public UserSpirit userSpirit;
 	[HideInInspector]
-	public Spirit spiritSkin;
+	public Spirit spirit;
 	
 	[Header("Spirit")]
 	public Image spiritAvatar;
@@ -87,7 +87,7 @@ public class EquipmentSelectorSpiritListItem : MonoBehaviour {
 		userSpirit = GameManager.instance.userSpirits.GetFromId(userSpirit.spiritId);
 		spiritHammer.RefreshItem(false);
 		spiritShield.RefreshItem(false);
-		spiritAvatar.sprite = spiritSkin.GetAvatar(userSpirit.GetSelectedSkinName());
+		spiritAvatar.sprite = spirit.GetAvatar(userSpirit.GetSelectedSkinName());
 		_init = true;
 	}
 

@@ -24,9 +24,9 @@ public class PopUpSpiritPurchase : PopUpSell
     {
         spiritItem = _SpiritItem;
 
-        // The title is the translated "Unlock" word followed by the skin name, joined with a
+        // The title is the translated "Unlock" word followed by the spirit name, joined with a
         // single space.
-        title.text = TranslationManager.GetTranslationStatic("Unlock", "Common") + " " + spiritItem.spiritSkin.name;
+        title.text = TranslationManager.GetTranslationStatic("Unlock", "Common") + " " + spiritItem.spirit.name;
         spiritAvatar.sprite = spiritItem.spiritAvatar.sprite;
         runeAvatar.sprite = spiritItem.spiritAvatar.sprite;
         spiritBackground.sprite = spiritItem.GetBackgroundSpirit();
@@ -42,7 +42,7 @@ public class PopUpSpiritPurchase : PopUpSell
         GameManager gm = GameManager.instance;
         int spiritCount = gm.userSpirits.list.Count;
         int cost = gm.spiritUnlockSteps.GetCurrentSpiritCost(spiritCount);
-        int runeCount = gm.playerProfil.GetRunes(spiritItem.spiritSkin.id);
+        int runeCount = gm.playerProfil.GetRunes(spiritItem.spirit.id);
 
         // Only turns the cost red when runes fall short; it never sets it back, so a reused
         // instance keeps red from an earlier display.
@@ -126,7 +126,7 @@ public class PopUpSpiritPurchase : PopUpSell
             // get spirit count
             int spiritCount = gm.userSpirits.list.Count;
             int cost = gm.spiritUnlockSteps.GetCurrentSpiritCost(spiritCount);
-            int runeCount = gm.playerProfil.GetRunes(spiritItem.spiritSkin.id);
+            int runeCount = gm.playerProfil.GetRunes(spiritItem.spirit.id);
 
             // The cost is taken from the current spirit count, so it must be read before the
             // unlock raises that count.
@@ -135,9 +135,9 @@ public class PopUpSpiritPurchase : PopUpSell
                 // The cost is passed positive here; the failure path in OnPlayerProfilSent passes
                 // it negated.
                 Exchange(true, gm.spiritUnlockSteps.GetCurrentSpiritCost(spiritCount));
-                // Runes are deducted by sending a negative count for this skin's id; e.g. a cost
+                // Runes are deducted by sending a negative count for this spirit's id; e.g. a cost
                 // of 3 sends count = -3.
-                GameManager.instance.playerProfil.SetRunes(new SpiritRune() { id = spiritItem.spiritSkin.id, count = -cost });
+                GameManager.instance.playerProfil.SetRunes(new SpiritRune() { id = spiritItem.spirit.id, count = -cost });
                 GameManager.instance.playerProfil.Commit(new object[] { new UpdateTag[] { UpdateTag.Runes }, true },
                     OnPlayerProfilSent);
             }

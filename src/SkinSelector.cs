@@ -36,7 +36,7 @@ public class SkinSelector : MonoBehaviour {
 			return;
 		}
 
-		_currentSpirit = spiritSelector.currentItemEdit.spiritSkin;
+		_currentSpirit = spiritSelector.currentItemEdit.spirit;
 		_currentUserSpirit = spiritSelector.currentItemEdit.userSpirit;
 		// The true argument is passed through to GetSpiritSkins, and its meaning is not shown.
 		_currentSpiritSkins = GameManager.instance.spiritSkins.GetSpiritSkins(_currentSpirit.id, true);

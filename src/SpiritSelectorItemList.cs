@@ -7,7 +7,7 @@ public class SpiritSelectorItemList : MonoBehaviour
   public SpiritSelectorManager spiritManager;
 
   public UserSpirit userSpirit;
-  public Spirit spiritSkin;
+  public Spirit spirit;
 
   public SpiritStat classStat;
   public JinRaiType jinraiType;
@@ -33,8 +33,8 @@ public class SpiritSelectorItemList : MonoBehaviour
     spiritBackground.sprite = GetBackgroundSpirit();
     // An empty skin name is passed when the spirit is not owned, so the avatar lookup never
     // touches a null userSpirit.
-    spiritAvatar.sprite = spiritSkin.GetAvatar(userSpirit != null ? userSpirit.GetSelectedSkinName() : string.Empty);
-    spiritName.text = spiritSkin.Name;
+    spiritAvatar.sprite = spirit.GetAvatar(userSpirit != null ? userSpirit.GetSelectedSkinName() : string.Empty);
+    spiritName.text = spirit.Name;
 
     // Ownership alone decides the state: a null userSpirit means locked, whatever isPlayable says.
     if (userSpirit == null)
@@ -56,7 +56,7 @@ public class SpiritSelectorItemList : MonoBehaviour
   void Lock()
   {
     lockObject.SetActive(true);
-    if (spiritSkin.isPlayable)
+    if (spirit.isPlayable)
     {
       lockerImage.enabled = true;
       availableText.SetActive(false);
@@ -94,7 +94,7 @@ public class SpiritSelectorItemList : MonoBehaviour
     spiritName.color = Color.white;
     // Reloads the entry from the user list by spirit id, so the item points at the stored instance
     // rather than a copy held elsewhere.
-    userSpirit = GameManager.instance.userSpirits.GetFromId(spiritSkin.id);
+    userSpirit = GameManager.instance.userSpirits.GetFromId(spirit.id);
     lockObject.SetActive(false);
   }
 
@@ -141,10 +141,10 @@ public class SpiritSelectorItemList : MonoBehaviour
   public void UnlockSpirit()
   {
     UserSpirit newSpirit = new UserSpirit();
-    SpiritStat newClassStat = GameManager.instance.spiritStats.GetFromSpiritId(spiritSkin.id);
+    SpiritStat newClassStat = GameManager.instance.spiritStats.GetFromSpiritId(spirit.id);
     // New spirits start with the default weapon and shield from the user's lists.
-    newSpirit.Init(60, spiritSkin.jinraiAffinity, spiritSkin.id, -1, -1, -1);
-    newSpirit.Name = spiritSkin.Name;
+    newSpirit.Init(60, spirit.jinraiAffinity, spirit.id, -1, -1, -1);
+    newSpirit.Name = spirit.Name;
     newSpirit.SetWeaponId(GameManager.instance.userWeapons.GetDefault(GameManager.instance.userWeapons.list).id);
     newSpirit.SetShieldId(GameManager.instance.userShields.GetDefault(GameManager.instance.userShields.list).id);
 

@@ -130,7 +130,7 @@ public class SpiritSelectorManager : MenuHolder
     // was open when the menu was left.
     if(saveEditing.spiritID > 0)
     {
-      currentItemEdit = spiritList.Find(delegate (SpiritSelectorItemList match) { return match.spiritSkin.id == saveEditing.spiritID; });
+      currentItemEdit = spiritList.Find(delegate (SpiritSelectorItemList match) { return match.spirit.id == saveEditing.spiritID; });
 
       if(currentItemEdit == null)
       {
@@ -170,7 +170,7 @@ public class SpiritSelectorManager : MenuHolder
   {
     if (saveEditing.spiritID > 0)
     {
-      currentItemEdit = spiritList.Find(delegate (SpiritSelectorItemList match) { return match.spiritSkin.id == saveEditing.spiritID; });
+      currentItemEdit = spiritList.Find(delegate (SpiritSelectorItemList match) { return match.spirit.id == saveEditing.spiritID; });
 
       if (currentItemEdit == null)
         return;
@@ -202,7 +202,7 @@ public class SpiritSelectorManager : MenuHolder
       }
 
       SpiritSelectorItemList item = Instantiate(itemListPrefab).GetComponent<SpiritSelectorItemList>();
-      item.spiritSkin = spirit;
+      item.spirit = spirit;
       item.userSpirit = FindUserSpiritBySpiritID(spirit.id);
       item.name = spirit.Name;
       item.classStat = GameManager.instance.spiritStats.GetFromSpiritId(spirit.id);
@@ -291,21 +291,21 @@ public class SpiritSelectorManager : MenuHolder
     }
 
     // playable second
-    if (first.spiritSkin.isPlayable && !second.spiritSkin.isPlayable)
+    if (first.spirit.isPlayable && !second.spirit.isPlayable)
     {
       return -1;
     }
-    else if (!first.spiritSkin.isPlayable && second.spiritSkin.isPlayable)
+    else if (!first.spirit.isPlayable && second.spirit.isPlayable)
     {
       return 1;
     }
 
     // available second
-    if (first.spiritSkin.isAvailable && !second.spiritSkin.isAvailable)
+    if (first.spirit.isAvailable && !second.spirit.isAvailable)
     {
       return -1;
     }
-    else if (!first.spiritSkin.isAvailable && second.spiritSkin.isAvailable)
+    else if (!first.spirit.isAvailable && second.spirit.isAvailable)
     {
       return 1;
     }
@@ -432,7 +432,7 @@ public class SpiritSelectorManager : MenuHolder
             if (currentItemEdit != null)
             {
               spiritDetailsObject.Open(currentItemEdit);
-              saveEditing.spiritID = currentItemEdit.spiritSkin.id;
+              saveEditing.spiritID = currentItemEdit.spirit.id;
             }
           }
           else if (_Step == Step.eOnExit)
@@ -454,7 +454,7 @@ public class SpiritSelectorManager : MenuHolder
             // leaves the restore info unchanged.
             if (currentItemEdit != null && currentItemEdit.userSpirit != null && EquipmentSelectorManager.RequestOpenPanelWithSpirit(currentItemEdit.userSpirit, spiritDetailsObject.lastEquipmentClick))
             {
-              saveEditing.spiritID = currentItemEdit.spiritSkin.id;
+              saveEditing.spiritID = currentItemEdit.spirit.id;
               saveEditing.equipmentType = spiritDetailsObject.lastEquipmentClick;
               saveEditing.openEquipment = true;
             }
@@ -474,7 +474,7 @@ public class SpiritSelectorManager : MenuHolder
             RessourcesMgr.SelectResource(RessourcesDisplay.RessourceType.JinraiParchment);
             if (currentItemEdit != null && currentItemEdit.userSpirit != null && jinraiSelector.OpenAtSpirit(currentItemEdit.userSpirit, spiritDetailsObject.lastSymbolClick))
             {
-              saveEditing.spiritID = currentItemEdit.spiritSkin.id;
+              saveEditing.spiritID = currentItemEdit.spirit.id;
               // This whole menu is hidden while the Jinrai selector is shown; its exit turns it
               // back on.
               gameObject.SetActive(false);
