@@ -106,8 +106,8 @@ public class SpiritSelectorManager : MenuHolder
 
     // Returning from Shop, GamblingMachine or Armory restores the saved panel instead of showing
     // the list.
-    MenuHolder.Menus currentState = Navigator.GetPreviousStateHistoryIgnored();
-    if(currentState == MenuHolder.Menus.Shop || currentState == MenuHolder.Menus.GamblingMachine || currentState == MenuHolder.Menus.Armory)
+    MenuHolder.Menus previousMenu = Navigator.GetPreviousStateHistoryIgnored();
+    if(previousMenu == MenuHolder.Menus.Shop || previousMenu == MenuHolder.Menus.GamblingMachine || previousMenu == MenuHolder.Menus.Armory)
     {
       OpenFromShop();
     }
