@@ -409,7 +409,7 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
                 FadeInBlackScreen(_fadeTimer, 0.2f);
             }
             _animationRewardTime += Time.deltaTime / (fillProgressXPTime);
-            battlePoints.text = Mathf.Lerp(0, (float)_raisedBattlePoint, _animationRewardTime).ToString("0");
+            battlePoints.text = Mathf.Lerp(0, _raisedBattlePoint, _animationRewardTime).ToString("0");
         }
         else
         {
@@ -436,10 +436,10 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
         if (!rankManagerInit)
         {
             rankManagerInit = true;
-            StatS statsMgr = PhotonGameNetwork.instance.playerProfil.user.stats;
-            int startRank = statsMgr.Rank - _raisedP1RankPoint;
-            rankManager.Init(startRank, statsMgr.Rank, _raisedP1RankPoint);
-            statsMgr = null;
+            StatS stats = PhotonGameNetwork.instance.playerProfil.user.stats;
+            int startRank = stats.Rank - _raisedP1RankPoint;
+            rankManager.Init(startRank, stats.Rank, _raisedP1RankPoint);
+            stats = null;
         }
     }
 
@@ -520,9 +520,9 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
     {
         int curStep = (int)_currentRewardStep;
         curStep += 1;
-        if (curStep > 6)
+        if (curStep > (int)RewardSteps.None)
         {
-            curStep = 5;
+            curStep = (int)RewardSteps.Finished;
         }
         _currentRewardStep = (RewardSteps)curStep;
         _animationPlayerTime = 0f;
@@ -780,7 +780,7 @@ public class RewardAnimator : MonoBehaviour, IEventCaller, IGoogleEvent
         {
             return;
         }
-        switch ((EmailsS.AttachmentType)attachment.type)
+        switch (attachment.type)
         {
             case EmailsS.AttachmentType.Weapon:
                 Rarity weaponRarity = (Rarity)System.Enum.Parse(typeof(Rarity), attachment.other);
