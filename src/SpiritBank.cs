@@ -28,23 +28,19 @@ public class SpiritBank : MonoBehaviour
         UserSpirit userSpirit = GameManager.instance.userSpirits.list.Find(s => s.spiritId == user.spiritId);
 
         // Stays -1 when the player owns no matching spirit, and that id is passed to the lookup.
-        int spirit = -1;
+        int spiritId = -1;
 
         if (userSpirit != null)
         {
-            spirit = userSpirit.spiritId;
+            spiritId = userSpirit.spiritId;
         }
-        Spirit spiritPrefab = GameManager.instance.spirits.GetFromId(spirit);
-
-        return spiritPrefab;
+        return GameManager.instance.spirits.GetFromId(spiritId);
     }
 
     public UserJinRai[] GetUserJinRai(UserNetwork user)
     {
-        UserJinRai[] userJinRai = null;
         // Every user argument gets the same full list here; the user is not read.
-        userJinRai = GameManager.instance.JinraisCodex.list.ToArray();
-        return userJinRai;
+        return GameManager.instance.JinraisCodex.list.ToArray();
     }
 
     void OnDestroy()
