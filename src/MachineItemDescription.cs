@@ -164,7 +164,7 @@ public class MachineItemDescription : MonoBehaviour
         return equipmentComparison;
     }
 
-    public int GetShieldPowerDifferences(UserEquipment userWeapon)
+    public int GetShieldPowerDifferences(UserEquipment userShield)
     {
         int equipmentComparison = 0;
         UserSpirit userSpirit = GameManager.instance.userSpirits.list.Find(uS => uS.spiritId == GameManager.instance.playerProfil.user.spiritId);
@@ -173,7 +173,7 @@ public class MachineItemDescription : MonoBehaviour
             UserEquipment userEquipment = GameManager.instance.userShields.list.Find(uW => uW.id == userSpirit.ShieldId);
             if (userEquipment != null)
             {
-                equipmentComparison = userWeapon.statModifier.defModifier - userEquipment.statModifier.defModifier;
+                equipmentComparison = userShield.statModifier.defModifier - userEquipment.statModifier.defModifier;
             }
         }
 
