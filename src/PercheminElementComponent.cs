@@ -18,7 +18,7 @@ public class PercheminElementComponent : CarouselComponent
 
     public override void BuildItem<T>(T item)
     {
-        percheminElement= (object)item as PercheminElement;
+        percheminElement= item as PercheminElement;
         // Uses the first Image found in the hierarchy, including this object's own.
         GetComponentInChildren<Image>().sprite = percheminElement.icon;
     }

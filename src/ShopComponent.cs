@@ -40,9 +40,9 @@ public class ShopComponent : CarouselComponent
     {
         // The item is rebuilt only when it changes, so repeated Build calls don't resubscribe the
         // favourite callback.
-        if (shopItem == null || !this.shopItem.IsEquals((object)item as ShopItem))
+        if (shopItem == null || !this.shopItem.IsEquals(item as ShopItem))
         {
-            this.shopItem = (object)item as ShopItem; 
+            this.shopItem = item as ShopItem; 
             elementTitle.text = shopItem.Name;
             if (elementDesc != null)
             {
