@@ -47,8 +47,7 @@ public class Currencies : BaseSO
 
 	public int GetDust(UserSpirit userSpirit)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	public int GetGold(Equipment equipement)
@@ -61,9 +60,7 @@ public class Currencies : BaseSO
 	public int  PartyTryToGold(int tryNumber)
 	{
 		// tryNumber is ignored, so every try yields the same partyToGold.
-		float gold = partyToGold;
-
-		return Mathf.RoundToInt(gold);
+		return Mathf.RoundToInt(partyToGold);
 	}
 
 	public int GetGems(int ressources, Currency currency)
