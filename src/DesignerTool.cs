@@ -152,7 +152,7 @@ public class DesignerTool : MonoBehaviour
     foreach( T itm in _List )
     {
       // Each entry becomes a leaf button.
-      SetupSingle( _ButtonScript, _ButtonTransform, itm as BaseC );
+      SetupSingle( _ButtonScript, _ButtonTransform, itm );
     }
   }
   void SetupBase( ExpandableButton _ParentScript, RectTransform _ParentTransform, BaseSO _Item )
