@@ -151,8 +151,7 @@ public class ShopItems : MultiItemSO {
 
     public bool CheckIsFavorite(ShopItem item)
     {
-        bool result = GetFavIndex(item) == -1 ? false : true;
-        return result;
+        return GetFavIndex(item) == -1 ? false : true;
     }
 
     /// <summary>
