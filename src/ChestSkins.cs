@@ -32,7 +32,7 @@ public class ChestSkins : MultiItemSO
     /// <summary>
     /// Matches on the exact name; returns the first skin with that name, or null.
     /// </summary>
-    public ChestSkin GetRankSkin(string name)
+    public ChestSkin GetChestSkin(string name)
     {
         return list.Find(r => (r.name == name));
     }
