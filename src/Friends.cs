@@ -74,11 +74,11 @@ public class Friends : MultiItemSO
         // with 50 already gives the popup and no request.
         if (GetGameFriendCount() < MAXFRIENDS)
         {
-            var ssd = true;
+            var displayLoader = true;
             // The loader is shown only when the active scene is "Main Menu".
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Main Menu")
             {
-                ssd = false;
+                displayLoader = false;
             }
             RestIO.instance.Request<FriendsS[]>
                     (
@@ -90,7 +90,7 @@ public class Friends : MultiItemSO
                             },
                             new Action<object, Exception, object>[] { callback, this.AcceptCallback },
                             friendId,
-                            ssd,false, RestIO.RESTMethod.POST
+                            displayLoader,false, RestIO.RESTMethod.POST
                     );
         }
         else
