@@ -63,7 +63,7 @@ public class Friends : MultiItemSO
             // ExistException is shown to the player with the "too many friends" popup text.
             if (error is ExistException)
             {
-                PopUpInfo popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageRequest".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true) as PopUpInfo;
+                PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageRequest".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true);
             }
         }
     }
@@ -95,7 +95,7 @@ public class Friends : MultiItemSO
         }
         else
         {
-            PopUpInfo popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageResponse".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true) as PopUpInfo;
+            PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageResponse".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true);
         }
     }
 

@@ -279,7 +279,7 @@ public class Phase0Manager : MonoBehaviour {
             return;
         }
 
-        PopUpInfo popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, TranslationManager.GetTranslationStatic("TryLaterMessage", "Errors"), TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors")) as PopUpInfo;
+        PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, TranslationManager.GetTranslationStatic("TryLaterMessage", "Errors"), TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"));
     }
 
     public void HideLoading()

@@ -953,7 +953,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
         {
             if (!ownRequest && !friend.isConnected)
             {
-                PopUpInfo popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, TranslationManager.GetTranslationStatic("FriendNotConnected", "Errors"), TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), string.Empty, null, null, true) as PopUpInfo;
+                PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, TranslationManager.GetTranslationStatic("FriendNotConnected", "Errors"), TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), string.Empty, null, null, true);
             }
             else if (ownRequest && CurrentScene != "Main Menu")
                 HubClient.instance.SendToClient(friend.signalId, HubClient.MessageType.BUSY + "|" + GameManager.instance.playerProfil.user.userId);
