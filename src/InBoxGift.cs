@@ -84,7 +84,7 @@ public class InBoxGift : InBoxMessage
                             if (chest != null)
                                 ID = chest.id;
                         }
-                        chest = GameManager.instance.chests.GetFromId((int)ID);
+                        chest = GameManager.instance.chests.GetFromId(ID);
                         if (chest != null)
                         {
                             ChestSkin chestSkin = GameManager.instance.chestSkins.GetFromId(chest.skinId);
@@ -97,7 +97,7 @@ public class InBoxGift : InBoxMessage
 
                     case EmailsS.AttachmentType.PassiveBonus:
 
-                        PassiveBonus bonus = GameManager.instance.passiveBonuses.GetFromId((int)ID);
+                        PassiveBonus bonus = GameManager.instance.passiveBonuses.GetFromId(ID);
                         if(bonus != null)
                             this.attachmentImage.sprite = bonus.icon;
                         // The count text is set even when the lookup fails, so an unknown ID
@@ -108,7 +108,7 @@ public class InBoxGift : InBoxMessage
                     case EmailsS.AttachmentType.SpiritRune:
                     case EmailsS.AttachmentType.Runes:
 
-                        Spirit spirit = GameManager.instance.spirits.GetFromId((int)ID);
+                        Spirit spirit = GameManager.instance.spirits.GetFromId(ID);
                         if (spirit != null)
                             this.attachmentImage.sprite = spirit.GetAvatar(string.Empty);
                         this.attachmentCount.text = "x" + count;
@@ -154,11 +154,11 @@ public class InBoxGift : InBoxMessage
             case EmailsS.AttachmentType.Weapon:
                 // The rarity is parsed by name from the attachment's "other" string; Enum.Parse
                 // throws if it is null or not a Rarity name.
-                GameManager.instance.userWeapons.Loot((int)this.message.attachment.attachmentId, (Rarity)((int)Enum.Parse(typeof(Rarity), this.message.attachment.other)), false);
+                GameManager.instance.userWeapons.Loot(this.message.attachment.attachmentId, (Rarity)Enum.Parse(typeof(Rarity), this.message.attachment.other), false);
                 this.Delete();
                 break;
             case EmailsS.AttachmentType.Shield:
-                GameManager.instance.userShields.Loot((int)this.message.attachment.attachmentId, (Rarity)((int)Enum.Parse(typeof(Rarity), this.message.attachment.other)), false);
+                GameManager.instance.userShields.Loot(this.message.attachment.attachmentId, (Rarity)Enum.Parse(typeof(Rarity), this.message.attachment.other), false);
                 this.Delete();
                 break;
             case EmailsS.AttachmentType.Spirit:
@@ -181,7 +181,7 @@ public class InBoxGift : InBoxMessage
 
             case EmailsS.AttachmentType.PassiveBonus:
 
-                PassiveBonus bonus = GameManager.instance.passiveBonuses.GetFromId((int)this.message.attachment.attachmentId);
+                PassiveBonus bonus = GameManager.instance.passiveBonuses.GetFromId(this.message.attachment.attachmentId);
                 if (bonus != null)
                 {
                     // One bonus entry per unit with count 1, e.g. a count of 3 provisions three
@@ -222,7 +222,7 @@ public class InBoxGift : InBoxMessage
             switch (this.message.attachment.type)
             {
                 case EmailsS.AttachmentType.Gems:
-                    RessourcesMgr.instance.gems.Provision((int)this.message.attachment.count);
+                    RessourcesMgr.instance.gems.Provision(this.message.attachment.count);
                     GameManager.instance.playerProfil.Commit(new object[]
                     {
                         new UpdateTag[]
@@ -258,7 +258,7 @@ public class InBoxGift : InBoxMessage
                     }
                     else
                     {
-                        EnergyMgr.instance.AddEnergy((int)this.message.attachment.count, new Action<object, Exception, object>(this.CommitCallback));
+                        EnergyMgr.instance.AddEnergy(this.message.attachment.count, new Action<object, Exception, object>(this.CommitCallback));
                     }
                     break;
                 case EmailsS.AttachmentType.PassiveBonus:

@@ -418,10 +418,10 @@ public class PhotonGameNetwork : MonoBehaviour {
     public void ReceiveAskForSendProfil() {
         try {
             playerProfil = GameManager.instance.playerProfil;
-            UserSpirit userSpirit = GameManager.instance.userSpirits.GetFromId(playerProfil.user.spiritId) as UserSpirit;
-            Spirit spirit = GameManager.instance.spirits.GetFromId(userSpirit.spiritId) as Spirit;
-            UserEquipment weapon = (UserEquipment)GameManager.instance.userWeapons.GetFromId(userSpirit.WeaponId);
-            UserEquipment shield = (UserEquipment)GameManager.instance.userShields.GetFromId(userSpirit.ShieldId);
+            UserSpirit userSpirit = GameManager.instance.userSpirits.GetFromId(playerProfil.user.spiritId);
+            Spirit spirit = GameManager.instance.spirits.GetFromId(userSpirit.spiritId);
+            UserEquipment weapon = GameManager.instance.userWeapons.GetFromId(userSpirit.WeaponId);
+            UserEquipment shield = GameManager.instance.userShields.GetFromId(userSpirit.ShieldId);
 
             SetFighterInfo(userSpirit, spirit, userSpirit.jinraiIdSlot1, userSpirit.jinraiIdSlot2, userSpirit.jinraiIdSlot3, weapon, shield);
 
