@@ -143,13 +143,13 @@ public class InBoxGift : InBoxMessage
                 // Currency gifts first refresh the player profile from the server; the balance is
                 // only changed in UpdateCallback once that refresh succeeds, so the grant applies
                 // to fresh values.
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
             case EmailsS.AttachmentType.Money:
                 // Money and Player gifts do nothing on open, and the button stays disabled.
                 break;
             case EmailsS.AttachmentType.BattleMoney:
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
             case EmailsS.AttachmentType.Weapon:
                 // The rarity is parsed by name from the attachment's "other" string; Enum.Parse
@@ -162,14 +162,14 @@ public class InBoxGift : InBoxMessage
                 this.Delete();
                 break;
             case EmailsS.AttachmentType.Spirit:
-                GameManager.instance.userSpirits.CommitOne(new UserSpirit() { spiritId = this.message.attachment.attachmentId }, new Action<object, Exception, object>(this.CommitCallback), true);
+                GameManager.instance.userSpirits.CommitOne(new UserSpirit() { spiritId = this.message.attachment.attachmentId }, this.CommitCallback, true);
                 break;
             case EmailsS.AttachmentType.Player:
                 break;
             case EmailsS.AttachmentType.None:
                 break;
             case EmailsS.AttachmentType.Energy:
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
             case EmailsS.AttachmentType.Chest:
                 // A chest is not granted here: the popup is handed the chest id and the message is
@@ -191,22 +191,22 @@ public class InBoxGift : InBoxMessage
                     {
                         userBonuses[i] = new UserPassiveBonus { count = 1, passiveBonusId = this.message.attachment.attachmentId };
                     }
-                    GameManager.instance.userPassiveBonuses.ProvisionBonus(userBonuses, new Action<object, Exception, object>(UpdateCallback));
+                    GameManager.instance.userPassiveBonuses.ProvisionBonus(userBonuses, UpdateCallback);
                 }
                 break;
 
             case EmailsS.AttachmentType.SpiritRune:
             case EmailsS.AttachmentType.Runes:
 
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
 
             case EmailsS.AttachmentType.JinraiPerchemin:
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
 
             case EmailsS.AttachmentType.ForgeScrap:
-                GameManager.instance.playerProfil.UpdateSO(null, new Action<object, Exception, object>(this.UpdateCallback), null, true);
+                GameManager.instance.playerProfil.UpdateSO(null, this.UpdateCallback, null, true);
                 break;
         }
     }
@@ -229,7 +229,7 @@ public class InBoxGift : InBoxMessage
                         {
                             UpdateTag.Gems
                         }
-                    }, new Action<object, Exception, object>(this.CommitCallback), null, true);
+                    }, this.CommitCallback, null, true);
                     break;
                 case EmailsS.AttachmentType.BattleMoney:
                     // Added to the freshly loaded value and then committed with only the
@@ -241,7 +241,7 @@ public class InBoxGift : InBoxMessage
                         {
                             UpdateTag.BattlePoint
                         }
-                    }, new Action<object, Exception, object>(this.CommitCallback), null, true);
+                    }, this.CommitCallback, null, true);
                     break;
                 case EmailsS.AttachmentType.Weapon:
                     break;
@@ -258,7 +258,7 @@ public class InBoxGift : InBoxMessage
                     }
                     else
                     {
-                        EnergyMgr.instance.AddEnergy(this.message.attachment.count, new Action<object, Exception, object>(this.CommitCallback));
+                        EnergyMgr.instance.AddEnergy(this.message.attachment.count, this.CommitCallback);
                     }
                     break;
                 case EmailsS.AttachmentType.PassiveBonus:
@@ -276,7 +276,7 @@ public class InBoxGift : InBoxMessage
                         {
                             UpdateTag.Runes
                         }
-                    }, new Action<object, Exception, object>(this.CommitCallback), null, true);
+                    }, this.CommitCallback, null, true);
                     break;
 
                 case EmailsS.AttachmentType.JinraiPerchemin:
@@ -287,7 +287,7 @@ public class InBoxGift : InBoxMessage
                         {
                             UpdateTag.JinraiParchment
                         }
-                    }, new Action<object, Exception, object>(this.CommitCallback), null, true);
+                    }, this.CommitCallback, null, true);
                     break;
 
                 case EmailsS.AttachmentType.ForgeScrap:
@@ -298,7 +298,7 @@ public class InBoxGift : InBoxMessage
                         {
                             UpdateTag.ForgeScrap
                         }
-                    }, new Action<object, Exception, object>(this.CommitCallback), null, true);
+                    }, this.CommitCallback, null, true);
                     break;
                     
                 case EmailsS.AttachmentType.None:

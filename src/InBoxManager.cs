@@ -45,7 +45,7 @@ public class InBoxManager : MonoBehaviour
     {
         // New messages arriving while the screen exists are added straight to the list.
         this.messages.incomming += IncommingMessage;
-        GameManager.instance.inGameMessages.UpdateSO(null, new Action<object, Exception, object>(this.ReceiveMailCallback), null, true);
+        GameManager.instance.inGameMessages.UpdateSO(null, this.ReceiveMailCallback, null, true);
     }
 
     private void ReceiveMailCallback(object obj, Exception error, object userSate)
