@@ -250,7 +250,7 @@ public class FriendItemList : MonoBehaviour, IGoogleEvent
 		{
 			destinationId = friend.id,
 			senderId = GameManager.instance.playerProfil.user.userId,
-			type = 2,
+			type = (int)EmailsS.MessageType.FriendGift,
 			subject = "##Inbox:FriendGift##",
 			message = "##Inbox:FriendGift##",
 			attachment = new EmailsS.Attachment()

@@ -25,7 +25,7 @@ public class InBoxMessage : MonoBehaviour
         this.message = msg;
         // Type 6 messages carry "name,translationKey"; the name replaces %friendName% in the
         // translated text. With no comma the title is left unchanged.
-        if (msg.type == 6)
+        if (msg.type == (int)EmailsS.MessageType.InvitationAccepted)
         {
             string[] strs = msg.message.Split(new char[] { ',' });
             if (strs.Length > 1)
