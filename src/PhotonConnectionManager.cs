@@ -760,8 +760,7 @@ public class PhotonConnectionManager : Photon.MonoBehaviour
 
     public static int GetUnicApplicationNumber()
     {
-        int AppNbr = 0;
-        return AppNbr;
+        return 0;
     }
 
     public void RageQuitCleanUp()
