@@ -181,15 +181,15 @@ public class Player2Mgr : MonoBehaviour {
 
             if (infoP1 != null && infoP2 != null)
             {
-                Spirit skeletonP1 = GameManager.instance.spirits.GetFromId(infoP1.userSpirit.spiritId);
-                Spirit skeletonP2 = GameManager.instance.spirits.GetFromId(infoP2.userSpirit.spiritId);
-                UnityEngine.Debug.Log("Spirit 1 ID : " + infoP1.userSpirit.spiritId + " = " + skeletonP1);
-                UnityEngine.Debug.Log("Spirit 2 ID : " + infoP2.userSpirit.spiritId + " = " + skeletonP2);
+                Spirit spiritP1 = GameManager.instance.spirits.GetFromId(infoP1.userSpirit.spiritId);
+                Spirit spiritP2 = GameManager.instance.spirits.GetFromId(infoP2.userSpirit.spiritId);
+                UnityEngine.Debug.Log("Spirit 1 ID : " + infoP1.userSpirit.spiritId + " = " + spiritP1);
+                UnityEngine.Debug.Log("Spirit 2 ID : " + infoP2.userSpirit.spiritId + " = " + spiritP2);
 
-                FightSystem.instance.skeletonP1 = skeletonP1.GetSkeleton(infoP1.userSpirit.GetSelectedSkinName());
+                FightSystem.instance.skeletonP1 = spiritP1.GetSkeleton(infoP1.userSpirit.GetSelectedSkinName());
                 FightSystem.instance.skeletonP1.GetSkeletonData(false);
 
-                FightSystem.instance.skeletonP2 = skeletonP2.GetSkeleton(infoP2.userSpirit.GetSelectedSkinName());
+                FightSystem.instance.skeletonP2 = spiritP2.GetSkeleton(infoP2.userSpirit.GetSelectedSkinName());
                 FightSystem.instance.skeletonP2.GetSkeletonData(false);
 
                 FightSystem.instance.shieldSpriteP1 = GetPlayerShield(Player.Player1, infoP1);
