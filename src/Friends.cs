@@ -63,7 +63,7 @@ public class Friends : MultiItemSO
             // ExistException is shown to the player with the "too many friends" popup text.
             if (error is ExistException)
             {
-                PopUpInfo popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageRequest".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true) as PopUpInfo;
+                PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageRequest".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true);
             }
         }
     }
@@ -74,11 +74,11 @@ public class Friends : MultiItemSO
         // with 50 already gives the popup and no request.
         if (GetGameFriendCount() < MAXFRIENDS)
         {
-            var ssd = true;
+            var displayLoader = true;
             // The loader is shown only when the active scene is "Main Menu".
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Main Menu")
             {
-                ssd = false;
+                displayLoader = false;
             }
             RestIO.instance.Request<FriendsS[]>
                     (
@@ -90,12 +90,12 @@ public class Friends : MultiItemSO
                             },
                             new Action<object, Exception, object>[] { callback, this.AcceptCallback },
                             friendId,
-                            ssd,false, RestIO.RESTMethod.POST
+                            displayLoader,false, RestIO.RESTMethod.POST
                     );
         }
         else
         {
-            PopUpInfo popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageResponse".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true) as PopUpInfo;
+            PopUpManager.Instance.Show(PopUpManager.PopUpType.Information, "ManyFriendsMessageResponse".GetTranslationStatic("Friends"), "ManyFriendsTitle".GetTranslationStatic("Friends"), string.Empty, null, null, true);
         }
     }
 
