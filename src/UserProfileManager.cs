@@ -82,10 +82,10 @@ public class UserProfileManager : MenuHolder
 			// The id is cached before the lookup, so an id with no sprite is not looked up again
 			// every frame.
 			this._avatarID = user.avatarId;
-			Sprite fromId = GameManager.instance.avatars.GetFromId(this._avatarID);
-			if (fromId != null)
+			Sprite avatar = GameManager.instance.avatars.GetFromId(this._avatarID);
+			if (avatar != null)
 			{
-				this.userAvatar.sprite = fromId;
+				this.userAvatar.sprite = avatar;
 			}
 		}
 	}
@@ -116,13 +116,13 @@ public class UserProfileManager : MenuHolder
 		this.userNameText.text = user.userName;
 		this.gameIDText.text = TranslationManager.GetTranslationStatic("GameID", "Profil");
 		this.gameIDText.text = this.gameIDText.text.Replace("%ID%", user.gameId);
-		Sprite fromId = GameManager.instance.avatars.GetFromId(user.avatarId);
-		if (fromId != null)
+		Sprite avatar = GameManager.instance.avatars.GetFromId(user.avatarId);
+		if (avatar != null)
 		{
 			// The id is cached only when a sprite exists. Otherwise OnUpdate retries the lookup on
 			// later frames.
 			this._avatarID = user.avatarId;
-			this.userAvatar.sprite = fromId;
+			this.userAvatar.sprite = avatar;
 		}
 
 		// Level
@@ -192,16 +192,16 @@ public class UserProfileManager : MenuHolder
 		{
 			this._animationStatsData.ratio = victoriesCount / defeatsCount;
 		}
-		float num = victoriesCount + defeatsCount;
-		if (num <= 0f)
+		float gamesCount = victoriesCount + defeatsCount;
+		if (gamesCount <= 0f)
 		{
 			this._animationStatsData.victoriesGamesRatio = 0f;
 			this._animationStatsData.defeatsGamesRatio = 0f;
 		}
 		else
 		{
-			this._animationStatsData.victoriesGamesRatio = victoriesCount / num;
-			this._animationStatsData.defeatsGamesRatio = defeatsCount / num;
+			this._animationStatsData.victoriesGamesRatio = victoriesCount / gamesCount;
+			this._animationStatsData.defeatsGamesRatio = defeatsCount / gamesCount;
 		}
 
 		this._animationStatsData.xpPercent = xpPercent;
@@ -215,19 +215,19 @@ public class UserProfileManager : MenuHolder
 	private void UpdateAnimationStats()
 	{
 		// For example, 3 s at 60 fps gives steps of about 0.0056, so about 180 frames.
-		float num = Time.deltaTime / this.animationStatsLength;
-		this._animationStatsData.timer += num;
+		float step = Time.deltaTime / this.animationStatsLength;
+		this._animationStatsData.timer += step;
 		this._animationStatsData.timer = Mathf.Clamp01(this._animationStatsData.timer);
 		this.victoriesDisk.fillAmount = Mathf.Lerp(0f, this._animationStatsData.victoriesGamesRatio, this._animationStatsData.timer);
 		this.defeatsDisk.fillAmount = Mathf.Lerp(0f, this._animationStatsData.defeatsGamesRatio, this._animationStatsData.timer);
 		this.victoriesCountText.text = Mathf.Lerp(0f, this._animationStatsData.victoriesCount, this._animationStatsData.timer).ToString("0");
 		this.defeatsCountText.text = Mathf.Lerp(0f, this._animationStatsData.defeatsCount, this._animationStatsData.timer).ToString("0");
 		this.VDRatioText.text = Mathf.Lerp(0f, this._animationStatsData.ratio, this._animationStatsData.timer).ToString("N2");
-		float num2 = Mathf.Lerp(0f, this._animationStatsData.xpPercent, this._animationStatsData.timer);
+		float xpProgress = Mathf.Lerp(0f, this._animationStatsData.xpPercent, this._animationStatsData.timer);
 		// P0 multiplies by 100, so xpPercent is expected in 0..1. 0.42 shows as 42 % with no
 		// decimals.
-		this.levelPercentText.text = num2.ToString("P0");
-		this.levelFillingBar.fillAmount = num2;
+		this.levelPercentText.text = xpProgress.ToString("P0");
+		this.levelFillingBar.fillAmount = xpProgress;
 		if (this._animationStatsData.timer >= 1f)
 		{
 			// Reached once per animation, in the frame the timer hits 1.
@@ -256,8 +256,7 @@ public class UserProfileManager : MenuHolder
 
 	public void OnLanguagesClick()
 	{
-		PopUp abstractPopUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Languages, string.Empty, string.Empty, string.Empty, null, null, true);
-		PopUpLanguage popUpLanguage = abstractPopUp as PopUpLanguage;
+		PopUpLanguage popUpLanguage = PopUpManager.Instance.Show(PopUpManager.PopUpType.Languages, string.Empty, string.Empty, string.Empty, null, null, true) as PopUpLanguage;
 		popUpLanguage.Show(TranslationManager.GetLanguage());
 
 
@@ -279,12 +278,12 @@ public class UserProfileManager : MenuHolder
 
 	public void OnSettingsClick()
 	{
-		PopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.Settings, string.Empty, string.Empty, string.Empty, null, null, true);
+		PopUpManager.Instance.Show(PopUpManager.PopUpType.Settings, string.Empty, string.Empty, string.Empty, null, null, true);
 	}
 
 	public void OnSocialNetworkClick()
 	{
-		PopUp popUp = PopUpManager.Instance.Show(PopUpManager.PopUpType.SocialNetworks, string.Empty, string.Empty, string.Empty, null, null, true);
+		PopUpManager.Instance.Show(PopUpManager.PopUpType.SocialNetworks, string.Empty, string.Empty, string.Empty, null, null, true);
 	}
 
 	public void OnLogoutClick()
