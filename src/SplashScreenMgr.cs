@@ -102,7 +102,7 @@ public class SplashScreenMgr : MonoBehaviour {
 		} else {
 			PopUpYesNo popup = null;
 			if (error is NotExistException) {
-				FuckCallBack(null, null, null);
+				AskNickNameCallBack(null, null, null);
 			} else if (error is DoublonException || error is SQLException) {
 				popup = PopUpManager.Instance.Show(
 					PopUpManager.PopUpType.YesNo,
@@ -145,7 +145,7 @@ public class SplashScreenMgr : MonoBehaviour {
 			Application.Quit ();
 	}
 
-	public void FuckCallBack(object o, Exception error, object userState) {
+	public void AskNickNameCallBack(object o, Exception error, object userState) {
 		message.text = string.Empty;
 		connectionAnimator.SetTrigger("Show");
 	}
