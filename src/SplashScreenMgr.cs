@@ -287,8 +287,8 @@ public class SplashScreenMgr : MonoBehaviour {
 		{
 			min = 0,
 			max = 1,
-			current = (float)(_updateSOIterator*100) / (float)updateActions.Count / 100f,
-			last = (float)(_updateSOIterator*100) / (float)updateActions.Count / 100f
+			current = (float)(_updateSOIterator*100) / updateActions.Count / 100f,
+			last = (float)(_updateSOIterator*100) / updateActions.Count / 100f
 		});
 
 		// End of connection, load scene
