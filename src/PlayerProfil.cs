@@ -183,37 +183,37 @@ public class PlayerProfil : BaseSO
     /// </summary>
     protected override void RestoreSet( object so )
     {
-        var userTest = (UserNetwork)so;
+        var savedUser = (UserNetwork)so;
         user = new UserNetwork();
-        user.userId = userTest.userId;
-        user.userName = userTest.userName;
-        user.level = userTest.level;
-        user.title = userTest.title;
-        user.stats = userTest.stats;
-        user.passiveId = userTest.passiveId;
-        user.spiritId = userTest.spiritId;
-        user.energy = userTest.energy;
-        user.gems = userTest.gems;
-        user.battlePoint = userTest.battlePoint;
-        user.partyTry = userTest.partyTry;
-        user.perchemin = userTest.perchemin;
-        user.tokenId = userTest.tokenId;
-        user.gameId = userTest.gameId;
-        user.fbId = userTest.fbId;
-        user.creator = userTest.creator;
-        user.avatarId = userTest.avatarId;
-        user.timeBeforeNextTick = userTest.timeBeforeNextTick;
-        user.jinraiParchment = userTest.jinraiParchment;
-        user.spiritRune = userTest.spiritRune;
-        user.forgeScrap = userTest.forgeScrap;
-        user.bossRock = userTest.bossRock;
-        user.bossChain = userTest.bossChain;
-        user.runes = userTest.runes;
-        user.totalBattles = userTest.totalBattles;
-        user.totalWins = userTest.totalWins;
-        user.regenWeapon = userTest.regenWeapon;
-        user.regenShield = userTest.regenShield;
-        user.doneTutorials = userTest.doneTutorials;
+        user.userId = savedUser.userId;
+        user.userName = savedUser.userName;
+        user.level = savedUser.level;
+        user.title = savedUser.title;
+        user.stats = savedUser.stats;
+        user.passiveId = savedUser.passiveId;
+        user.spiritId = savedUser.spiritId;
+        user.energy = savedUser.energy;
+        user.gems = savedUser.gems;
+        user.battlePoint = savedUser.battlePoint;
+        user.partyTry = savedUser.partyTry;
+        user.perchemin = savedUser.perchemin;
+        user.tokenId = savedUser.tokenId;
+        user.gameId = savedUser.gameId;
+        user.fbId = savedUser.fbId;
+        user.creator = savedUser.creator;
+        user.avatarId = savedUser.avatarId;
+        user.timeBeforeNextTick = savedUser.timeBeforeNextTick;
+        user.jinraiParchment = savedUser.jinraiParchment;
+        user.spiritRune = savedUser.spiritRune;
+        user.forgeScrap = savedUser.forgeScrap;
+        user.bossRock = savedUser.bossRock;
+        user.bossChain = savedUser.bossChain;
+        user.runes = savedUser.runes;
+        user.totalBattles = savedUser.totalBattles;
+        user.totalWins = savedUser.totalWins;
+        user.regenWeapon = savedUser.regenWeapon;
+        user.regenShield = savedUser.regenShield;
+        user.doneTutorials = savedUser.doneTutorials;
 
         instance = this;
     }
