@@ -94,8 +94,7 @@ public class PlayerProfil : BaseSO
     /// </summary>
     public override void UpdateSO( object[] param, Action<object, Exception, object> callback, object userState, bool displayLoader = true )
     {
-        var input = user.userId;
-        RestIO.instance.Request<ProfilS>( "profil", "GetProfil", input, new Action<object, Exception, object>[] { UpdateCallback, callback }, userState, displayLoader, true, RestIO.RESTMethod.GET );
+        RestIO.instance.Request<ProfilS>( "profil", "GetProfil", user.userId, new Action<object, Exception, object>[] { UpdateCallback, callback }, userState, displayLoader, true, RestIO.RESTMethod.GET );
     }
 
     /// <summary>
