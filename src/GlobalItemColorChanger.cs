@@ -70,10 +70,10 @@ public class GlobalItemColorChanger : MonoBehaviour {
     {
         // Any hand-assigned entries are dropped; the list becomes exactly what the scan returns.
         componentList.Clear();
-        T[] charList1 = transform.GetComponentsInAllChildren<T>();
-        if (charList1 != null && charList1.Length > 0)
+        T[] components = transform.GetComponentsInAllChildren<T>();
+        if (components != null && components.Length > 0)
         {
-            componentList.AddRange(charList1);
+            componentList.AddRange(components);
         }
     }
 }
