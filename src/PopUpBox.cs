@@ -30,15 +30,15 @@ public class PopUpBox : MonoBehaviour
         switch(popType)
         {
             case PopUpType.Information:
-                popObj = Instantiate(popUpInfo) as GameObject;
+                popObj = Instantiate(popUpInfo);
                 break;
 
             case PopUpType.LoadBar:
-                popObj = Instantiate(popUpLoadBar) as GameObject;
+                popObj = Instantiate(popUpLoadBar);
                 break;
 
             case PopUpType.YesNo:
-                popObj = Instantiate(popUpCofirm) as GameObject;
+                popObj = Instantiate(popUpCofirm);
                 break;
         }
 

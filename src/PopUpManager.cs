@@ -77,8 +77,8 @@ public class PopUpManager : MonoBehaviour
         GameObject popObj = null;
 
         //POPUP
-        popObj = Resources.Load<GameObject>("Popup/"+popType.ToString()) as GameObject;
-        popObj = Instantiate(popObj) as GameObject;
+        popObj = Resources.Load<GameObject>("Popup/"+popType.ToString());
+        popObj = Instantiate(popObj);
 
         PopUp popup = popObj.GetComponent<PopUp>();
 
