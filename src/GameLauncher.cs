@@ -487,7 +487,7 @@ public class GameLauncher : MonoBehaviour
     public void UpdateSOCallback(object obj, System.Exception error, object userState)
     {
         ++_updateSOIterator;
-        var percent = ((float) (_updateSOIterator*100))/(updateActions.Count)/((float) 100);
+        var percent = ((float) (_updateSOIterator*100))/(updateActions.Count)/100f;
         progressBar.Init(new ProgressValue {min = 0, max = 1, current = percent, last = percent});
         if (_updateSOIterator == updateActions.Count)
         {

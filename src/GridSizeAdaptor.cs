@@ -56,7 +56,7 @@ public class GridSizeAdaptor : MonoBehaviour
         {
             isSizeSet = true;
             // Rows are rounded up: 7 children in 3 columns give ceil(7/3) = 3 rows.
-            StartCoroutine(SetGridSize(_gridGroup.constraintCount, Mathf.CeilToInt((float)(_gridGroup.transform.childCount) / (float)_gridGroup.constraintCount)));
+            StartCoroutine(SetGridSize(_gridGroup.constraintCount, Mathf.CeilToInt((float)(_gridGroup.transform.childCount) / _gridGroup.constraintCount)));
         }
         else if (_hLayoutGroup && !isSizeSet)
         {
