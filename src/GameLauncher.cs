@@ -201,7 +201,7 @@ public class GameLauncher : MonoBehaviour
         {
             if (!(obj is Token) || obj == null)
             {
-                var popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : 100", TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpInfo;
+                PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : 100", TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "");
             }
             else
             {
@@ -210,7 +210,7 @@ public class GameLauncher : MonoBehaviour
         }
         else
         {
-            var popup = PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : " + (error as BaseException)?.codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "") as PopUpInfo;
+            PopUpManager.Instance.Show(PopUpManager.PopUpType.YesNo, TranslationManager.GetTranslationStatic("AuthErrorMessage", "Errors") + ". Error code : " + (error as BaseException)?.codeError, TranslationManager.GetTranslationStatic("NetworkErrorTitle", "Errors"), "");
         }
     }
 
@@ -368,7 +368,6 @@ public class GameLauncher : MonoBehaviour
         if (GameManager.instance.playerProfil.SpiritRune >= 5)
         {
             var count = GameManager.instance.playerProfil.SpiritRune / 5;
-            var emails = new List<EmailsS>();
             for (int i = 0; i < count; i++)
             {
                 GameManager.instance.playerProfil.SetRunes(new SpiritRune { id = GameManager.instance.spirits.GetRandomSpirit().id, count = 1 });
