@@ -102,7 +102,7 @@ public class SplashScreenMgr : MonoBehaviour {
 		} else {
 			PopUpYesNo popup = null;
 			if (error is NotExistException) {
-				FuckCallBack(null, null, null);
+				AskNickNameCallBack(null, null, null);
 			} else if (error is DoublonException || error is SQLException) {
 				popup = PopUpManager.Instance.Show(
 					PopUpManager.PopUpType.YesNo,
@@ -145,7 +145,7 @@ public class SplashScreenMgr : MonoBehaviour {
 			Application.Quit ();
 	}
 
-	public void FuckCallBack(object o, Exception error, object userState) {
+	public void AskNickNameCallBack(object o, Exception error, object userState) {
 		message.text = string.Empty;
 		connectionAnimator.SetTrigger("Show");
 	}
@@ -287,8 +287,8 @@ public class SplashScreenMgr : MonoBehaviour {
 		{
 			min = 0,
 			max = 1,
-			current = (float)(_updateSOIterator*100) / (float)updateActions.Count / 100f,
-			last = (float)(_updateSOIterator*100) / (float)updateActions.Count / 100f
+			current = (float)(_updateSOIterator*100) / updateActions.Count / 100f,
+			last = (float)(_updateSOIterator*100) / updateActions.Count / 100f
 		});
 
 		// End of connection, load scene
