@@ -75,7 +75,7 @@ public class FighterManager : MonoBehaviour
 	private void	Start()
 	{
 		LifeBarAnimator		barAnimator = null;
-		LifeBarAnimator		leftBarAnimator = null;
+		LifeBarAnimator		rightBarAnimator = null;
 		UserSpirit F1UserSpirit = null;
 		UserSpirit F2UserSpirit = null;
 
@@ -102,7 +102,7 @@ public class FighterManager : MonoBehaviour
 			// missing, every fighter gets a null bar.
 			if (fighterCount > 1)
             {
-                leftBarAnimator = GameObject.FindGameObjectWithTag("RightLB").GetComponent<LifeBarAnimator>();
+                rightBarAnimator = GameObject.FindGameObjectWithTag("RightLB").GetComponent<LifeBarAnimator>();
 			}
 		}
 
@@ -146,7 +146,7 @@ public class FighterManager : MonoBehaviour
 
 				// Fighter i + 1 is cast to Player, so the Player enum values must match the
 				// indexes in _fighters.
-				_fighters[i + 1] = new Fighter (this, F2UserSpirit, equipments, leftBarAnimator, dokiPercentStartPoint, hurtPercent, (Player)(i + 1));
+				_fighters[i + 1] = new Fighter (this, F2UserSpirit, equipments, rightBarAnimator, dokiPercentStartPoint, hurtPercent, (Player)(i + 1));
 			}
 		}
 
