@@ -159,14 +159,14 @@ public class FightSystem : MonoBehaviour
             for (int i = 0; i < fighterz.Length; i++)
             {
                 string skinName = FighterManager.instance.Fighters[i].ChoosenSpirit.GetSelectedSkinName();
-                GameObject firstPlayerPrefabs = GameManager.instance.spirits.GetFromId(FighterManager.instance.Fighters[i].ChoosenSpirit.spiritId).GetSpiritGo(skinName);
-                GameObject FighterzGo = Instantiate(firstPlayerPrefabs) as GameObject;
+                GameObject fighterPrefab = GameManager.instance.spirits.GetFromId(FighterManager.instance.Fighters[i].ChoosenSpirit.spiritId).GetSpiritGo(skinName);
+                GameObject FighterzGo = Instantiate(fighterPrefab) as GameObject;
                 fighterz[i] = FighterzGo.GetComponent<Fighterz>();
-                SkeletonAnimator SAnimatorP1 = FighterzGo.GetComponent<SkeletonAnimator>();
+                SkeletonAnimator skeletonAnimator = FighterzGo.GetComponent<SkeletonAnimator>();
                 // Index 0 uses the local skeleton; every other index asks GameMode for its
                 // skeleton.
-                SAnimatorP1.skeletonDataAsset = (i == 0 ? skeletonP1 : GameMode.GetSkeleton(i));
-                SAnimatorP1.Initialize(false);
+                skeletonAnimator.skeletonDataAsset = (i == 0 ? skeletonP1 : GameMode.GetSkeleton(i));
+                skeletonAnimator.Initialize(false);
                 // Renderer and display stay off until DisplayFighterz reveals both fighters after
                 // the scene rolls are destroyed.
                 FighterzGo.GetComponent<MeshRenderer>().enabled = false;// renderer
