@@ -131,7 +131,7 @@ public class Glyph : MonoBehaviour {
     /// </summary>
     public void NextTestStar()
     {
-        Star star = NextStart();
+        Star star = NextStar();
         GameObject prefab = CreateStar(star, _finalStarGOList.Count);
         Animator starAnimator = prefab.GetComponent<Animator>();
         starAnimator.SetBool("Lighted", true);
@@ -181,7 +181,7 @@ public class Glyph : MonoBehaviour {
         int counter = 0;
         do
         {
-            Star star = NextStart();
+            Star star = NextStar();
             if (star != null)
                 _finalStarList.Add(star);
             else
@@ -475,7 +475,7 @@ public class Glyph : MonoBehaviour {
     /// targets whose link is vertical, horizontal or crosses an earlier link. Returns null if none
     /// is left.
     /// </summary>
-    Star NextStart()
+    Star NextStar()
     {
         bool firstStar = false;
         List<Star> availableStars = new List<Star>();
