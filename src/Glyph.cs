@@ -439,21 +439,21 @@ public class Glyph : MonoBehaviour {
 
     void SetTrail(GameObject previousStar, GameObject lastStar)
     {
-        GameObject trailPrefab = Instantiate(this.trailPrefab);
+        GameObject trail = Instantiate(trailPrefab);
         // The trail is parented to the glyph's parent, not the glyph, so EndGlyph destroys trails
         // through _trailList and not through its child loop.
-        trailPrefab.transform.SetParent(transform.parent, true);
-        trailPrefab.transform.localScale = Vector3.one;
-        RectTransform trailTransform = trailPrefab.GetComponent<RectTransform>();
+        trail.transform.SetParent(transform.parent, true);
+        trail.transform.localScale = Vector3.one;
+        RectTransform trailTransform = trail.GetComponent<RectTransform>();
         trailTransform.anchoredPosition3D = new Vector3(0, 0, -10);
 
-        CometeAnimator cometeAnimator = trailPrefab.GetComponent<CometeAnimator>();
+        CometeAnimator cometeAnimator = trail.GetComponent<CometeAnimator>();
         cometeAnimator.InitPosition(GetStarTrailPosition(lastStar), 
                                     GetStarTrailPosition(previousStar)
                                    );
 
         _lastLine = cometeAnimator;
-        _trailList.Add(trailPrefab);
+        _trailList.Add(trail);
     }
 
     /// <summary>
