@@ -274,13 +274,13 @@ public class HandicapMgr : MonoBehaviour , IEventCaller
         public int duration;
         public Player launchedPlayer;
 
-        public RaisedHandicap(List<IHandicap> raisedHandicap, bool active, int duration, Player handicapedPlayer)
+        public RaisedHandicap(List<IHandicap> raisedHandicap, bool active, int duration, Player launchedPlayer)
         {
             // Copies the list so later changes by the caller don't affect the stored entry.
             this.raisedHandicap = new List<IHandicap>(raisedHandicap);
             this.active = active;
             this.duration = duration;
-            launchedPlayer = handicapedPlayer;
+            this.launchedPlayer = launchedPlayer;
         }
     }
 }
