@@ -40,7 +40,7 @@ public class LifeBarAnimator : MonoBehaviour
     public float timeToStartBar;
     private float _maxDoki;
     private float _doki;
-    private float _lifeDamage;
+    private float _currentLife;
     private float _maxLife;
     private bool _changeDokiNegative;
     private bool _changeDokiPositive;
@@ -92,7 +92,7 @@ public class LifeBarAnimator : MonoBehaviour
         if (_changeLifeNegative && !_isDamageBarBusy)
         {
             float tempfillAmount = damageBarImage.fillAmount;
-            float lifeFillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+            float lifeFillAmount = GetSlicedLifeFillAmount(_currentLife);
             ChangeBarValueNegative(1, lifeFillAmount, ref tempfillAmount, false);
             damageBarImage.fillAmount = tempfillAmount;
         }
@@ -116,7 +116,7 @@ public class LifeBarAnimator : MonoBehaviour
         if (_changeLifePositive && !_ishealBarBusy)
         {
             float tempfillAmount = lifeBarImage.fillAmount;
-            float lifeFillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+            float lifeFillAmount = GetSlicedLifeFillAmount(_currentLife);
             ChangeBarValuePositive(1, lifeFillAmount, ref tempfillAmount, false);
             lifeBarImage.fillAmount = tempfillAmount;
         }
@@ -381,19 +381,19 @@ public class LifeBarAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// _lifeDamage holds current life, not damage taken. Overheal clamps to _maxLife.
+    /// Overheal clamps to _maxLife.
     /// </summary>
     public void SetHealPoint(float life)
     {
-        if ((life + _lifeDamage) > _maxLife)
-            _lifeDamage = _maxLife;
+        if ((life + _currentLife) > _maxLife)
+            _currentLife = _maxLife;
         else
-            _lifeDamage += Mathf.Abs(life);
+            _currentLife += Mathf.Abs(life);
 
         damageBarImage.sprite = healImage;
 
-        lifePointsText.text = LifeConverter(_lifeDamage) + " / " + LifeConverter(_maxLife);
-        damageBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+        lifePointsText.text = LifeConverter(_currentLife) + " / " + LifeConverter(_maxLife);
+        damageBarImage.fillAmount = GetSlicedLifeFillAmount(_currentLife);
         // Each hit or heal lengthens the trail delay by 0.25s, up to about 1.5s, so rapid combos
         // show one longer trail.
         if(timeToStartBar < 1.5f)
@@ -408,15 +408,15 @@ public class LifeBarAnimator : MonoBehaviour
     /// </summary>
     public void SetDamagePoint(float life, bool animated = true)
     {
-        if ((_lifeDamage - life) < 0)
-            _lifeDamage = 0;
+        if ((_currentLife - life) < 0)
+            _currentLife = 0;
         else
-            _lifeDamage -= Mathf.Abs(life);
+            _currentLife -= Mathf.Abs(life);
 
         damageBarImage.sprite = damageImage;
 
-        lifePointsText.text = LifeConverter(_lifeDamage) + " / " + LifeConverter(_maxLife);
-        lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+        lifePointsText.text = LifeConverter(_currentLife) + " / " + LifeConverter(_maxLife);
+        lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_currentLife);
         if (animated)
         {
             if (timeToStartBar < 1.5f)
@@ -502,12 +502,12 @@ public class LifeBarAnimator : MonoBehaviour
 
         // Zero or a negative value (the default -1) starts at full life.
         if (currentLifepoints <= 0)
-            _lifeDamage = _maxLife;
+            _currentLife = _maxLife;
         else
-            _lifeDamage = currentLifepoints;
+            _currentLife = currentLifepoints;
 
-        lifePointsText.text = LifeConverter(_lifeDamage) + " / " + LifeConverter(_maxLife);
-        lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_lifeDamage);
+        lifePointsText.text = LifeConverter(_currentLife) + " / " + LifeConverter(_maxLife);
+        lifeBarImage.fillAmount = GetSlicedLifeFillAmount(_currentLife);
     }
 
     /// <summary>
