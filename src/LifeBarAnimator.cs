@@ -578,15 +578,15 @@ public class LifeBarAnimator : MonoBehaviour
     /// <summary>
     /// Mirror of ChangeBarValueNegative going upward.
     /// </summary>
-    private void ChangeBarValuePositive(float maxValue, float subtractValue, ref float valueTochange, bool isDoki)
+    private void ChangeBarValuePositive(float maxValue, float value, ref float valueTochange, bool isDoki)
     {
-        if (valueTochange < (subtractValue / maxValue))
+        if (valueTochange < (value / maxValue))
         {
             valueTochange = valueTochange + Time.deltaTime * barAnimationSpeed;
         }
         else if (valueTochange != 1)
         {
-            valueTochange = (subtractValue / maxValue);
+            valueTochange = (value / maxValue);
 
             if (isDoki)
                 _changeDokiPositive = false;
