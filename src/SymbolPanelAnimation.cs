@@ -111,21 +111,21 @@ public class SymbolPanelAnimation : Handicapable {
 		switchSymbol = new SwitchSymbolNormal();
 	}
 
-    private void InitJRIcons(UserJinRai userJinrai, Image sprite, Image border, int dokiPosition)
+    private void InitJRIcons(UserJinRai userJinrai, Image skin, Image border, int dokiPosition)
     {
         if(userJinrai != null)
         {
             var jinrai = GameManager.instance.JinraisItems.GetFromId(userJinrai.jinRaiId);
             _choosenJinrais[dokiPosition] = jinrai;
             _dokiCosts[dokiPosition] = jinrai.dokiCost; 
-            sprite.sprite = jinrai.icon;
+            skin.sprite = jinrai.icon;
             var type = GameManager.instance.JinraiTypes.GetFromId(jinrai.typeId);
             border.color = jinraiColors.list[(int)type.category];
         }
         else
         {
             // Empty slots keep their images but become fully transparent.
-            sprite.color = new Color(1f, 1f, 1f, 0f);
+            skin.color = new Color(1f, 1f, 1f, 0f);
             border.color = new Color(1f, 1f, 1f, 0f);
         }
     }
