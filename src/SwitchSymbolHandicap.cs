@@ -51,7 +51,7 @@ public class SwitchSymbolHandicap : IHandicap
             // two to fill the array.
             for (int symbolType = 1; symbolType <= 3; ++symbolType)
             {
-                if ((int)symbolType != (int)lastSymbol)
+                if (symbolType != (int)lastSymbol)
                 {
                     allowedSymbolTypes [symbolInError] = (Symbol.SymbolType)symbolType;
                     symbolInError++;
