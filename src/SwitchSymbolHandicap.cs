@@ -45,7 +45,7 @@ public class SwitchSymbolHandicap : IHandicap
         if (lastPlayer == Player.Player1 && success)
         {
             Symbol.SymbolType[] allowedSymbolTypes = new Symbol.SymbolType[2];
-            int symbolInError = 0;
+            int allowedCount = 0;
 
             // Symbol types 1 to 3 are the three symbols. Skipping the chosen one leaves exactly
             // two to fill the array.
@@ -53,8 +53,8 @@ public class SwitchSymbolHandicap : IHandicap
             {
                 if (symbolType != (int)lastSymbol)
                 {
-                    allowedSymbolTypes [symbolInError] = (Symbol.SymbolType)symbolType;
-                    symbolInError++;
+                    allowedSymbolTypes [allowedCount] = (Symbol.SymbolType)symbolType;
+                    allowedCount++;
                 }
             }
 
