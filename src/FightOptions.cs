@@ -273,7 +273,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
     /// Only signals completion; any error passed in is ignored, so the boss recap still shows after
     /// a failed update.
     /// </summary>
-    private void GetRankCallback(object arg1, System.Exception arg2, object arg3)
+    private void GetRankCallback(object obj, System.Exception error, object userState)
     {
         _bossRankUpdated = true;
     }
