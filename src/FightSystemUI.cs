@@ -292,15 +292,15 @@ public class FightSystemUI : MonoBehaviour
         {
             return;
         }
-        GameObject tmp = Instantiate(reactPrefab);
-        Vector3 scaleTMP = tmp.transform.localScale;
+        GameObject react = Instantiate(reactPrefab);
+        Vector3 scale = react.transform.localScale;
         // Parenting with false keeps local values, and the scale is reapplied so the prefab's size
         // survives the move.
-        tmp.transform.SetParent(displayReactHelper,false);
-        tmp.transform.localScale = scaleTMP;
-        RectTransform rectTMP = tmp.GetComponent<RectTransform>();
-        rectTMP.anchoredPosition3D = Vector3.zero;
-        Image reactImage = tmp.GetComponentInChildren<Image>();
+        react.transform.SetParent(displayReactHelper,false);
+        react.transform.localScale = scale;
+        RectTransform reactRect = react.GetComponent<RectTransform>();
+        reactRect.anchoredPosition3D = Vector3.zero;
+        Image reactImage = react.GetComponentInChildren<Image>();
         if (reactImage != null)
         {
             if (!success)
