@@ -82,14 +82,14 @@ public class LevelBezierTest : MonoBehaviour
 				UnityEngine.Object.DestroyImmediate(base.transform.GetChild(0).gameObject);
 			}
 			this.curve = new AnimationCurve();
-			float num = 0f;
+			float maxXp = 0f;
 			// The highest step xp scales the plot height. It must be above 0 or the divisions
 			// below give NaN or infinity.
 			for (int j = 0; j < this.stepsList.Length; j++)
 			{
-				if (this.stepsList[j].xp > num)
+				if (this.stepsList[j].xp > maxXp)
 				{
-					num = this.stepsList[j].xp;
+					maxXp = this.stepsList[j].xp;
 				}
 				this.curve.AddKey((float)this.stepsList[j].level, this.stepsList[j].xp);
 			}
@@ -99,9 +99,9 @@ public class LevelBezierTest : MonoBehaviour
 			{
 				RectTransform rectTransform = UnityEngine.Object.Instantiate<GameObject>(this.prefab).GetComponent<RectTransform>();
 				rectTransform.SetParent(base.transform, true);
-				float num2 = (float)k / 50f * 1920f;
-				float num3 = this.curve.Evaluate((float)k) / num * 1080f;
-				rectTransform.anchoredPosition3D = new Vector3(num2, num3, 0f);
+				float x = (float)k / 50f * 1920f;
+				float y = this.curve.Evaluate((float)k) / maxXp * 1080f;
+				rectTransform.anchoredPosition3D = new Vector3(x, y, 0f);
 				Debug.Log(string.Concat(new object[]
 				{
 					"Drawing level point ",
