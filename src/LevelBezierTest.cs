@@ -91,7 +91,7 @@ public class LevelBezierTest : MonoBehaviour
 				{
 					maxXp = this.stepsList[j].xp;
 				}
-				this.curve.AddKey((float)this.stepsList[j].level, this.stepsList[j].xp);
+				this.curve.AddKey(this.stepsList[j].level, this.stepsList[j].xp);
 			}
 			// 50 points, one per level 0..49, across a 1920x1080 area. Point 25 sits at x 960, and
 			// y = xp / max xp × 1080.
@@ -99,15 +99,15 @@ public class LevelBezierTest : MonoBehaviour
 			{
 				RectTransform rectTransform = UnityEngine.Object.Instantiate<GameObject>(this.prefab).GetComponent<RectTransform>();
 				rectTransform.SetParent(base.transform, true);
-				float x = (float)k / 50f * 1920f;
-				float y = this.curve.Evaluate((float)k) / maxXp * 1080f;
+				float x = k / 50f * 1920f;
+				float y = this.curve.Evaluate(k) / maxXp * 1080f;
 				rectTransform.anchoredPosition3D = new Vector3(x, y, 0f);
 				Debug.Log(string.Concat(new object[]
 				{
 					"Drawing level point ",
 					k,
 					" at ",
-					this.curve.Evaluate((float)k),
+					this.curve.Evaluate(k),
 					" xp."
 				}));
 			}
