@@ -33,13 +33,13 @@ namespace Spine {
 			float frameTime = frames[frame];
 			// Same fraction as rotation with a stride of 3. frame / 3 - 1 is the curve index of
 			// the earlier key.
-			float percent = 1 - (time - frameTime) / (frames[frame - 3] - frameTime);
+			float percent = 1 - (time - frameTime) / (frames[frame + PREV_FRAME_TIME] - frameTime);
 			percent = GetCurvePercent(frame / 3 - 1, percent < 0 ? 0 : (percent > 1 ? 1 : percent));
 
 			// Scale is interpolated linearly with no wrapping, then scaled by setup scale and
 			// blended toward by alpha.
-			bone.scaleX += (bone.data.scaleX * (prevX + (frames[frame + 1] - prevX) * percent) - bone.scaleX) * alpha;
-			bone.scaleY += (bone.data.scaleY * (prevY + (frames[frame + 2] - prevY) * percent) - bone.scaleY) * alpha;
+			bone.scaleX += (bone.data.scaleX * (prevX + (frames[frame + FRAME_X] - prevX) * percent) - bone.scaleX) * alpha;
+			bone.scaleY += (bone.data.scaleY * (prevY + (frames[frame + FRAME_Y] - prevY) * percent) - bone.scaleY) * alpha;
 		}
 	}
 }
