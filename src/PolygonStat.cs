@@ -123,7 +123,7 @@ public class PolygonStat : MonoBehaviour
                 {
                     // Position of the stat within its range, clamped to 0..1: value 150 with min
                     // 100 and max 600 gives 0.1.
-                    float percent = ((float)statsValues[i].value - (float)statsValues[i].min) / ((float)statsValues[i].max - (float)statsValues[i].min);
+                    float percent = (statsValues[i].value - statsValues[i].min) / (statsValues[i].max - statsValues[i].min);
                     percent = Mathf.Clamp01(percent);
                     Vector2 endPosition = Vector2.Lerp(zero.anchoredPosition, maxPoints[i].anchoredPosition, percent);
                                        
