@@ -424,7 +424,7 @@ public class FightSystem : MonoBehaviour
     /// </summary>
     public void FightSymbols(Symbol.SymbolType firstSymbol, Symbol.SymbolType secondSymbol, UserJinRai jinRai = null)
     {
-        SymbolFight fi = new SymbolFight((int)roundSetter.CurrentSlot);
+        SymbolFight fi = new SymbolFight(roundSetter.CurrentSlot);
         if (jinRai != null)
         {
             fi.FightSymbol(firstSymbol, secondSymbol, jinRai);
