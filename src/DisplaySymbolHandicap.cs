@@ -48,9 +48,7 @@ public class DisplaySymbolHandicap : IHandicap
 
     public string GetDescription ()
     {
-        string decriptionReplaced = TranslationManager.GetTranslationStatic ("DisplaySymbolHandicap", "HandicapDescription");
-
-        return decriptionReplaced;
+        return TranslationManager.GetTranslationStatic ("DisplaySymbolHandicap", "HandicapDescription");
     }
 
     #endregion

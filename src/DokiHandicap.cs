@@ -39,9 +39,7 @@ public class DokiHandicap : IHandicap
 
     public string GetDescription ()
     {
-        string decriptionReplaced = TranslationManager.GetTranslationStatic ("DokiHandicap", "HandicapDescription");
-
-        return decriptionReplaced;
+        return TranslationManager.GetTranslationStatic ("DokiHandicap", "HandicapDescription");
     }
 
     #endregion

@@ -72,9 +72,7 @@ public class SwitchSymbolHandicap : IHandicap
 
     public string GetDescription ()
     {
-        string decriptionReplaced = TranslationManager.GetTranslationStatic ("SwitchSymbolHandicap", "HandicapDescription");
-
-        return decriptionReplaced;
+        return TranslationManager.GetTranslationStatic ("SwitchSymbolHandicap", "HandicapDescription");
     }
 
     #endregion

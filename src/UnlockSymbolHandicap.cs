@@ -67,9 +67,7 @@ public class UnlockSymbolHandicap : IHandicap
 
     public string GetDescription ()
     {
-        string decriptionReplaced = TranslationManager.GetTranslationStatic ("UnlockSymbolHandicap", "HandicapDescription");
-
-        return decriptionReplaced;
+        return TranslationManager.GetTranslationStatic ("UnlockSymbolHandicap", "HandicapDescription");
     }
 
     #endregion
