@@ -311,7 +311,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
 
         if (GameMode.FightMode == GameMode.Mode.BossEvent)
         {
-            StartCoroutine(ShowBossRewap());
+            StartCoroutine(ShowBossRecap());
         }
         else if (!_alreadyLaunch)
         {
@@ -320,7 +320,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
         }
     }
 
-    IEnumerator ShowBossRewap()
+    IEnumerator ShowBossRecap()
     {
         // Waits each frame until the boss rank callback has fired; if it never fires, the recap
         // never shows.
