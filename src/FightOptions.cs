@@ -273,7 +273,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
     /// Only signals completion; any error passed in is ignored, so the boss recap still shows after
     /// a failed update.
     /// </summary>
-    private void GetRankCallback(object arg1, System.Exception arg2, object arg3)
+    private void GetRankCallback(object obj, System.Exception error, object userState)
     {
         _bossRankUpdated = true;
     }
@@ -311,7 +311,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
 
         if (GameMode.FightMode == GameMode.Mode.BossEvent)
         {
-            StartCoroutine(ShowBossRewap());
+            StartCoroutine(ShowBossRecap());
         }
         else if (!_alreadyLaunch)
         {
@@ -320,7 +320,7 @@ public class FightOptions : MonoBehaviour , IGoogleEvent
         }
     }
 
-    IEnumerator ShowBossRewap()
+    IEnumerator ShowBossRecap()
     {
         // Waits each frame until the boss rank callback has fired; if it never fires, the recap
         // never shows.

@@ -159,14 +159,14 @@ public class FightSystem : MonoBehaviour
             for (int i = 0; i < fighterz.Length; i++)
             {
                 string skinName = FighterManager.instance.Fighters[i].ChoosenSpirit.GetSelectedSkinName();
-                GameObject firstPlayerPrefabs = GameManager.instance.spirits.GetFromId(FighterManager.instance.Fighters[i].ChoosenSpirit.spiritId).GetSpiritGo(skinName);
-                GameObject FighterzGo = Instantiate(firstPlayerPrefabs) as GameObject;
+                GameObject fighterPrefab = GameManager.instance.spirits.GetFromId(FighterManager.instance.Fighters[i].ChoosenSpirit.spiritId).GetSpiritGo(skinName);
+                GameObject FighterzGo = Instantiate(fighterPrefab) as GameObject;
                 fighterz[i] = FighterzGo.GetComponent<Fighterz>();
-                SkeletonAnimator SAnimatorP1 = FighterzGo.GetComponent<SkeletonAnimator>();
+                SkeletonAnimator skeletonAnimator = FighterzGo.GetComponent<SkeletonAnimator>();
                 // Index 0 uses the local skeleton; every other index asks GameMode for its
                 // skeleton.
-                SAnimatorP1.skeletonDataAsset = (i == 0 ? skeletonP1 : GameMode.GetSkeleton(i));
-                SAnimatorP1.Initialize(false);
+                skeletonAnimator.skeletonDataAsset = (i == 0 ? skeletonP1 : GameMode.GetSkeleton(i));
+                skeletonAnimator.Initialize(false);
                 // Renderer and display stay off until DisplayFighterz reveals both fighters after
                 // the scene rolls are destroyed.
                 FighterzGo.GetComponent<MeshRenderer>().enabled = false;// renderer
@@ -424,7 +424,7 @@ public class FightSystem : MonoBehaviour
     /// </summary>
     public void FightSymbols(Symbol.SymbolType firstSymbol, Symbol.SymbolType secondSymbol, UserJinRai jinRai = null)
     {
-        SymbolFight fi = new SymbolFight((int)roundSetter.CurrentSlot);
+        SymbolFight fi = new SymbolFight(roundSetter.CurrentSlot);
         if (jinRai != null)
         {
             fi.FightSymbol(firstSymbol, secondSymbol, jinRai);

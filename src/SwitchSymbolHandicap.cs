@@ -45,16 +45,16 @@ public class SwitchSymbolHandicap : IHandicap
         if (lastPlayer == Player.Player1 && success)
         {
             Symbol.SymbolType[] allowedSymbolTypes = new Symbol.SymbolType[2];
-            int symbolInError = 0;
+            int allowedCount = 0;
 
             // Symbol types 1 to 3 are the three symbols. Skipping the chosen one leaves exactly
             // two to fill the array.
             for (int symbolType = 1; symbolType <= 3; ++symbolType)
             {
-                if ((int)symbolType != (int)lastSymbol)
+                if (symbolType != (int)lastSymbol)
                 {
-                    allowedSymbolTypes [symbolInError] = (Symbol.SymbolType)symbolType;
-                    symbolInError++;
+                    allowedSymbolTypes [allowedCount] = (Symbol.SymbolType)symbolType;
+                    allowedCount++;
                 }
             }
 
@@ -72,9 +72,7 @@ public class SwitchSymbolHandicap : IHandicap
 
     public string GetDescription ()
     {
-        string decriptionReplaced = TranslationManager.GetTranslationStatic ("SwitchSymbolHandicap", "HandicapDescription");
-
-        return decriptionReplaced;
+        return TranslationManager.GetTranslationStatic ("SwitchSymbolHandicap", "HandicapDescription");
     }
 
     #endregion
