@@ -225,10 +225,10 @@ public class FriendsTests
             run.Until(() => SceneManager.GetActiveScene().name == "Main Menu", "the main menu");
             ann.Press("Canvas/PortalBar/Friends");
             ann.Press(Friends + "List/bob@example.com/Duel");
+            // Ann leaves the friends screen only once her refreshed row has sent the invitation.
+            run.Until(() => NotificationManager.instance != null && NotificationManager.instance.subNotif.text.Contains(">ann@example.com<"), "ann's invitation");
             ann.Press("Canvas/PortalBar/MainMenu");
             ann.Until("Canvas/MainMenu/Mail");
-
-            run.Until(() => NotificationManager.instance != null && NotificationManager.instance.subNotif.text.Contains(">ann@example.com<"), "ann's invitation");
             run.Do("press Canvas/Notification");
             run.Until(() => GameObject.Find(row + "Open") != null, "the invitation's row");
             Assert.Equal("ann@example.com invites you to a duel", run.Shown(row + "Title"));
